@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class AchievementSaveData {
+	public string achName;
+	public int count;
+	public AchievementSaveData () {}
+}

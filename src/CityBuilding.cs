@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CityBuilding  {
+
+    public int DynamicID;
+    public int CityDynamicID;
+    public int BuildingType;
+
+    public CityBuilding () {
+
+    }
+}

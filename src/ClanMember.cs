@@ -1,0 +1,34 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+
+[System.Serializable]
+public class ClanMember : Member {
+	
+	public int LastWins;
+	public int JoinTime;
+	public int ClanID;
+
+	public int DynamicID;
+	public int ClanWarWins;
+	public int ClanWarLooses;
+
+	public ClanMember() {
+	}
+}
+
+public class ClanMemberComparer : IComparer<ClanMember>
+{
+	public ClanMemberComparer() {
+	}
+	
+	public int Compare(ClanMember m2, ClanMember m1) {
+		//it is needet to sort descending
+		if ((int)m1.PublicData.Level > (int)m2.PublicData.Level) return 1;
+		if ((int)m1.PublicData.Level < (int)m2.PublicData.Level) return -1;
+		
+		return 0;
+	}	
+}

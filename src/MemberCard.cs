@@ -1,0 +1,84 @@
+using UnityEngine.UI;
+using UnityEngine;
+
+public class MemberCard : ListMember {
+
+	public Text  RankLabel;
+	public Text  NameLabel;
+	public Text  WinLabel;
+	public Text  LooseLabel;
+	public Text  RatingLabel;
+
+	public Image RankIcon;
+	public GameObject FightStatus;
+
+	private Member CurrentMember;
+
+	public override void UpdateInfo()
+	{
+		int count = LeagueController.Instance.GetMemberCount();
+		CurrentMember = LeagueController.Instance.getMember(Index);
+
+		if (CurrentMember != null)
+		{
+			if(CurrentMember.PlayerID == Player.Instance.PlayerID)
+			{
+				SetType(2);
+			}
+			else
+			{
+				SetType(0);
+			}
+
+
+
+	
+			RankLabel.text = (Index + 1).ToString();
+
+			if(CurrentMember.Name.Length > 0)
+			{
+				NameLabel.text = CurrentMember.Name.ToString().ToUpper();
+			}
+
+			WinLabel.text = CurrentMember.Wins.ToString();
+			LooseLabel.text = CurrentMember.Losses.ToString();
+			RatingLabel.text = CurrentMember.Rating.ToString();
+
+
+			if (CurrentMember.FightPerformed > 0)
+			{
+				FightStatus.SetActive(true);
+			}
+			else
+			{
+				FightStatus.SetActive(false);
+			}
+
+			int temp_rank = Index + 1;
+
+			//Update Rank Symbol
+			if (temp_rank >= 1 && temp_rank <= 3)
+			{
+				Sprite mark = LeagueController.Instance.getRankIcon(temp_rank);
+
+				if (mark != null)
+				{
+					RankIcon.sprite = mark;
+					RankIcon.gameObject.SetActive(true);
+					RankIcon.SetNativeSize();
+				}
+			}
+			else
+				RankIcon.gameObject.SetActive(false);
+
+
+		}
+
+	
+
+
+
+	}
+
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ProfileContainer : MonoBehaviour
+{
+	public int BasicClassID;
+	public int ClassID;
+}

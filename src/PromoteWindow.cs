@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PromoteWindow : MonoBehaviour {
+
+	public Text HeroName;
+	public Text level;
+	public Text heroes;
+	public Text glory;
+	public Image clanIcon;
+    public static PromoteWindow Instance;
+
+    ClanMember tempMember;
+
+    void Awake() {
+        Instance = this;
+    }
+
+    public void SetData(ClanMember member) {
+        HeroName.text = member.PublicData.UserName;
+        level.text = string.Empty + member.PublicData.Level;
+        glory.text = string.Empty + member.PublicData.Glory;
+        heroes.text = string.Empty + member.PublicData.TeamPower;
+        tempMember = member;
+    }
+
+    public void setMajor() {
+        ServerController.Instance.PromoteClanMember(tempMember.DynamicID);
+        Interface.Instance.ClosePromoteWindow();
+    }
+}

@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using UnityEngine.Serialization;
+
+
+public class RaidController : MonoBehaviour
+{
+    public static RaidController Instance;
+    public RaidPanelController personalRaid;
+    public RaidPanelController clanRaid;
+    public UserPanelList usersList;
+
+    public Sprite raidCardActiveSprite;
+    public Sprite raidCardNonActiveSprite;
+
+    void Awake()
+    {
+        Instance = this;
+        ServerController.OnPersonalRaidUpdate += updateListsPersonal;
+        ServerController.OnClanRaidUpdate += updateListsClan;
+    }
+
+    private void OnEnable()
+    {
+        ServerController.Instance.GetRaidPersonalList();
+        ServerController.Instance.GetRaidClanList();
+    }
+
+    private void updateListsPersonal()
+    {
+        personalRaid.updateRaidCards();
+        personalRaid.updateMemberCars();
+    }
+
+    private void updateListsClan()
+    {
+        clanRaid.updateRaidCards();
+        clanRaid.updateMemberCars();
+    }
+
+    public void RegisterToRaid(int raidID, bool isClanRaid)
+    {
+        if (isClanRaid)
+            ServerController.Instance.RaidClanRegister(BalanceController.Instance.RaidsBalance[raidID].Difficulty);
+        else
+            ServerController.Instance.RaidPersonalRegister(BalanceController.Instance.RaidsBalance[raidID].Difficulty);
+    }
+
+    public void StartFight(bool isClanRaid)
+    {
+        PersonalRaidUser tmp = new PersonalRaidUser();
+        tmp.SetAllUnits(Player.Instance.BattleHeroes);
+        RushUser tmpUser = new RushUser();
+        tmpUser.ClanName = ClanController.Instance.ClanName;
+        tmpUser.UserName = Player.Instance.Name;
+        tmp.setUser(tmpUser);
+        Dictionary<int, PersonalRaidUser> raidUsers;
+        Dictionary<int, PersonalRaidUser> t = new Dictionary<int, PersonalRaidUser>();
+
+        if (!isClanRaid)
+        {
+            if (!OnlineBuffer.Instance.RaidsPersonalMembers.ContainsKey((int) Player.Instance.MyData.id))
+            {
+                OnlineBuffer.Instance.RaidsPersonalMembers.Add((int) Player.Instance.MyData.id, tmp);
+
+            }
+
+            raidUsers = OnlineBuffer.Instance.RaidsPersonalMembers;
+        }
+        else
+        {
+            if (!OnlineBuffer.Instance.RaidsClanMembers.ContainsKey((int) Player.Instance.MyData.id))
+            {
+                OnlineBuffer.Instance.RaidsClanMembers.Add((int) Player.Instance.MyData.id, tmp);
+            }
+
+            raidUsers = OnlineBuffer.Instance.RaidsClanMembers;
+        }
+
+        List<KeyValuePair<int, PersonalRaidUser>> pairs = raidUsers.ToList();
+        pairs.Sort((x, y) => { return x.Value.User.Level.CompareTo(y.Value.User.Level); });
+        for (int i = 0; i < pairs.Count; i++)
+        {
+            Hero[] tmpList = pairs.ElementAt(i).Value.GetAllUnits();
+            for (int j = 0; j < tmpList.Length; j++)
+            {
+                tmpList[j].RaidWave = (ObscuredInt) i;
+            }
+
+            if (!t.ContainsKey(pairs.ElementAt(i).Key))
+                t.Add(pairs.ElementAt(i).Key, pairs.ElementAt(i).Value);
+        }
+
+        if (isClanRaid)
+        {
+            OnlineBuffer.Instance.RaidsClanMembers = t;
+            MainController.CurrentBattle = BattleType.ClanRaid;
+            ServerController.Instance.RaidClanFight();
+        }
+        else
+        {
+            OnlineBuffer.Instance.RaidsPersonalMembers = t;
+            MainController.CurrentBattle = BattleType.PersonalRaid;
+            ServerController.Instance.RaidPersonalFight();
+        }
+    }
+
+    public void ToFight()
+    {
+        if (OnlineBuffer.Instance.EnemyTeam != null)
+        {
+            Interface.Instance.CloseAllWindows();
+            Interface.Instance.BattlePanel.GetComponent<BattlePanel>().windowFrom = BattlePanel.WindowFromID.LEAGUE;
+            Interface.Instance.ToBattle();
+        }
+    }
+
+    public void closeWindow()
+    {
+        Interface.Instance.CloseRaidsWindow();
+    }
+
+    public void openUsersList(bool isClan, int userID)
+    {
+        usersList.gameObject.SetActive(true);
+        usersList.setUsers(isClan, userID);
+    }
+
+    public static string calculateTimeString(out int minutesLeft, out int secondsLeft, int raidCooldown)
+    {
+        minutesLeft = OnlineBuffer.toDateTime(raidCooldown - (OnlineBuffer.ServerTime % raidCooldown)).Minute;
+        secondsLeft = BalanceController.DAY_MINS_SECONS -
+                      (OnlineBuffer.toDateTime(OnlineBuffer.ServerTime)
+                           .Second % BalanceController.DAY_MINS_SECONS);
+        StringConcatenator.Instance.Add(string.Format("{0:00}", minutesLeft))
+            .Add(":")
+            .Add(string.Format("{0:00}", secondsLeft == BalanceController.DAY_MINS_SECONS ? 0 : secondsLeft));
+        return StringConcatenator.Instance.getString();
+    }
+
+    public static string calculateWithDaysTimer()
+    {
+        int h, m, s;
+        h = BalanceController.DAY_HOURS - OnlineBuffer.toDateTime(OnlineBuffer.ServerTime).Hour % BalanceController.DAY_HOURS;
+        m = BalanceController.DAY_MINS_SECONS -
+                      (OnlineBuffer.toDateTime(OnlineBuffer.ServerTime)
+                           .Minute % BalanceController.DAY_MINS_SECONS);
+        
+        s = BalanceController.DAY_MINS_SECONS -
+                      (OnlineBuffer.toDateTime(OnlineBuffer.ServerTime)
+                           .Second % BalanceController.DAY_MINS_SECONS);
+        StringConcatenator.Instance.Add(string.Format("{0:00}", h))
+            .Add(":")
+            .Add(string.Format("{0:00}", m == BalanceController.DAY_MINS_SECONS ? 0 : m))
+            .Add(":")
+            .Add(string.Format("{0:00}", s == BalanceController.DAY_MINS_SECONS ? 0 : s));
+        return StringConcatenator.Instance.getString();
+    }
+    
+    public void OpenSearchClan()
+    {
+        closeWindow();
+        Interface.Instance.OpenMyClan();
+    }
+}
