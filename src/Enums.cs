@@ -255,7 +255,8 @@ public class Enums {
 		Label_Go,
 		Label_Captured,
 		Label_Ancient,
-		Label_Immortal
+		Label_Immortal,
+		Label_AddHero
 
 		
 		};
@@ -369,7 +370,9 @@ public class Enums {
 	{
 		Static,
 		Dynamic,
-		Hiden
+		Hiden,
+		Normal,
+		Grey
 	}
 
 	public enum UpgradeType
@@ -398,7 +401,10 @@ public class Enums {
 		Disabled,
 		Available,
 		Captured,
-		Riot
+		Riot,
+		// the spellings of the map code (BuildingStatus)
+		NotAvaliable = Disabled,
+		Avaliable = Available
 	}
 	
 	public enum SkillType
@@ -445,5 +451,56 @@ public class Enums {
 		Menu_Sounds,
 		Menu_EnterName,
 		Menu_SelectFlag
+	}
+
+	// LeagueController.TournamentState values (0 = none)
+	public enum TournamentState
+	{
+		auth = 1,
+		started = 2,
+		question = 3
+	}
+
+	// ClanWarController.Phase values
+	public enum WarState
+	{
+		Started = 1
+	}
+
+	// bonus ids of BonusEffect / StatNode (skill science and class bonuses), as the server numbers them
+	public enum BonusList
+	{
+		damage = 1,
+		hp,
+		crit_chance_add,
+		crit_dmg_add,
+		hp_from_dmg,
+		armor,
+		dodge,
+		tripple,
+		thor,
+		reflect,
+		attack_speed,
+		sword_buff,
+		shield_buff
+	}
+
+	// MagicSkillStat.CounterType: the fight counter that fills a spell (FightController counter 4)
+	public enum MagicType
+	{
+		magic = 4
+	}
+
+	// BattleScienceBranch.Choice
+	public enum SkillChoice
+	{
+		first = 1,
+		second = 2
+	}
+
+	// log type ids sent with ServerController.SendLog (as LogController.LogType.Exception)
+	public enum LogTypes
+	{
+		crash = 3
 	}
 }

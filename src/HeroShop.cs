@@ -15,7 +15,7 @@ public class HeroShop : MonoBehaviour {
 
     List<Hero> HeroList = new List<Hero>();
 
-    public List<PremiumCard> CardList = new List<PremiumCard>();
+    public List<PrimeHeroCard> CardList = new List<PrimeHeroCard>();
 
 
     void Start () {

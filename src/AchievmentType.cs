@@ -1,0 +1,7 @@
+// The platform (game services) achievements the game reports through GameServiceController.
+public enum AchievmentType
+{
+	GREATEST,
+	LIBERATOR,
+	DESTROYER
+}

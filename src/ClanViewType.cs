@@ -1,0 +1,6 @@
+// What the clan window shows: the player's own clan or another one
+public enum ClanViewType
+{
+	MyClan,
+	Preview
+}

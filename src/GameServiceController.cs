@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// The game services wrapper (sign-in and achievements). Here the services are signed out: isLoginIn stays false
+// unless a test's own call sets it, and achievements are only recorded while signed in.
+public class GameServiceController : MonoBehaviour
+{
+	public static GameServiceController _instance;
+
+	public bool isLoginIn = false;
+	public AchievementManager manager = new AchievementManager();
+
+	void Awake()
+	{
+		if (_instance == null)
+		{
+			_instance = this;
+		}
+	}
+
+	// reports achievement progress to the services
+	[System.Serializable]
+	public class AchievementManager
+	{
+		public Dictionary<AchievmentType, int> Reported = new Dictionary<AchievmentType, int>();
+
+		public void UpdateAchievement(AchievmentType type)
+		{
+			UpdateAchievement(type, 1);
+		}
+
+		public void UpdateAchievement(AchievmentType type, int amount)
+		{
+			if (_instance == null || !_instance.isLoginIn)
+			{
+				Debug.Log("Game services signed out: achievement " + type + " not reported");
+				return;
+			}
+			int value;
+			Reported.TryGetValue(type, out value);
+			Reported[type] = value + amount;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+// The kind of a floating battle label.
+public enum MsgType
+{
+	Miss,
+	Crit
+}

@@ -1,0 +1,8 @@
+// A pack of quest points for crystals.
+[System.Serializable]
+public class QuestPointPack
+{
+	public int ID;
+	public int Points;
+	public int Price;
+}

@@ -1,0 +1,56 @@
+using UnityEngine;
+
+// The quest window: the list of the fractions (FractionCard), fraction i + 1 at index i
+public class QuestWindow : MemberList
+{
+	public static QuestWindow Instance;
+
+	// colour of the selected fraction card
+	public Color SelectedColor = new Color(1f, 0.92f, 0.016f, 1f);
+
+	public Vector3 Top = new Vector3(0, 83, 0);
+	public float CardOffset = 44f;
+	public int VisibleMembers = 4;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	void Start()
+	{
+		SetParametersVertical(Top, CardOffset, VisibleMembers);
+		UpdateList();
+	}
+
+	void OnEnable()
+	{
+		UpdateList();
+	}
+
+	void Update()
+	{
+		if (Input.GetMouseButtonDown(0))
+			SetAllowPress(true);
+	}
+
+	int GetFractionCount()
+	{
+		return BalanceController.Instance.QuestGroupList.Count;
+	}
+
+	void UpdateList()
+	{
+		Load(GetFractionCount());
+	}
+
+	public void OnScroll(Vector2 dir)
+	{
+		OnScroll(dir, GetFractionCount());
+	}
+
+	public void Close()
+	{
+		Interface.Instance.closeQuestWindow();
+	}
+}

@@ -1,0 +1,8 @@
+// The four sciences.
+public enum ScienceType
+{
+	Battle,
+	General,
+	Heroes,
+	Stats
+}

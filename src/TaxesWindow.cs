@@ -1,0 +1,54 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The king's taxes: what MainController.UpdateTaxes has counted since the last collection
+public class TaxesWindow : MonoBehaviour
+{
+	public static TaxesWindow Instance;
+
+	// gold to collect
+	public Text AmountLabel;
+
+	// gold per hour in the current period
+	public Text PerHourLabel;
+
+	// time to the next period
+	public Text TimeLabel;
+
+	public ColorBar ProgressBar;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	void OnEnable()
+	{
+		UpdateWindow();
+	}
+
+	public void UpdateWindow()
+	{
+		if (!gameObject.activeInHierarchy)
+		{
+			return;
+		}
+		AmountLabel.text = ((int)(float)MainController.CurrentTaxesAmount).ToString();
+		PerHourLabel.text = ((int)(float)MainController.TaxesPerHour).ToString();
+		TimeSpan time = Interface.GetTimeSpan((int)(float)MainController.SecondsToNextPeriod);
+		TimeLabel.text = time.ToString();
+		ProgressBar.SetProgress(MainController.TaxesProgress);
+	}
+
+	// collect button: the server adds the gold and the tax time, then MainController.ResetTaxes
+	public void Collect()
+	{
+		throw new NotImplementedException("taxes collection request of ServerController");
+	}
+
+	public void Close()
+	{
+		Interface.Instance.CloseTaxesWindow();
+	}
+}

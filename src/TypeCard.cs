@@ -1,0 +1,5 @@
+// A row of the join type list in the clan search
+public class TypeCard
+{
+	public JoinType Type;
+}

@@ -1,0 +1,6 @@
+// Kinds of drag of DragAndDropSystem
+public enum TypeDrag
+{
+	DragOne,
+	DragTwo
+}

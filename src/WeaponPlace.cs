@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks where a unit's projectiles start.
+public class WeaponPlace : MonoBehaviour
+{
+}
