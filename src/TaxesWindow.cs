@@ -16,7 +16,8 @@ public class TaxesWindow : MonoBehaviour
 	// time to the next period
 	public Text TimeLabel;
 
-	public ColorBar ProgressBar;
+	// fill of the current tax period
+	public Image ProgressBar;
 
 	void Awake()
 	{
@@ -38,7 +39,7 @@ public class TaxesWindow : MonoBehaviour
 		PerHourLabel.text = ((int)(float)MainController.TaxesPerHour).ToString();
 		TimeSpan time = Interface.GetTimeSpan((int)(float)MainController.SecondsToNextPeriod);
 		TimeLabel.text = time.ToString();
-		ProgressBar.SetProgress(MainController.TaxesProgress);
+		ProgressBar.fillAmount = Mathf.Clamp01(MainController.TaxesProgress);
 	}
 
 	// collect button: the server adds the gold and the tax time, then MainController.ResetTaxes

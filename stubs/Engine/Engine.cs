@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.EventSystems;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -41,15 +42,12 @@ namespace UnityEngine
 		public static void Step()
 		{
 			Time.Advance(FrameTime);
-			foreach (Behaviour b in behaviours.ToArray())
-			{
-				if (b.destroyed || !b.enabledCalled || b.started || !(b is MonoBehaviour)) continue;
-				b.started = true;
-				if (Send(b, "Start") is IEnumerator routine) StartCoroutine((MonoBehaviour)b, routine, null);
-			}
+			RunStarts();
 			SendAll("FixedUpdate");
 			Physics2D.Simulate();
+			RunStarts();
 			SendAll("Update");
+			RunStarts();
 			RunInvokes();
 			RunCoroutines(false);
 			SendAll("LateUpdate");
@@ -62,6 +60,21 @@ namespace UnityEngine
 				DestroyNow(p.Key);
 			}
 			behaviours.RemoveAll(b => b.destroyed);
+		}
+
+		// Start runs before a behaviour's first Update, also for behaviours made during this frame's Start phase.
+		static void RunStarts()
+		{
+			for (bool again = true; again; )
+			{
+				again = false;
+				foreach (Behaviour b in behaviours.ToArray())
+				{
+					if (b.destroyed || !b.enabledCalled || b.started || !(b is MonoBehaviour)) continue;
+					b.started = again = true;
+					if (Send(b, "Start") is IEnumerator routine) StartCoroutine((MonoBehaviour)b, routine, null);
+				}
+			}
 		}
 
 		public static void RunFrames(int n)
@@ -125,6 +138,8 @@ namespace UnityEngine
 			}
 			if (built != null) { built.AddRange(made); return; }
 			foreach (Behaviour b in made) Refresh(b);
+			// older objects that the build activated or deactivated
+			foreach (Behaviour b in behaviours.ToArray()) Refresh(b);
 		}
 
 		internal static void LoadScene(string name, Action loader, bool additive)
@@ -222,7 +237,7 @@ namespace UnityEngine
 				if (!b.destroyed && b.enabledCalled && b.started) Send(b, message);
 		}
 
-		// Sends a message to every script on the object (OnApplicationPause, trigger messages...).
+		// Sends a message to every script on the object (the trigger messages).
 		internal static void SendToObject(GameObject go, string message, params object[] args)
 		{
 			foreach (Behaviour b in go.components.OfType<Behaviour>().ToArray())
@@ -308,8 +323,9 @@ namespace UnityEngine
 				b.owner.components.Remove(b);
 				b.destroyed = true;
 			}
-			else if (obj is Component c && !(c is Transform))
+			else if (obj is Component c)
 			{
+				if (c is Transform) return;
 				c.owner.components.Remove(c);
 				c.destroyed = true;
 			}
@@ -453,11 +469,12 @@ namespace UnityEngine
 			return t.Assembly != typeof(Engine).Assembly || t == typeof(Camera) || t == typeof(Canvas) || t == typeof(EventSystem);
 		}
 
+		// Only the game's (and plugins') fields: the engine's own components keep their defaults.
 		static void FillFields(object target, Stack<Type> path)
 		{
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
-				if (!ReferenceEquals(f.GetValue(target), null)) continue;
+				if (f.DeclaringType.Assembly == typeof(Engine).Assembly || !ReferenceEquals(f.GetValue(target), null)) continue;
 				object value = Placeholder(f.FieldType, f.Name, path);
 				if (value != null) f.SetValue(target, value);
 			}
@@ -575,6 +592,7 @@ namespace UnityEngine
 				foreach (object item in list) copy.Add(CopyValue(item, map, depth));
 				return copy;
 			}
+			if (v is UnityEvent e) return e.CopyFor(map);
 			if (depth > 7) return null;
 			object instance = Activator.CreateInstance(v.GetType());
 			CopyFields(v, instance, map, depth + 1);

@@ -4,10 +4,8 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-	public abstract class TMP_Text : Graphic
+	public class TextMeshProUGUI : Graphic
 	{
-		public string text { get; set; }
+		public string text { get; set; } = "";
 	}
-
-	public class TextMeshProUGUI : TMP_Text { }
 }

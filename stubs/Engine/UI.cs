@@ -16,6 +16,17 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
+
+		// A copy for Instantiate: listeners on objects inside the copied hierarchy (like the calls set in
+		// the editor) are bound to their copies; other listeners (added at run time) are not copied.
+		internal UnityEvent CopyFor(IDictionary<object, object> map)
+		{
+			UnityEvent copy = (UnityEvent)Activator.CreateInstance(GetType());
+			foreach (UnityAction call in listeners)
+				if (call.Target != null && map.TryGetValue(call.Target, out object target))
+					copy.listeners.Add((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, call.Method));
+			return copy;
+		}
 	}
 }
 
@@ -37,13 +48,20 @@ namespace UnityEngine.UI
 
 	public class Text : Graphic
 	{
-		public string text { get; set; }
+		public string text { get; set; } = "";
 	}
 
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable { get; set; } = true;
-		public Image image { get; set; }
+		Image targetImage;
+
+		// The graphic set for the button, else the Image on its object (as Unity sets it up).
+		public Image image
+		{
+			get { return targetImage != null ? targetImage : GetComponent<Image>(); }
+			set { targetImage = value; }
+		}
 	}
 
 	public class Button : Selectable

@@ -1,0 +1,44 @@
+// The host's part that the start and the tests share: point the game at the server, register the battle scene,
+// load the main scene; run frames while the server's replies come in on other threads.
+using System;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+
+namespace Example
+{
+	public static class Host
+	{
+		// deviceId null or "": a new device (the game makes up an id), so a new player
+		public static void Start(string serverUrl, string deviceId)
+		{
+			ServerController.ServerURL = serverUrl;
+			ServerController.DeviceID = deviceId ?? "";
+			BattleScene.Register();
+			MainScene.Load();
+		}
+
+		// Runs frames until the condition holds or the seconds (real time) pass; frames are not paced to real
+		// time, each only gives the server's replies a moment to come in.
+		public static bool RunUntil(Func<bool> condition, double seconds)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (clock.Elapsed.TotalSeconds > seconds || Engine.HasQuit)
+				{
+					return false;
+				}
+				Engine.Step();
+				Thread.Sleep(1);
+			}
+			return true;
+		}
+
+		// The login is over: every loading step done and the loading overlay gone.
+		public static bool LoggedIn()
+		{
+			return LoaderController.LoadingStep == LoaderController.MaxSteps && Interface.Instance != null && Interface.Instance.OnlineLoadingScreen == null;
+		}
+	}
+}
