@@ -34,7 +34,21 @@ namespace Example
 			{
 				overlayClosed = true;
 				Print("loading overlay closed");
+				Panels();
 			}
+		}
+
+		// the team bar and the status panel as they show now
+		static void Panels()
+		{
+			List<string> cards = new List<string>();
+			foreach (HeroCard card in HeroPanel.Instance.CardList)
+			{
+				cards.Add(card.CurrentHero == null ? "-" : card.NameLabel.text + " " + card.LevelLabel.text);
+			}
+			Print("team bar: " + string.Join(" | ", cards));
+			MainStatusPanel status = MainStatusPanel.Instance;
+			Print("status panel: gold " + status.GoldLabel.text + ", crystals " + status.CrystalLabel.text + ", level " + status.GloryLabel.text + ", league " + status.LeagueLabel.text);
 		}
 
 		void StaticLoaded()

@@ -71,6 +71,8 @@ public class ServerController : MonoBehaviour
 		if (Instance == null)
 		{
 			Instance = this;
+			// a new scene has a new BalanceController without the static tables
+			StaticLoaded = false;
 		}
 	}
 

@@ -267,7 +267,7 @@ namespace UnityEngine
 			if (cache.TryGetValue(name, out MethodInfo found)) return found;
 			for (Type t = type; t != null && found == null; t = t.BaseType)
 				found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(m => m.Name == name && !m.IsGenericMethodDefinition);
+					.Where(m => m.Name == name && !m.IsGenericMethodDefinition).OrderBy(m => m.GetParameters().Length).FirstOrDefault();
 			return cache[name] = found;
 		}
 

@@ -25,7 +25,7 @@ namespace GameServer
 		private HttpListener Listener;
 		private Thread Loop;
 		private readonly object Gate = new object();
-		private readonly Dictionary<string, Func<User, JsonObject, JsonObject>> Methods;
+		public readonly Dictionary<string, Func<User, JsonObject, JsonObject>> Methods;
 
 		public Server(string dataDir = null)
 		{
@@ -44,6 +44,15 @@ namespace GameServer
 				{ "set_faction", SetFaction },
 				{ "set_language", SetLanguage },
 			};
+			// each area of the game (a static class with Register(Server)) adds its requests
+			foreach (Type area in typeof(Server).Assembly.GetTypes())
+			{
+				System.Reflection.MethodInfo register = area.GetMethod("Register", new[] { typeof(Server) });
+				if (register != null && register.IsStatic)
+				{
+					register.Invoke(null, new object[] { this });
+				}
+			}
 		}
 
 		private JsonObject Load(string name)
@@ -111,10 +120,17 @@ namespace GameServer
 			}
 			reply["server_time"] = Now();
 			byte[] bytes = Encoding.UTF8.GetBytes(reply.ToJsonString());
-			ctx.Response.ContentType = "application/json";
-			ctx.Response.ContentLength64 = bytes.Length;
-			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			ctx.Response.Close();
+			try
+			{
+				ctx.Response.ContentType = "application/json";
+				ctx.Response.ContentLength64 = bytes.Length;
+				ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				ctx.Response.Close();
+			}
+			catch (Exception)
+			{
+				// the server was stopped or the client went away
+			}
 		}
 
 		public static JsonObject Error(string text)

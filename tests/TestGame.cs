@@ -1,0 +1,118 @@
+// What the tests share: the stand-in game server in the test process, and a fresh game loaded by the start's code.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Example;
+using UnityEngine;
+
+public sealed class TestGame : IDisposable
+{
+	public readonly GameServer.Server Server = new GameServer.Server();
+	public readonly string Url;
+
+	// starts the server on a free port
+	public TestGame()
+	{
+		int port = FreePort();
+		Url = "http://127.0.0.1:" + port + "/";
+		Server.Start(port);
+	}
+
+	public void Dispose()
+	{
+		Server.Stop();
+	}
+
+	public static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+
+	// A fresh game (as a new process) loads the main scene and logs in with the device (null: a new device).
+	public bool Login(string deviceId = null)
+	{
+		Load(Url, deviceId);
+		return Host.RunUntil(Host.LoggedIn, 20);
+	}
+
+	// A fresh game loads the main scene against the server's address; no frame runs yet.
+	public static void Load(string url, string deviceId)
+	{
+		Fresh();
+		Host.Start(url, deviceId);
+	}
+
+	// The game as a new process finds it: no objects (Engine.Reset), the game's static fields at their first values.
+	public static void Fresh()
+	{
+		Engine.Reset();
+		GameStatics.Restore();
+	}
+}
+
+// The static fields of the game's classes, kept as the process first had them and put back for each test
+// (the events lose the scripts of the scenes before, the loading step goes back to 0, ...).
+static class GameStatics
+{
+	static readonly List<KeyValuePair<FieldInfo, object>> first = Snapshot();
+
+	static List<KeyValuePair<FieldInfo, object>> Snapshot()
+	{
+		List<KeyValuePair<FieldInfo, object>> list = new List<KeyValuePair<FieldInfo, object>>();
+		foreach (Type t in typeof(MainController).Assembly.GetTypes())
+		{
+			if (t.ContainsGenericParameters || t.Name.Contains("<"))
+			{
+				continue;
+			}
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsLiteral || f.IsInitOnly || f.Name.Contains("<"))
+				{
+					continue;
+				}
+				object v = f.GetValue(null);
+				list.Add(new KeyValuePair<FieldInfo, object>(f, Fresh(v)));
+			}
+		}
+		return list;
+	}
+
+	public static void Restore()
+	{
+		foreach (KeyValuePair<FieldInfo, object> pair in first)
+		{
+			pair.Key.SetValue(null, Fresh(pair.Value));
+		}
+	}
+
+	// a collection or array anew, so that what a test put in it goes; any other value as it was
+	static object Fresh(object v)
+	{
+		if (v is Array a)
+		{
+			return a.Clone();
+		}
+		if ((v is IList || v is IDictionary) && v.GetType().GetConstructor(Type.EmptyTypes) != null)
+		{
+			object copy = Activator.CreateInstance(v.GetType());
+			if (v is IDictionary d)
+			{
+				foreach (DictionaryEntry e in d) ((IDictionary)copy).Add(e.Key, e.Value);
+			}
+			else
+			{
+				foreach (object item in (IList)v) ((IList)copy).Add(item);
+			}
+			return copy;
+		}
+		return v;
+	}
+}
