@@ -10,6 +10,7 @@ namespace Example
 	{
 		int lastStep = -1;
 		bool overlayClosed;
+		bool connectionWindow;
 
 		public LoadingReport()
 		{
@@ -35,6 +36,12 @@ namespace Example
 				overlayClosed = true;
 				Print("loading overlay closed");
 				Panels();
+			}
+			bool shown = Interface.Instance != null && Interface.Instance.RestartWindow.activeSelf;
+			if (shown != connectionWindow)
+			{
+				connectionWindow = shown;
+				Print(shown ? "connection window shown (the server can't be reached)" : "connection window closed");
 			}
 		}
 

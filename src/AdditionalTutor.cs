@@ -103,6 +103,30 @@ public class AdditionalTutor : MonoBehaviour
 		Instance = this;
 	}
 
+	void Start()
+	{
+		OnlineBuffer.OnUserDataUpdate += OnUserDataUpdate;
+	}
+
+	// at login the player's tutorials are those the server has not recorded as finished
+	private void OnUserDataUpdate(int status)
+	{
+		if (status != 0)
+		{
+			return;
+		}
+		List<Tutorial> tutorials = BalanceController.Instance.advTutorial;
+		tutorials.Clear();
+		CurrentSteps.Clear();
+		foreach (TutorialType type in Enum.GetValues(typeof(TutorialType)))
+		{
+			if (!OnlineBuffer.Instance.MyTutorials.ContainsKey((int)type))
+			{
+				tutorials.Add(new Tutorial { ID = (int)type });
+			}
+		}
+	}
+
 	public bool IsActive(TutorialType type)
 	{
 		Tutorial tutorial = BalanceController.Instance.getTutorByID((int)type);

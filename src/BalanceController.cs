@@ -943,7 +943,7 @@ public class BalanceController : MonoBehaviour
 	public List<GeneralUpgrade> GetUpgradesForLevel (int level)
 	{
 		List<GeneralUpgrade> result = new List<GeneralUpgrade> ();
-		for (int i = 1; i < GetGeneralBranchCount (); i++) {
+		for (int i = 1; i <= GetGeneralBranchCount (); i++) {
 			GeneralScienceBranch branch = GetGeneralBranch (i);
 			for (int j = 0; j < branch.GetCount (); j++) {
 				GeneralUpgrade upgrade = branch.GetUpgradeByIndex (j);

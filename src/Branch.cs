@@ -6,6 +6,9 @@ public class Branch
 {
 	public int BasicClassID;
 	public int primaryStatID;
+	// Hero.BasicType and Hero.Gender of the class's units (the NPC units take them from here)
+	public int BasicType;
+	public int Gender;
 	public SubClass BasicSubClass;
 	public Dictionary<int, SubClass> Classes = new Dictionary<int, SubClass>();
 

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,6 +17,7 @@ public class BuildingsWindow : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+		ServerController.OnBuildingUpdate += UpdateWindow;
 	}
 
 	void OnEnable()
@@ -48,7 +48,30 @@ public class BuildingsWindow : MonoBehaviour
 	// build button of a building type in the current city
 	public void Build(int buildingID)
 	{
-		throw new NotImplementedException("building request of ServerController");
+		City city = WorldController.Instance.CurrentCity;
+		BuildingInfo info = BalanceController.Instance.GetBuildingInfo(buildingID);
+		if (city == null || info == null)
+		{
+			return;
+		}
+		// one building of a type per city, as many as the city's type allows, while the type has a price tier left
+		BuildingPrice price = info.GetPrice();
+		if (info.HasBuildingInCity(city.UserCityID) || !city.IsCanBuildMore() || price == null)
+		{
+			Interface.Instance.DebugOutToConsole(0, "No room for " + info.Name + " in " + city.Name);
+			return;
+		}
+		if (Player.Instance.Gold < price.ConditionGold)
+		{
+			Interface.Instance.ShowNeedResource(price.ConditionGold - Player.Instance.Gold, ResourceType.Gold);
+			return;
+		}
+		if (Player.Instance.Crystals < price.ConditionCrystal)
+		{
+			Interface.Instance.ShowNeedResource(price.ConditionCrystal - Player.Instance.Crystals, ResourceType.Crystals);
+			return;
+		}
+		ServerController.Instance.BuildBuilding(buildingID, city.UserCityID);
 	}
 
 	public void Close()

@@ -76,6 +76,7 @@ public class ChestShop : MonoBehaviour {
             }
 
             curIndex = curIndex == chestsTransforms.Length - 1 ? 0 : curIndex + 1;
+            yield return null;
         }
     }
 

@@ -84,12 +84,14 @@ public class ClanWarList : MemberList {
 		int count = count1 + count2 - 1;
 		int max1 = count * count1;
 		int max2 = count * count2; 
+		// the player's clan is shown on side 1 (as its name and score below)
+		bool mineFirst = ClanController.Instance.ClanID == ClanWarController.Instance.Clan1.ClanID;
 		
 		float status1 = (float)ClanWarController.Instance.Clan1Fights / (float)max1;
-		SetProgress(Clan1Status, status1);
+		SetProgress(mineFirst ? Clan1Status : Clan2Status, status1);
 
 		float status2 = (float)ClanWarController.Instance.Clan2Fights / (float)max2;
-		SetProgress(Clan2Status, status2);
+		SetProgress(mineFirst ? Clan2Status : Clan1Status, status2);
 
 		if(ClanWarController.Instance.Clan1!=null) {
 			Clan1Name.text = ClanController.Instance.ClanID == ClanWarController.Instance.Clan1.ClanID ? ClanWarController.Instance.Clan1.Name : ClanWarController.Instance.Clan2.Name;
@@ -100,8 +102,8 @@ public class ClanWarList : MemberList {
 		int score1 = ClanWarController.Instance.Clan1Score;
 		int score2 = ClanWarController.Instance.Clan2Score;
 		ScoresLabel.text = ClanController.Instance.ClanID == ClanWarController.Instance.Clan1.ClanID ? string.Empty + score1 + ":" + score2 : string.Empty + score2 + ":" + score1;
-		Clan1Scores.text = string.Empty + ClanWarController.Instance.Clan1Fights + " OF " + max1;
-		Clan2Scores.text = string.Empty + ClanWarController.Instance.Clan2Fights + " OF " + max2;
+		(mineFirst ? Clan1Scores : Clan2Scores).text = string.Empty + ClanWarController.Instance.Clan1Fights + " OF " + max1;
+		(mineFirst ? Clan2Scores : Clan1Scores).text = string.Empty + ClanWarController.Instance.Clan2Fights + " OF " + max2;
 
 		if(ClanWarController.Instance.GetBattlesPlayed() < ClanWarController.Instance.GetPlayerBattlesMax()) {
 			BattleButton.GetComponent<Image>().material = null;

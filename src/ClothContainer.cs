@@ -80,6 +80,8 @@ public class ClothContainer : MonoBehaviour
 			Hero hero = Player.Instance.AllHeroes.Find(h => h.ID == heroID);
 			data.heroID = 0;
 			data.heroSlot = 0;
+			OnlineBuffer.Instance.ClothAtUnit.Remove(ServerID);
+			ServerController.Instance.UnequipItem(ServerID);
 			InventoryItems.Instance.SetClothBonuses(MyItem.ItemStatID, hero, MyItem.ItemStatValue, MyItem.ItemStatID > 7, false, MyItem);
 			MyItem.ItemCell.SetCountCloth(true);
 		}

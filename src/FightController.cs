@@ -145,7 +145,7 @@ public class FightController : MonoBehaviour
 
 		try
 		{
-			if (MainController.CurrentBattle == BattleType.War)
+			if (MainController.CurrentBattle == BattleType.War || MainController.CurrentBattle == BattleType.Riot)
 			{
 				City city = OnlineBuffer.GetCityUnderSiege();
 				LoadEnemyPlayer();

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The game services wrapper (sign-in and achievements). Here the services are signed out: isLoginIn stays false
-// unless a test's own call sets it, and achievements are only recorded while signed in.
+// The game services wrapper (sign-in and achievements). It signs in at the start through Social.localUser, which
+// here is signed out unless a test's own call signed an account in; achievements are only recorded while signed in.
 public class GameServiceController : MonoBehaviour
 {
 	public static GameServiceController _instance;
@@ -16,6 +16,11 @@ public class GameServiceController : MonoBehaviour
 		{
 			_instance = this;
 		}
+	}
+
+	void Start()
+	{
+		Social.localUser.Authenticate(success => isLoginIn = success);
 	}
 
 	// reports achievement progress to the services

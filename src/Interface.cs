@@ -368,6 +368,7 @@ public class Interface : MonoBehaviour
 	public void closeHireResult()
 	{
 		this.SetStatusMode(0);
+		this.SetHireState(0);
 		this.DisableWindow(this.HireResultWindow);
 	}
 

@@ -151,7 +151,7 @@ public class MainController : MonoBehaviour
 		}
 	}
 
-	private ObscuredBool startPushCheck = true;
+	public ObscuredBool startPushCheck = true;
 
     private LocalPushController pushController = new LocalPushController();
 

@@ -464,7 +464,7 @@ public class MapController : MonoBehaviour
     {
         if (IsIslandFinished())
         {
-            if (WorldController.IslandID <= Storage.Instance.IslandList.Count)
+            if (WorldController.IslandID < Storage.Instance.IslandList.Count)
             {
                 ButtonNextLocation.SetActive(false);
                 ServerController.Instance.SetIsland(WorldController.IslandID + 1);

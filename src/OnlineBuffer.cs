@@ -29,8 +29,10 @@ public class OnlineBuffer : MonoBehaviour
 	public UserData CurrentUserData = new UserData();
 	public List<Hero> EnemyTeam = new List<Hero>();
 	public PublicUser CurrentEnemy;
+	// the worn item copies by server id: the enemy's (ServerController.ApplyEnemyItems) and the player's
 	public Dictionary<int, Item> ClothAtEnemyUnit = new Dictionary<int, Item>();
 	public Dictionary<int, Item> ClothAtUnit = new Dictionary<int, Item>();
+	// every item, itemsDB[k].itemID == k, with the player's copies of it
 	public List<Item> itemsDB = new List<Item>();
 	public Dictionary<int, PersonalRaidUser> RaidsPersonalMembers = new Dictionary<int, PersonalRaidUser>();
 	public Dictionary<int, PersonalRaidUser> RaidsClanMembers = new Dictionary<int, PersonalRaidUser>();
@@ -41,8 +43,12 @@ public class OnlineBuffer : MonoBehaviour
 	public List<Hero> RaidNPCList = new List<Hero>();
 	public Dictionary<int, Member> LeagueMembers = new Dictionary<int, Member>();
 	public Dictionary<int, int> MyTutorials = new Dictionary<int, int>();
+	// the heroes of the last hire (the hire result window)
+	public List<Hero> HiredHeroes = new List<Hero>();
 	public RushStaticData RushStatic = new RushStaticData();
 	public stockInfo LastStock;
+	// the profile of the player last looked at (Player.OpenMemberProfile)
+	public UserData ProfileData = new UserData();
 	public List<stockInfo> StockInfo = new List<stockInfo>();
 	public Player.QuestsPurchasing BuyQuestPoints;
 
@@ -107,9 +113,58 @@ public class OnlineBuffer : MonoBehaviour
 		}
 	}
 
+	// The enemy team of a city, quest, event or raid: Count units of each NPC row, numbered 1, 2, ...; in a raid they
+	// also come in waves of RaidUnitPerCount (RaidNPCList, NPCWaves, Hero.RaidWave).
 	public void LoadNPCHeroes(List<NPCStat> npcs, bool isRaid)
 	{
-		throw new NotImplementedException();
+		EnemyTeam = new List<Hero>();
+		// NPCs wear no items (what a player enemy wore before must not go onto them)
+		ClothAtEnemyUnit.Clear();
+		foreach (NPCStat npc in npcs)
+		{
+			for (int i = 0; i < (int)npc.Count; i++)
+			{
+				EnemyTeam.Add(NPCHero(npc, EnemyTeam.Count + 1));
+			}
+		}
+		if (isRaid)
+		{
+			RaidNPCList = new List<Hero>(EnemyTeam);
+			NPCWaves = new List<List<Hero>>();
+			int perWave = Mathf.Max(1, RaidUnitPerCount);
+			for (int i = 0; i < EnemyTeam.Count; i++)
+			{
+				if (i % perWave == 0)
+				{
+					NPCWaves.Add(new List<Hero>());
+				}
+				EnemyTeam[i].RaidWave = NPCWaves.Count - 1;
+				NPCWaves[NPCWaves.Count - 1].Add(EnemyTeam[i]);
+			}
+		}
+	}
+
+	// a unit of the NPC row's class (UnitID): its primary stat from the row's primary, the other two from the secondary
+	private static Hero NPCHero(NPCStat npc, int id)
+	{
+		Hero hero = new Hero();
+		hero.ID = id;
+		hero.BasicClass = npc.UnitID;
+		hero.Level = npc.Level;
+		hero.RareLevel = npc.Rarity;
+		Branch branch = BalanceController.Instance.getBranch(hero.BasicClass);
+		if (branch != null)
+		{
+			hero.BasicType = branch.BasicType;
+			hero.Gender = (Hero.HeroGender)branch.Gender;
+		}
+		int primary = hero.PrimaryStatID;
+		hero.baseStr = primary == 1 ? (int)npc.PrimaryStat : (int)npc.SecondaryStat;
+		hero.baseAgil = primary == 2 ? (int)npc.PrimaryStat : (int)npc.SecondaryStat;
+		hero.baseInt = primary == 3 ? (int)npc.PrimaryStat : (int)npc.SecondaryStat;
+		hero.isChoosen = true;
+		hero.UpdateKooficients();
+		return hero;
 	}
 
 	public void ResetEnemyBattleScience()
@@ -132,9 +187,16 @@ public class OnlineBuffer : MonoBehaviour
 		return new BattleScienceInfo();
 	}
 
+	// the sum of the primary stats (false: of the two other stats) of the player's team, sent with a city capture
 	public int GetPrimSecondStats(bool primary)
 	{
-		throw new NotImplementedException();
+		int sum = 0;
+		foreach (Hero hero in Player.Instance.GetBattleHeroes())
+		{
+			int prim = (int)hero.GetParameter(hero.PrimaryStatID);
+			sum += primary ? prim : hero.GetStatSum() - prim;
+		}
+		return sum;
 	}
 
 	public int GetRushStarsValue(float percent)

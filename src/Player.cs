@@ -531,7 +531,7 @@ public class Player : MonoBehaviour
                 gen = 0;
             }
 
-            calced = points + gen;
+            calced = gen > 0 ? Math.Min(points + gen, (int)MaxQuestPoints) : points;
             return calced;
         }
         set

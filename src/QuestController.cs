@@ -60,4 +60,21 @@ public class QuestController : MonoBehaviour
 		QuestGroup group = BalanceController.Instance.GetQuestGroup(group_id);
 		return group != null ? group.GetQuestCount() : 0;
 	}
+
+	// the start-quest window's quest: the server takes its quest points, then its battle begins (ToQuestBattle)
+	public void StartQuest(Quest quest)
+	{
+		OnlineBuffer.SetActiveQuest(quest);
+		ServerController.Instance.StartQuest((int)quest.DynamicID);
+	}
+
+	// the battle of the active quest against its enemies (FightController finishes it with FinishQuest)
+	public void ToQuestBattle()
+	{
+		Quest quest = OnlineBuffer.GetActiveQuest();
+		MainController.CurrentBattle = BattleType.Quest;
+		OnlineBuffer.Instance.LoadNPCHeroes(quest.NPCList, false);
+		Interface.Instance.CloseAllWindows();
+		Interface.Instance.ToBattle();
+	}
 }

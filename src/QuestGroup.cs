@@ -44,7 +44,7 @@ public class QuestGroup
     {
         int ind = ActiveQuest.IndexOf(key);
         int nextind = ((ind >= 0) ? (ind + 1) : 0);
-        return (nextind < ActiveQuest.Count) ? this.getQuest(ActiveQuest[nextind]) : this.getQuest(0);
+        return (nextind < ActiveQuest.Count) ? this.getQuest(ActiveQuest[nextind]) : this.getQuest(ActiveQuest[0]);
     }
 
     public Quest GetPrev(int key)

@@ -20,7 +20,19 @@ public class QuestWindow : MemberList
 	void Start()
 	{
 		SetParametersVertical(Top, CardOffset, VisibleMembers);
+		OnSelect += OnFractionSelect;
 		UpdateList();
+	}
+
+	// a pressed fraction that is open and has quests shows its first quest in the start-quest window
+	void OnFractionSelect(ListMember member)
+	{
+		QuestGroup group = BalanceController.Instance.GetQuestGroup(((FractionCard)member).Fraction);
+		if (group != null && group.IsUnlocked() && group.GetQuestCount() > 0)
+		{
+			Interface.Instance.OpenStartQuest();
+			StartQuestWindow.Instance.SetGroup(group);
+		}
 	}
 
 	void OnEnable()

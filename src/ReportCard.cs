@@ -80,6 +80,9 @@ public class ReportCard : MonoBehaviour
 			break;
 		}
 
+		// nobody has any of it (0 / 0): no bar
+		if (float.IsNaN(relation))
+			relation = 0;
 		float result = maxWidth * relation;
 		MyProgressBar.SetWidth(result);
 	}

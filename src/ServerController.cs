@@ -65,6 +65,8 @@ public class ServerController : MonoBehaviour
 
 	private readonly ConcurrentQueue<Reply> Replies = new ConcurrentQueue<Reply>();
 	private LoginState State = LoginState.None;
+	// the two players of a login whose signed-in account is another player's than the device's
+	private JsonNode LoginAccounts;
 
 	void Awake()
 	{
@@ -183,12 +185,19 @@ public class ServerController : MonoBehaviour
 		LoaderController.LoadingStep = 1;
 		JsonObject args = new JsonObject();
 		args["device_id"] = DeviceID;
+		// the account signed in to the game services, if any
+		if (Social.localUser.authenticated)
+		{
+			args["account_id"] = Social.localUser.id;
+		}
 		Send("login", args, ApplyLogin);
 	}
 
 	private void ApplyLogin(JsonNode data)
 	{
 		UserID = (int)data["user_id"];
+		// the account's player and the device's player differ: both are shown once the login is done
+		LoginAccounts = data["accounts"];
 		LoaderController.UserServiceID = DeviceID;
 		LoaderController.LoadingStep = 2;
 		if (MainController.CurrentLanguage <= 0)
@@ -210,6 +219,8 @@ public class ServerController : MonoBehaviour
 	private void ApplyStatic(JsonNode data)
 	{
 		staticParser.Parse(data, 3);
+		ApplyItemTable(data);
+		ShopController.Instance.LoadProducts(data);
 		StockData.Clear();
 		foreach (JsonNode r in StaticParser.Rows(data, "stocks"))
 		{
@@ -263,21 +274,12 @@ public class ServerController : MonoBehaviour
 	private void ApplyUser(JsonNode data, int status)
 	{
 		UserData user = OnlineBuffer.Instance.CurrentUserData;
-		JsonNode u = data["user"];
-		foreach (System.Reflection.FieldInfo field in typeof(UserData).GetFields())
+		int level = user.level;
+		ReadUserData(user, data["user"]);
+		// a reply that raises the level: the level-up window opens on the way back to the map
+		if (status != 0 && user.level > level)
 		{
-			if (u[field.Name] == null)
-			{
-				continue;
-			}
-			if (field.FieldType == typeof(int))
-			{
-				field.SetValue(user, StaticParser.I(u, field.Name));
-			}
-			else if (field.FieldType == typeof(string))
-			{
-				field.SetValue(user, StaticParser.S(u, field.Name));
-			}
+			OnlineBuffer.LevelChanged = true;
 		}
 		if (data["heroes"] != null)
 		{
@@ -295,10 +297,19 @@ public class ServerController : MonoBehaviour
 				OnlineBuffer.Instance.MyTutorials[(int)t] = (int)t;
 			}
 		}
+		ApplyMyClan(data);
 		LoaderController.LoadingStep = 11;
 		if (OnlineBuffer.OnUserDataUpdate != null)
 		{
 			OnlineBuffer.OnUserDataUpdate(status);
+		}
+		if (data["science_quests"] != null)
+		{
+			ApplyScienceQuests(data["science_quests"]);
+		}
+		if (data["items"] != null)
+		{
+			ApplyItems(data["items"]);
 		}
 		if (OnUserModelUpdate != null)
 		{
@@ -307,6 +318,26 @@ public class ServerController : MonoBehaviour
 		if (OnTeamChange != null)
 		{
 			OnTeamChange();
+		}
+	}
+
+	// the fields of the user data that the reply names
+	private static void ReadUserData(UserData user, JsonNode u)
+	{
+		foreach (System.Reflection.FieldInfo field in typeof(UserData).GetFields())
+		{
+			if (u[field.Name] == null)
+			{
+				continue;
+			}
+			if (field.FieldType == typeof(int))
+			{
+				field.SetValue(user, StaticParser.I(u, field.Name));
+			}
+			else if (field.FieldType == typeof(string))
+			{
+				field.SetValue(user, StaticParser.S(u, field.Name));
+			}
 		}
 	}
 
@@ -339,6 +370,11 @@ public class ServerController : MonoBehaviour
 		if (OnLoginFinished != null)
 		{
 			OnLoginFinished();
+		}
+		RequestStock();
+		if (LoginAccounts != null)
+		{
+			ShowAccounts();
 		}
 	}
 
@@ -376,21 +412,15 @@ public class ServerController : MonoBehaviour
 				}
 			}
 		}
-		// the buildings in the player's cities
-		foreach (BuildingInfo info in BalanceController.Instance.CityBuildingList.Values)
-		{
-			info.BuildingList.Clear();
-		}
-		foreach (JsonNode b in StaticParser.Rows(data, "buildings"))
-		{
-			BuildingInfo info = BalanceController.Instance.GetBuildingInfo(StaticParser.I(b, "type"));
-			if (info != null)
-			{
-				info.AddBuilding(new CityBuilding { DynamicID = StaticParser.I(b, "id"), CityDynamicID = StaticParser.I(b, "city_dynamic_id"), BuildingType = info.ID });
-			}
-		}
+		ApplyBuildings(data);
 		LoaderController.LoadingStep = 14;
 
+		// the events stood on the hexes that go now; ApplyEvents puts them on the new map
+		foreach (EventObject ob in MapController.Instance.MapEventObject)
+		{
+			ob.Remove();
+		}
+		MapController.Instance.MapEventObject.Clear();
 		MapController.Instance.CleanHexes();
 		MapController.Instance.BuildMap();
 		MapController.MapLoaded = false;
@@ -404,6 +434,54 @@ public class ServerController : MonoBehaviour
 			OnBuildingUpdate();
 		}
 		LoaderController.LoadingStep = 16;
+		ApplyEvents(data);
+	}
+
+	// the buildings in the player's cities
+	private void ApplyBuildings(JsonNode data)
+	{
+		foreach (BuildingInfo info in BalanceController.Instance.CityBuildingList.Values)
+		{
+			info.BuildingList.Clear();
+		}
+		foreach (JsonNode b in StaticParser.Rows(data, "buildings"))
+		{
+			BuildingInfo info = BalanceController.Instance.GetBuildingInfo(StaticParser.I(b, "type"));
+			if (info != null)
+			{
+				info.AddBuilding(new CityBuilding { DynamicID = StaticParser.I(b, "id"), CityDynamicID = StaticParser.I(b, "city_dynamic_id"), BuildingType = info.ID });
+			}
+		}
+	}
+
+	// the player's map events (the static event each one is, with its own id, data and time) into WorldController;
+	// the finished ones leave the map (OnEventFinish), the new ones come on it near the last captured city
+	private void ApplyEvents(JsonNode data)
+	{
+		List<GameEvent> events = new List<GameEvent>();
+		foreach (JsonNode e in StaticParser.Rows(data, "events"))
+		{
+			GameEvent known = BalanceController.Instance.GetEvent(StaticParser.I(e, "event_id"));
+			GameEvent ev = new GameEvent(known.ID, known.Difficulty) { ExchangeLimit = known.ExchangeLimit, EventName = known.EventName, EventDesc = known.EventDesc, GoldReward = known.GoldReward, CrystalReward = known.CrystalReward, NPCList = new List<NPCStat>(known.NPCList) };
+			ev.DynamicID = StaticParser.I(e, "dynamic_id");
+			ev.EventTypeID = StaticParser.I(e, "type_id");
+			ev.EventDataID = StaticParser.I(e, "data_id");
+			ev.EventGenerationTime = StaticParser.I(e, "generation_time");
+			ev.Active = StaticParser.B(e, "active");
+			events.Add(ev);
+		}
+		WorldController.Instance.Events = events;
+		if (OnEventFinish != null && MapController.Instance.MapEventObject.Exists(ob => !WorldController.Instance.IsEventActive(ob.EventID)))
+		{
+			OnEventFinish();
+		}
+		foreach (GameEvent ev in events)
+		{
+			if (ev.Active && !MapController.Instance.IsEventOnMap(ev.DynamicID))
+			{
+				MapController.Instance.CreateEvent(ev);
+			}
+		}
 	}
 
 	public static City ParseCity(JsonNode c)
@@ -474,60 +552,247 @@ public class ServerController : MonoBehaviour
 		});
 	}
 
+	// the player moves to another island: its map is built anew
 	public void SetIsland(int islandId)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["island_id"] = islandId;
+		Send("set_island", args, data =>
+		{
+			ApplyUser(data, 1);
+			ApplyMap(data);
+			if (OnIslandChange != null)
+			{
+				OnIslandChange();
+			}
+		});
 	}
 
+	// the enemy team of a siege event, kept in the event for its battle
 	public void GetSiegeEnemy(int eventDataId)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["event_data_id"] = eventDataId;
+		Send("siege_enemy", args, data =>
+		{
+			foreach (GameEvent ev in WorldController.Instance.Events)
+			{
+				if (ev.EventDataID == StaticParser.I(data, "event_data_id"))
+				{
+					ev.NPCList.Clear();
+					foreach (JsonNode n in StaticParser.Rows(data, "npc"))
+					{
+						ev.NPCList.Add(StaticParser.ParseNPC(n));
+					}
+				}
+			}
+		});
+	}
+
+	// the king's taxes: the server adds them to the gold and starts the count again
+	public void CollectTaxes()
+	{
+		Send("collect_taxes", null, data =>
+		{
+			ApplyUser(data, 1);
+			MainController.Instance.ResetTaxes();
+		});
+	}
+
+	// a building of a type in a captured city (by its UserCityID): the price is paid, the tax income rises
+	public void BuildBuilding(int buildingId, int userCityId)
+	{
+		JsonObject args = new JsonObject();
+		args["building_id"] = buildingId;
+		args["user_city_id"] = userCityId;
+		Send("build", args, data =>
+		{
+			ApplyUser(data, 1);
+			ApplyBuildings(data);
+			if (OnBuildingUpdate != null)
+			{
+				OnBuildingUpdate();
+			}
+			MainController.Instance.UpdateTaxes();
+		});
+	}
+
+	#region --- Heroes and team ---
+
+	// a request about one hero; the reply brings the user data and the heroes
+	private void SendHero(string method, int heroId, Action<JsonNode> after)
+	{
+		JsonObject args = new JsonObject();
+		args["hero_id"] = heroId;
+		Send(method, args, data =>
+		{
+			ApplyUser(data, 1);
+			if (after != null)
+			{
+				after(data);
+			}
+		});
 	}
 
 	public void ToTeam(int heroId)
 	{
-		throw new NotImplementedException();
+		SendHero("to_team", heroId, null);
 	}
 
 	public void FromTeam(int heroId)
 	{
-		throw new NotImplementedException();
+		SendHero("from_team", heroId, null);
 	}
 
 	public void BuyTeamSlot()
 	{
-		throw new NotImplementedException();
+		Send("buy_team_slot", null, data => ApplyUser(data, 1));
 	}
 
+	// the new hero goes to the roulette of the premium shop
 	public void StartPremiumPurchase(int id)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["offer_id"] = id;
+		Send("premium_purchase", args, data =>
+		{
+			ApplyUser(data, 1);
+			if (OnlineBuffer.OnPremiumHeroGetInfo != null)
+			{
+				OnlineBuffer.OnPremiumHeroGetInfo(Player.Instance.getHero((int)data["hero_id"]));
+			}
+		});
 	}
 
+	// the hired heroes into OnlineBuffer.HiredHeroes, then the hire result window
 	public void HireStart(int locationId)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["location_id"] = locationId;
+		Send("hire_start", args, data =>
+		{
+			ApplyUser(data, 1);
+			OnlineBuffer.Instance.HiredHeroes.Clear();
+			foreach (JsonNode id in data["hired"].AsArray())
+			{
+				OnlineBuffer.Instance.HiredHeroes.Add(Player.Instance.getHero((int)id));
+			}
+			Interface.OnHireResult();
+		});
 	}
 
+	// the hero window shows what the level added
+	public void HeroLevelUp(int heroId)
+	{
+		SendHero("hero_level_up", heroId, data =>
+		{
+			Hero hero = Player.Instance.getHero(heroId);
+			if (HeroWindow.Instance != null && HeroWindow.Instance.gameObject.activeInHierarchy && HeroWindow.Instance.CurrentHero == hero)
+			{
+				HeroWindow.Instance.ShowLevelUpResult(hero.baseStr, hero.baseAgil, hero.baseInt);
+			}
+			if (OnHeroUpgrade != null)
+			{
+				OnHeroUpgrade();
+			}
+		});
+	}
+
+	public void HeroRarityUp(int heroId)
+	{
+		SendHero("hero_rarity_up", heroId, null);
+	}
+
+	public void SetHeroSubClass(int heroId, int subClass)
+	{
+		JsonObject args = new JsonObject();
+		args["hero_id"] = heroId;
+		args["sub_class"] = subClass;
+		Send("hero_subclass", args, data =>
+		{
+			ApplyUser(data, 1);
+			if (OnClassUpdate != null)
+			{
+				OnClassUpdate();
+			}
+		});
+	}
+
+	public void TrainHero(int heroId, int trainingId)
+	{
+		JsonObject args = new JsonObject();
+		args["hero_id"] = heroId;
+		args["training_id"] = trainingId;
+		Send("train_hero", args, data => ApplyUser(data, 1));
+	}
+
+	#endregion
+
+	#region --- City battles ---
+
+	// the end of the battle for a city (result 1 won, 0 lost) with the primary stats of the team that fought
 	public void FinishCityCapture(int userCityId, int result, int primStat)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["user_city_id"] = userCityId;
+		args["result"] = result;
+		args["prim_stat"] = primStat;
+		Send("finish_city_capture", args, ApplyBattleEnd);
 	}
 
+	// a won riot: the revolt (a map event) ends and the city is the player's again
 	public void FinishRevolt(int dynamicId)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["dynamic_id"] = dynamicId;
+		Send("finish_revolt", args, ApplyBattleEnd);
 	}
 
 	public void FinishQuest(int dynamicId, int result)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["dynamic_id"] = dynamicId;
+		args["result"] = result;
+		Send("finish_quest", args, ApplyBattleEnd);
 	}
 
 	public void FinishSiege(int dynamicId, int result)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["dynamic_id"] = dynamicId;
+		args["result"] = result;
+		Send("finish_siege", args, ApplyBattleEnd);
 	}
+
+	// The reply to the end of a battle. The reward goes first (the result window counts the magic dust from what the
+	// player had before it), then the user data, the cities and the map events that changed.
+	private void ApplyBattleEnd(JsonNode data)
+	{
+		JsonNode r = data["reward"];
+		MainController.SetBattleReward(new Reward { Gold = StaticParser.I(r, "gold"), Crystals = StaticParser.I(r, "crystals"), Exp = StaticParser.I(r, "exp"), Reputation = StaticParser.I(r, "reputation") });
+		ApplyUser(data, 1);
+		if (data["cities"] != null)
+		{
+			foreach (JsonNode c in StaticParser.Rows(data, "cities"))
+			{
+				City city = WorldController.Instance.GetCity(StaticParser.I(c, "id"));
+				city.UserCityID = StaticParser.I(c, "user_city_id");
+				city.Owned = StaticParser.B(c, "owned");
+				city.UnderRevolt = StaticParser.B(c, "under_revolt");
+				city.RevoltTime = StaticParser.I(c, "revolt_time");
+			}
+			if (OnMapUpdated != null)
+			{
+				OnMapUpdated();
+			}
+		}
+		if (data["events"] != null)
+		{
+			ApplyEvents(data);
+		}
+	}
+
+	#endregion
 
 	public void RaidPersonalFinish(int damage)
 	{
@@ -544,9 +809,17 @@ public class ServerController : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	// the clan war records the fight; the reply has the war's new standings and the reward
 	public void FinishClanFight(int enemyUserId, int result)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["enemy_id"] = enemyUserId;
+		args["result"] = result;
+		Send("clan_war_finish", args, data =>
+		{
+			ApplyMyClan(data);
+			ApplyClanResources(data);
+		});
 	}
 
 	public void FinishRushFight(int enemyUserId, int stars, float percent)
@@ -554,20 +827,293 @@ public class ServerController : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	// a chest (1-based) bought: the price paid, the new items shown (OnItemsBought)
 	public void RequestItemChest(int chestType)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["chest"] = chestType;
+		Send("buy_chest", args, data =>
+		{
+			ApplyUser(data, 1);
+			List<Item> bought = new List<Item>();
+			foreach (JsonNode id in data["bought"].AsArray())
+			{
+				foreach (JsonNode c in data["items"].AsArray())
+				{
+					if (StaticParser.I(c, "id") == (int)id)
+					{
+						bought.Add(OnlineBuffer.Instance.itemsDB[StaticParser.I(c, "item_id")]);
+					}
+				}
+			}
+			if (OnlineBuffer.OnItemsBought != null)
+			{
+				OnlineBuffer.OnItemsBought(bought.ToArray());
+			}
+		});
 	}
 
+	// four copies of the item's component make the item (OnItemCrafted)
 	public void RequestItemCraft(int resultItemId)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["item_id"] = resultItemId;
+		Send("craft_item", args, data =>
+		{
+			ApplyItems(data["items"]);
+			if (OnlineBuffer.OnItemCrafted != null)
+			{
+				OnlineBuffer.OnItemCrafted();
+			}
+		});
 	}
 
+	// a copy of an item put on a hero's place (UIDRAGGER)
+	public void EquipItem(int serverId, int heroId, int heroSlot)
+	{
+		JsonObject args = new JsonObject();
+		args["server_id"] = serverId;
+		args["hero_id"] = heroId;
+		args["hero_slot"] = heroSlot;
+		Send("equip_item", args, data => ApplyItems(data["items"]));
+	}
+
+	// a worn copy taken off (ClothContainer.TakeOff)
+	public void UnequipItem(int serverId)
+	{
+		JsonObject args = new JsonObject();
+		args["server_id"] = serverId;
+		Send("unequip_item", args, data => ApplyItems(data["items"]));
+	}
+
+	// the items (static table "items") into OnlineBuffer.itemsDB, itemsDB[k].itemID == k
+	private void ApplyItemTable(JsonNode data)
+	{
+		List<Item> items = OnlineBuffer.Instance.itemsDB;
+		items.Clear();
+		foreach (JsonNode r in StaticParser.Rows(data, "items"))
+		{
+			Item item = new Item();
+			item.itemID = StaticParser.I(r, "id");
+			item.itemLevel = StaticParser.I(r, "level");
+			item.ItemStatID = StaticParser.I(r, "stat_id");
+			item.ItemStatValue = StaticParser.F(r, "stat_value");
+			item.itemNextCraft = StaticParser.I(r, "next_craft");
+			item.componentID = StaticParser.I(r, "component");
+			item.ico = Storage.Instance.GetItemIcon(item.itemID);
+			items.Add(item);
+		}
+		items.Sort((a, b) => a.itemID.CompareTo(b.itemID));
+	}
+
+	// The player's item copies {id (server id), item_id, hero_id (0 = not worn), hero_slot}, all of them:
+	// the copies of each item in itemsDB, its count of copies not worn, Player.ItemsIDs (items with such a copy),
+	// the worn ones in ClothAtUnit by server id; the heroes' bonuses of worn items anew (Inventory.Load), the grid
+	private void ApplyItems(JsonNode copies)
+	{
+		OnlineBuffer buffer = OnlineBuffer.Instance;
+		HashSet<int> ids = new HashSet<int>();
+		foreach (JsonNode c in copies.AsArray())
+		{
+			ids.Add(StaticParser.I(c, "id"));
+		}
+		foreach (Item item in buffer.itemsDB)
+		{
+			foreach (int serverId in new List<int>(item.itemsOnHero.Keys))
+			{
+				if (!ids.Contains(serverId))
+				{
+					item.removeServerID(serverId);
+				}
+			}
+		}
+		buffer.ClothAtUnit.Clear();
+		foreach (JsonNode c in copies.AsArray())
+		{
+			int serverId = StaticParser.I(c, "id");
+			Item item = buffer.itemsDB[StaticParser.I(c, "item_id")];
+			item.upadteAfterCraft(serverId);
+			Item.ItemOnHero copy = item.GetItemData(serverId);
+			copy.heroID = StaticParser.I(c, "hero_id");
+			copy.heroSlot = StaticParser.I(c, "hero_slot");
+			if (copy.heroID != 0)
+			{
+				buffer.ClothAtUnit[serverId] = item;
+			}
+		}
+		Player.Instance.ItemsIDs.Clear();
+		foreach (Item item in buffer.itemsDB)
+		{
+			item.itemCount = item.itemsOnHero.Count - item.countOnHero();
+			if (item.itemCount > 0)
+			{
+				Player.Instance.ItemsIDs.Add(item.itemID);
+			}
+		}
+		foreach (Hero hero in Player.Instance.AllHeroes)
+		{
+			hero.ClothBonuses.Clear();
+		}
+		Inventory.Instance.Load();
+		InventoryItems.Instance.ItemsCreate();
+	}
+
+	// the worn copies of the enemy's heroes, each as its own item, into ClothAtEnemyUnit by server id
+	// (MainController.LoadEnemyBonusesItem puts their bonuses on the enemy team)
+	public static void ApplyEnemyItems(JsonNode copies)
+	{
+		OnlineBuffer buffer = OnlineBuffer.Instance;
+		buffer.ClothAtEnemyUnit.Clear();
+		foreach (JsonNode c in copies.AsArray())
+		{
+			Item known = buffer.itemsDB[StaticParser.I(c, "item_id")];
+			Item item = new Item { itemID = known.itemID, itemLevel = known.itemLevel, ItemStatID = known.ItemStatID, ItemStatValue = known.ItemStatValue, ico = known.ico };
+			int serverId = StaticParser.I(c, "id");
+			item.itemsOnHero[serverId] = new Item.ItemOnHero { heroID = StaticParser.I(c, "hero_id"), heroSlot = StaticParser.I(c, "hero_slot") };
+			buffer.ClothAtEnemyUnit[serverId] = item;
+		}
+	}
+
+	#region --- Science and quests ---
+
+	// 20 quest points for the crystals of OnlineBuffer.GetBuyQuestPoints()
 	public void BuyQuestPoints()
 	{
-		throw new NotImplementedException();
+		Send("buy_quest_points", null, data => ApplyUser(data, 1));
 	}
+
+	// a quest's battle: its quest points are paid, then the battle with the quest's enemies begins
+	public void StartQuest(int dynamicId)
+	{
+		JsonObject args = new JsonObject();
+		args["dynamic_id"] = dynamicId;
+		Send("start_quest", args, data =>
+		{
+			ApplyUser(data, 1);
+			QuestController.Instance.ToQuestBattle();
+		});
+	}
+
+	// what comes with the user data: the science, the quests, the tasks and the next quest point purchase
+	private void ApplyScienceQuests(JsonNode d)
+	{
+		ApplyScience(d["science"]);
+		ApplyQuests(d);
+		ApplyTasks(d);
+		JsonNode p = d["quest_purchase"];
+		OnlineBuffer.Instance.BuyQuestPoints = new Player.QuestsPurchasing { ID = StaticParser.I(p, "id"), PurchasesAmount = StaticParser.I(p, "purchases_amount"), Gems = StaticParser.I(p, "gems") };
+	}
+
+	// the learnt upgrades into the branches' progress, the battle branches' level and choice; then the totals
+	private void ApplyScience(JsonNode science)
+	{
+		BalanceController bc = BalanceController.Instance;
+		foreach (JsonNode id in science["general"].AsArray())
+		{
+			GeneralUpgrade upgrade = bc.GetGeneralUpgrade((int)id);
+			if (upgrade != null)
+			{
+				upgrade.LearnThis();
+				bc.GetGeneralBranch((int)upgrade.BranchID).TryUpdateProgress((int)id);
+			}
+		}
+		foreach (JsonNode id in science["stats"].AsArray())
+		{
+			bc.UpdateStatProgress((int)id);
+		}
+		foreach (JsonNode id in science["skills"].AsArray())
+		{
+			SkillBranch branch = bc.GetSkillBranch(bc.GetBranchID((int)id));
+			if (branch != null)
+			{
+				branch.GetSkill((int)id).Upgraded = true;
+				// two skills per level: the branch has reached the level of its highest learnt skill
+				if (branch.ProgressOfSkill((int)id) > branch.Progress)
+				{
+					branch.Progress = branch.ProgressOfSkill((int)id);
+				}
+			}
+		}
+		foreach (JsonNode b in StaticParser.Rows(science, "battle"))
+		{
+			BattleScienceBranch branch = bc.GetBattleBranch(StaticParser.I(b, "id"));
+			if (branch != null)
+			{
+				branch.Level = StaticParser.I(b, "level");
+				branch.Choice = StaticParser.I(b, "choice");
+			}
+		}
+		if (OnScienceUpdate != null)
+		{
+			OnScienceUpdate();
+		}
+	}
+
+	// a PvP enemy's battle science (a "science" object as the user data has it), in place of the last enemy's
+	public static void ApplyEnemyScience(JsonNode science)
+	{
+		BalanceController.Instance.ResetEnemyScience();
+		foreach (JsonNode b in StaticParser.Rows(science, "battle"))
+		{
+			OnlineBuffer.Instance.SetEnemyBattleBranch(StaticParser.I(b, "id"), new BattleScienceInfo { Level = StaticParser.I(b, "level"), Choose = StaticParser.I(b, "choice") });
+		}
+	}
+
+	// the factions' reputation and open state, and the quests on offer with their rewards
+	private void ApplyQuests(JsonNode d)
+	{
+		BalanceController bc = BalanceController.Instance;
+		foreach (JsonNode g in StaticParser.Rows(d, "quest_groups"))
+		{
+			QuestGroup group = bc.GetQuestGroup(StaticParser.I(g, "id"));
+			if (group == null)
+			{
+				continue;
+			}
+			group.Reputation = StaticParser.I(g, "reputation");
+			group.Active = StaticParser.B(g, "active");
+			foreach (Quest quest in group.QuestList)
+			{
+				quest.Active = false;
+				quest.InProgress = false;
+			}
+			foreach (JsonNode q in StaticParser.Rows(g, "quests"))
+			{
+				Quest quest = group.getQuest(StaticParser.I(q, "id"));
+				quest.DynamicID = StaticParser.I(q, "dynamic_id");
+				quest.GoldReward = StaticParser.I(q, "gold_reward");
+				quest.CrystalReward = StaticParser.I(q, "crystal_reward");
+				quest.InProgress = StaticParser.B(q, "in_progress");
+				quest.Active = true;
+			}
+		}
+		bc.UpdateAllIndicators();
+		MainStatusPanel.Instance.UpdateIndicators();
+	}
+
+	// the player's tasks with their progress into the task list, then the status panel's task icon
+	private void ApplyTasks(JsonNode d)
+	{
+		BalanceController bc = BalanceController.Instance;
+		bc.CleanTasks();
+		foreach (JsonNode t in StaticParser.Rows(d, "tasks"))
+		{
+			TaskInfo task = bc.GetTaskInfo(StaticParser.I(t, "id"));
+			if (task != null)
+			{
+				task.ProgressProcent = StaticParser.F(t, "progress");
+				task.IsRewarded = StaticParser.B(t, "rewarded");
+				bc.AddCurrentTask(task);
+			}
+		}
+		bc.UpdateTaskList();
+		if (OnTaskUpdate != null)
+		{
+			OnTaskUpdate();
+		}
+	}
+
+	#endregion
 
 	public void JoinTournament()
 	{
@@ -589,70 +1135,252 @@ public class ServerController : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	#region --- Clans and clan war ---
+
+	// the clans that match the filters (joinType 0: any; countryCode 0: any; glory: the player's, for the clans' minimum)
 	public void ClanSearch(string name, int levelMin, int levelMax, int gloryMin, int gloryMax, int membersMin, int membersMax, int joinType, int glory, int countryCode)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["name"] = name;
+		args["level_min"] = levelMin;
+		args["level_max"] = levelMax;
+		args["glory_min"] = gloryMin;
+		args["glory_max"] = gloryMax;
+		args["members_min"] = membersMin;
+		args["members_max"] = membersMax;
+		args["join_type"] = joinType;
+		args["glory"] = glory;
+		args["country"] = countryCode;
+		Send("clan_search", args, data => ClanController.Instance.SetSearchList(ParseClans(data)));
 	}
 
+	// the top list of the clans
 	public void ClanList()
 	{
-		throw new NotImplementedException();
+		Send("clan_list", null, data => ClanController.Instance.SetTopList(ParseClans(data)));
 	}
 
 	public void GetClanMembers(int clanId)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["clan_id"] = clanId;
+		Send("clan_members", args, ApplyClanMembers);
 	}
 
 	public void ClanJoin(int clanId)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["clan_id"] = clanId;
+		Send("clan_join", args, ApplyMyClan);
 	}
 
 	public void ClanSendRequest(int clanId)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["clan_id"] = clanId;
+		Send("clan_request", args, ApplyMyClan);
 	}
 
+	// the clan is made for its gold price
 	public void CreateClan(string name, string description, int joinType, int minGlory, int country)
 	{
-		throw new NotImplementedException();
+		Send("clan_create", ClanFields(name, description, joinType, minGlory, country), data =>
+		{
+			ApplyMyClan(data);
+			ApplyClanResources(data);
+		});
 	}
 
 	public void EditClan(string name, string description, int joinType, int minGlory, int country)
 	{
-		throw new NotImplementedException();
+		Send("clan_edit", ClanFields(name, description, joinType, minGlory, country), data =>
+		{
+			ApplyMyClan(data);
+			if (ClanController.OnMembersUpdate != null)
+			{
+				ClanController.OnMembersUpdate();
+			}
+		});
+	}
+
+	private JsonObject ClanFields(string name, string description, int joinType, int minGlory, int country)
+	{
+		JsonObject args = new JsonObject();
+		args["name"] = name;
+		args["description"] = description;
+		args["join_type"] = joinType;
+		args["min_glory"] = minGlory;
+		args["country"] = country;
+		return args;
 	}
 
 	public void KickClanMember(int dynamicId)
 	{
-		throw new NotImplementedException();
+		ClanMemberAction("clan_kick", dynamicId);
 	}
 
 	public void DemoteClanMember(int dynamicId)
 	{
-		throw new NotImplementedException();
+		ClanMemberAction("clan_demote", dynamicId);
 	}
 
 	public void PromoteClanMember(int dynamicId)
 	{
-		throw new NotImplementedException();
+		ClanMemberAction("clan_promote", dynamicId);
+	}
+
+	// the reply is the clan's members as they are after the action
+	private void ClanMemberAction(string method, int dynamicId)
+	{
+		JsonObject args = new JsonObject();
+		args["dynamic_id"] = dynamicId;
+		Send(method, args, ApplyClanMembers);
 	}
 
 	public void ClanLeave()
 	{
-		throw new NotImplementedException();
+		Send("clan_leave", null, ApplyMyClan);
 	}
 
 	public void UpdateClanWar()
 	{
-		throw new NotImplementedException();
+		Send("clan_war", null, ApplyMyClan);
 	}
 
+	// the opponent of a clan war fight (a member of the enemy clan with the team) and the PVPClan battle with it
 	public void SearchClanWarFight()
 	{
-		throw new NotImplementedException();
+		Send("clan_war_fight", null, data =>
+		{
+			JsonNode enemy = data["enemy"];
+			OnlineBuffer.Instance.CurrentEnemy = new PublicUser { UserID = StaticParser.I(enemy, "user_id"), UserName = StaticParser.S(enemy, "name"), FactionID = StaticParser.I(enemy, "faction_id") };
+			OnlineBuffer.Instance.EnemyTeam = new List<Hero>();
+			foreach (JsonNode h in StaticParser.Rows(data, "heroes"))
+			{
+				OnlineBuffer.Instance.EnemyTeam.Add(ParseHero(h));
+			}
+			OnlineBuffer.Instance.ClothAtEnemyUnit.Clear();
+			OnlineBuffer.Instance.ResetEnemyBattleScience();
+			MainController.CurrentBattle = BattleType.PVPClan;
+			Interface.Instance.ToBattle();
+		});
 	}
+
+	private void ApplyClanMembers(JsonNode data)
+	{
+		ApplyMyClan(data);
+		List<ClanMember> members = new List<ClanMember>();
+		foreach (JsonNode m in StaticParser.Rows(data, "members"))
+		{
+			members.Add(ParseClanMember(m));
+		}
+		ClanController.Instance.SetMembers(ParseClan(data["clan"]), members);
+		if (OnlineBuffer.OnClanMembersUpdate != null)
+		{
+			OnlineBuffer.OnClanMembersUpdate();
+		}
+	}
+
+	// the player's clan, rank and clan war, which every clan reply and the user data carry
+	private void ApplyMyClan(JsonNode data)
+	{
+		JsonObject reply = data as JsonObject;
+		if (reply == null || !reply.ContainsKey("my_clan"))
+		{
+			return;
+		}
+		ClanController.Instance.SetMyClan(data["my_clan"] != null ? ParseClan(data["my_clan"]) : null, StaticParser.I(data, "my_rank"));
+		ClanWarController war = ClanWarController.Instance;
+		JsonNode w = data["clan_war"];
+		war.Phase = w != null ? StaticParser.I(w, "phase") : 0;
+		war.Clan1 = w != null ? ParseClan(w["clan1"]) : new ClanInfo();
+		war.Clan2 = w != null ? ParseClan(w["clan2"]) : new ClanInfo();
+		war.Clan1MemberList = new List<ClanMember>();
+		war.Clan2MemberList = new List<ClanMember>();
+		if (w != null)
+		{
+			foreach (JsonNode m in StaticParser.Rows(w, "members1"))
+			{
+				war.Clan1MemberList.Add(ParseClanMember(m));
+			}
+			foreach (JsonNode m in StaticParser.Rows(w, "members2"))
+			{
+				war.Clan2MemberList.Add(ParseClanMember(m));
+			}
+		}
+		war.Clan1Fights = w != null ? StaticParser.I(w, "fights1") : 0;
+		war.Clan2Fights = w != null ? StaticParser.I(w, "fights2") : 0;
+		war.Clan1Score = w != null ? StaticParser.I(w, "score1") : 0;
+		war.Clan2Score = w != null ? StaticParser.I(w, "score2") : 0;
+		war.UpdateData();
+	}
+
+	// gold and crystals that a clan reply changed
+	private void ApplyClanResources(JsonNode data)
+	{
+		UserData user = OnlineBuffer.Instance.CurrentUserData;
+		user.gold = StaticParser.I(data, "gold");
+		if (data["gems"] != null)
+		{
+			user.gems = StaticParser.I(data, "gems");
+		}
+		OnlineBuffer.Instance.InvokeUpdate();
+	}
+
+	private static List<ClanInfo> ParseClans(JsonNode data)
+	{
+		List<ClanInfo> clans = new List<ClanInfo>();
+		foreach (JsonNode c in StaticParser.Rows(data, "clans"))
+		{
+			clans.Add(ParseClan(c));
+		}
+		return clans;
+	}
+
+	public static ClanInfo ParseClan(JsonNode c)
+	{
+		ClanInfo clan = new ClanInfo();
+		clan.ClanID = StaticParser.I(c, "clan_id");
+		clan.Name = StaticParser.S(c, "name");
+		clan.Description = StaticParser.S(c, "description");
+		clan.Rank = StaticParser.I(c, "rank");
+		clan.Country = StaticParser.I(c, "country");
+		clan.Level = StaticParser.I(c, "level");
+		clan.JoinType = StaticParser.I(c, "join_type");
+		clan.MinGlory = StaticParser.I(c, "min_glory");
+		clan.MembersCount = StaticParser.I(c, "members_count");
+		clan.Glory = StaticParser.I(c, "glory");
+		clan.Regions = StaticParser.I(c, "regions");
+		clan.Experience = StaticParser.I(c, "experience");
+		clan.Total = StaticParser.I(c, "total");
+		return clan;
+	}
+
+	public static ClanMember ParseClanMember(JsonNode m)
+	{
+		ClanMember member = new ClanMember();
+		member.PlayerID = StaticParser.I(m, "player_id");
+		member.Name = StaticParser.S(m, "name");
+		member.Rank = StaticParser.I(m, "rank");
+		member.Rating = StaticParser.I(m, "rating");
+		member.DynamicID = StaticParser.I(m, "dynamic_id");
+		member.ClanID = StaticParser.I(m, "clan_id");
+		member.JoinTime = StaticParser.I(m, "join_time");
+		member.ClanWarWins = StaticParser.I(m, "war_wins");
+		member.ClanWarLooses = StaticParser.I(m, "war_losses");
+		JsonNode p = m["public"];
+		member.PublicData.UserName = StaticParser.S(p, "user_name");
+		member.PublicData.Level = StaticParser.I(p, "level");
+		member.PublicData.Glory = StaticParser.I(p, "glory");
+		member.PublicData.TeamPower = StaticParser.I(p, "team_power");
+		member.PublicData.TeamLevel = StaticParser.I(p, "team_level");
+		member.PublicData.LeagueID = StaticParser.I(p, "league_id");
+		member.PublicData.Expirience = StaticParser.I(p, "exp");
+		member.PublicData.FactionID = StaticParser.I(p, "faction_id");
+		return member;
+	}
+
+	#endregion
 
 	public void GetRaidPersonalList()
 	{
@@ -694,14 +1422,65 @@ public class ServerController : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	// another player's profile into OnlineBuffer.ProfileData (public figures and team), then OnProfileLoaded
 	public void RequestProfile(int playerId)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["player_id"] = playerId;
+		Send("profile", args, data =>
+		{
+			UserData profile = new UserData();
+			ReadUserData(profile, data["user"]);
+			foreach (JsonNode h in StaticParser.Rows(data, "heroes"))
+			{
+				profile.HeroesList.Add(ParseHero(h));
+			}
+			OnlineBuffer.Instance.ProfileData = profile;
+			if (OnlineBuffer.OnProfileLoaded != null)
+			{
+				OnlineBuffer.OnProfileLoaded();
+			}
+		});
 	}
 
+	// a finished tutorial step or tutorial: kept at once (so it is not started again) and recorded by the server
 	public void SetTutorialStep(int tutorialId)
 	{
-		throw new NotImplementedException();
+		OnlineBuffer.Instance.MyTutorials[tutorialId] = tutorialId;
+		JsonObject args = new JsonObject();
+		args["tutorial_id"] = tutorialId;
+		Send("set_tutorial", args, data =>
+		{
+			foreach (JsonNode t in data["tutorials"].AsArray())
+			{
+				OnlineBuffer.Instance.MyTutorials[(int)t] = (int)t;
+			}
+		});
+	}
+
+	// the special offers still open for the player, then the offer's button (Stock)
+	private void RequestStock()
+	{
+		Send("stock", null, data =>
+		{
+			OnlineBuffer.Instance.StockInfo.Clear();
+			foreach (JsonNode id in data["stocks"].AsArray())
+			{
+				OnlineBuffer.Instance.StockInfo.Add(new stockInfo { stockId = (int)id });
+			}
+			int count = OnlineBuffer.Instance.StockInfo.Count;
+			OnlineBuffer.Instance.LastStock = count > 0 ? OnlineBuffer.Instance.StockInfo[count - 1] : null;
+			OnlineBuffer.StockAvaliable = count > 0;
+			Stock.Instance.UpdateStock();
+		});
+	}
+
+	// the store was paid for the product: the server adds its goods
+	public void BuyProduct(string packageName)
+	{
+		JsonObject args = new JsonObject();
+		args["product_id"] = packageName;
+		Send("buy_product", args, data => ApplyUser(data, 1));
 	}
 
 	public void SetFractionID(int fractionId)
@@ -711,19 +1490,37 @@ public class ServerController : MonoBehaviour
 		Send("set_faction", args, data => OnlineBuffer.Instance.CurrentUserData.faction_id = (int)data["faction_id"]);
 	}
 
-	public void HeroLevelUp(int heroId)
+	// the account's player (first) and the device's player (second) in the account choice window
+	private void ShowAccounts()
 	{
-		throw new NotImplementedException();
+		SelectGameUser select = Interface.Instance.UserChooseWindow.GetComponent<SelectGameUser>();
+		JsonArray accounts = LoginAccounts.AsArray();
+		for (int i = 0; i < accounts.Count; i++)
+		{
+			JsonNode a = accounts[i];
+			select.SetData(i == 1, StaticParser.I(a, "heroes"), StaticParser.I(a, "id"), StaticParser.S(a, "name"), StaticParser.I(a, "sieges"), StaticParser.I(a, "level"), StaticParser.I(a, "gold"), StaticParser.I(a, "gems"));
+		}
+		Interface.Instance.UserAccountChooseWindow(true);
 	}
 
+	// the device plays the signed-in account's player from now on: the login starts again with it
 	public void setNewAccount()
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["account_id"] = Social.localUser.id;
+		Send("set_new_account", args, data =>
+		{
+			LoginAccounts = null;
+			Interface.Instance.RestartGame();
+		});
 	}
 
+	// the device's player keeps playing and the signed-in account becomes its own
 	public void savePrevAccount()
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["account_id"] = Social.localUser.id;
+		Send("save_prev_account", args, data => LoginAccounts = null);
 	}
 
 	#endregion

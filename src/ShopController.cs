@@ -1,15 +1,13 @@
-using System;
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
 using UnityEngine;
 
 // The real-money shop: the product catalogue (packages, gold packs, crystal packs, special offers by stock id)
-// and buying through the store, which answers unpaid unless a test marked the purchase paid.
+// and buying through the store, which answers unpaid unless a test marked the purchase paid;
+// the goods of a paid purchase come from the game server.
 public class ShopController : MonoBehaviour
 {
 	public static ShopController Instance;
-
-	// a paid purchase of this product
-	public static Action<ProductVO> OnPurchaseComplete;
 
 	public List<ProductVO> Packages = new List<ProductVO>();
 	public List<ProductVO> GoldPacks = new List<ProductVO>();
@@ -22,6 +20,39 @@ public class ShopController : MonoBehaviour
 		if (Instance == null)
 		{
 			Instance = this;
+		}
+	}
+
+	// the products of the static data ("products": type package, gold, crystals or action) into the lists
+	public void LoadProducts(JsonNode data)
+	{
+		Packages.Clear();
+		GoldPacks.Clear();
+		CrystalPacks.Clear();
+		ActionItems.Clear();
+		foreach (JsonNode p in StaticParser.Rows(data, "products"))
+		{
+			ProductVO product = new ProductVO
+			{
+				packageName = StaticParser.S(p, "id"), price = StaticParser.S(p, "price"), currency = StaticParser.S(p, "currency"),
+				GoldTaxHour = StaticParser.F(p, "gold_tax_hour"), gold = StaticParser.I(p, "gold"), gems = StaticParser.I(p, "gems"),
+				questPoints = StaticParser.I(p, "quest_points"), magicDust = StaticParser.I(p, "magic_dust"), trainingPoint = StaticParser.I(p, "training_points")
+			};
+			switch (StaticParser.S(p, "type"))
+			{
+			case "package":
+				Packages.Add(product);
+				break;
+			case "gold":
+				GoldPacks.Add(product);
+				break;
+			case "crystals":
+				CrystalPacks.Add(product);
+				break;
+			case "action":
+				ActionItems.Add(product);
+				break;
+			}
 		}
 	}
 
@@ -73,10 +104,7 @@ public class ShopController : MonoBehaviour
 			Debug.Log("Purchase of " + packageName + " not paid");
 			return;
 		}
-		if (OnPurchaseComplete != null)
-		{
-			OnPurchaseComplete(product);
-		}
+		ServerController.Instance.BuyProduct(packageName);
 	}
 
 	private ProductVO GetByIndex(List<ProductVO> list, int index)

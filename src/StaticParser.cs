@@ -101,7 +101,7 @@ public class StaticParser
 
 		foreach (JsonNode r in Rows(t, "class_tree"))
 		{
-			Branch branch = new Branch { BasicClassID = I(r, "basic_class_id"), primaryStatID = I(r, "primary_stat_id") };
+			Branch branch = new Branch { BasicClassID = I(r, "basic_class_id"), primaryStatID = I(r, "primary_stat_id"), BasicType = I(r, "basic_type"), Gender = I(r, "gender") };
 			foreach (JsonNode c in Rows(r, "classes"))
 			{
 				SubClass sub = new SubClass { ID = I(c, "id"), BasicName = S(c, "basic_name"), ClassName = S(c, "class_name") };
@@ -238,6 +238,10 @@ public class StaticParser
 		}
 		foreach (JsonNode r in Rows(t, "clan_war_regions"))
 			bc.AddClanWarRegion(new ClanWarRegion { ID = I(r, "id"), RealGoldIncome = I(r, "gold_income"), RealCrystalIncome = I(r, "crystal_income") });
+		// clan levels 1, 2, ... in order (Storage.GetClanLevel)
+		Storage.Instance.ClanLevels.Clear();
+		foreach (JsonNode r in Rows(t, "clan_levels"))
+			Storage.Instance.ClanLevels.Add(new ClanLevelInfo { exp_limit = I(r, "exp_limit"), max_members = I(r, "max_members") });
 		foreach (JsonNode r in Rows(t, "chests"))
 		{
 			List<ChestShopStat.ChestDrop> drops = new List<ChestShopStat.ChestDrop>();

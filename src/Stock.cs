@@ -96,12 +96,12 @@ public class Stock : MonoBehaviour
 									TimeLeft = 0;
 								TimeSpan t = TimeSpan.FromSeconds (TimeLeft);
 
-								string hour = t.Hours.ToString ();
+								string hour = ((int)t.TotalHours).ToString ();
 								string min = t.Minutes.ToString();
 								string sec = t.Seconds.ToString();
 
-								if (t.Hours < 10)
-									hour = "0" + t.Hours.ToString ();
+								if (t.TotalHours < 10)
+									hour = "0" + ((int)t.TotalHours).ToString ();
 
 								if (t.Minutes < 10)
 									min = "0" + t.Minutes.ToString();

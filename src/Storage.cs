@@ -39,6 +39,7 @@ public class Storage : MonoBehaviour
 
 	public List<UnitAnimation> BattleAnimations = new List<UnitAnimation>();
 	public Sprite[] HeroMiniIcons = new Sprite[0];
+	public Sprite[] ItemIcons = new Sprite[0];
 	// flags by faction id
 	public Sprite[] Profiles = new Sprite[0];
 	public Sprite[] LeagueIcons = new Sprite[0];
@@ -184,6 +185,12 @@ public class Storage : MonoBehaviour
 	public Sprite GetHeroMiniIcon(int basicClass)
 	{
 		return Get(HeroMiniIcons, basicClass);
+	}
+
+	// item ids start at 0
+	public Sprite GetItemIcon(int itemId)
+	{
+		return Get(ItemIcons, itemId + 1);
 	}
 
 	public Sprite getProfile(int factionId)

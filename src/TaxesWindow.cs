@@ -45,7 +45,7 @@ public class TaxesWindow : MonoBehaviour
 	// collect button: the server adds the gold and the tax time, then MainController.ResetTaxes
 	public void Collect()
 	{
-		throw new NotImplementedException("taxes collection request of ServerController");
+		ServerController.Instance.CollectTaxes();
 	}
 
 	public void Close()

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // Trainings of heroes: a training costs training points, gold and crystals (BalanceController.TrainingList)
@@ -35,7 +34,9 @@ public class TrainingController : MonoBehaviour
 			code = "msg.needcrystals";
 			return false;
 		}
-		throw new NotImplementedException("hero training request of ServerController");
+		code = string.Empty;
+		ServerController.Instance.TrainHero(heroID, type);
+		return true;
 	}
 
 	// whether the player can pay for any training

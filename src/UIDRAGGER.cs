@@ -96,8 +96,8 @@ public class UIDRAGGER : MonoBehaviour
 		Item.ItemOnHero data = item.GetItemData(serverID);
 		data.heroID = hero.ID;
 		data.heroSlot = container.SlotID;
-		if (!OnlineBuffer.Instance.ClothAtUnit.ContainsKey(item.itemID))
-			OnlineBuffer.Instance.ClothAtUnit.Add(item.itemID, item);
+		OnlineBuffer.Instance.ClothAtUnit[serverID] = item;
+		ServerController.Instance.EquipItem(serverID, hero.ID, data.heroSlot);
 
 		container.SetCloth(item.ico, serverID, item);
 		InventoryItems.Instance.SetClothBonuses(item.ItemStatID, hero, item.ItemStatValue, item.ItemStatID > 7, true, item);

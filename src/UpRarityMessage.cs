@@ -17,4 +17,18 @@ public class UpRarityMessage : WarningWindow
 		SetText(info, string.Empty);
 		PriceLabel.text = price.ToString();
 	}
+
+	// upgrade button: the rarity is bought for gold on the server
+	public void Upgrade()
+	{
+		Close();
+		if (Price <= (int)Player.Instance.Gold)
+		{
+			ServerController.Instance.HeroRarityUp(CurrentHero.ID);
+		}
+		else
+		{
+			Interface.Instance.ShowNeedResource(Price - (int)Player.Instance.Gold, ResourceType.Gold);
+		}
+	}
 }

@@ -22,14 +22,23 @@ namespace UnityEngine
 		public static int height { get { return 1080; } }
 	}
 
+	// The game services' player: signed out, unless the host signs an account in (SignIn, until Engine.Reset).
 	public static class Social
 	{
+		static string account;
+
+		static Social() { Engine.OnReset += () => account = null; }
+
 		public static ILocalUser localUser { get; } = new LocalUser();
+
+		// Host API: the next Authenticate succeeds with this account id (null: signed out).
+		public static void SignIn(string accountId) { account = accountId; }
 
 		class LocalUser : ILocalUser
 		{
-			public bool authenticated { get { return false; } }
-			public void Authenticate(Action<bool> callback) { callback?.Invoke(false); }
+			public bool authenticated { get { return account != null; } }
+			public string id { get { return account ?? ""; } }
+			public void Authenticate(Action<bool> callback) { callback?.Invoke(account != null); }
 		}
 	}
 }
@@ -39,6 +48,7 @@ namespace UnityEngine.SocialPlatforms
 	public interface ILocalUser
 	{
 		bool authenticated { get; }
+		string id { get; }
 		void Authenticate(System.Action<bool> callback);
 	}
 }

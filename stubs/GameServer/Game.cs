@@ -79,6 +79,24 @@ namespace GameServer
 			};
 		}
 
+		// experience for the user: each level's total_exp reached raises the level (while the levels table has the
+		// next one), and each new level pays its gold
+		public static void AddExp(Server server, User user, int exp)
+		{
+			JsonArray levels = server.Static["levels"].AsArray();
+			JsonObject d = user.Data;
+			d["exp"] = I(d, "exp") + exp;
+			JsonNode current = levels.FirstOrDefault(l => I(l, "level") == I(d, "level"));
+			JsonNode next = levels.FirstOrDefault(l => I(l, "level") == I(d, "level") + 1);
+			while (current != null && next != null && I(d, "exp") >= I(current, "total_exp"))
+			{
+				d["level"] = I(next, "level");
+				d["gold"] = I(d, "gold") + I(next, "gold");
+				current = next;
+				next = levels.FirstOrDefault(l => I(l, "level") == I(d, "level") + 1);
+			}
+		}
+
 		// the team figures of the user data follow the heroes in the team
 		public static void UpdateTeam(User user)
 		{
@@ -98,6 +116,7 @@ namespace GameServer
 		// the islands with their cities, each city with the user's state of it
 		public static JsonObject MapReply(Server server, User user)
 		{
+			Battles.UpdateCities(server, user);
 			JsonArray islands = new JsonArray();
 			foreach (JsonNode island in server.World["islands"].AsArray())
 			{
@@ -108,10 +127,11 @@ namespace GameServer
 					user.Cities.TryGetValue(I(city, "id"), out state);
 					city["user_city_id"] = state != null ? I(state, "user_city_id") : 0;
 					city["owned"] = state != null && (bool)state["owned"];
+					Battles.AddRevolt(city, state);
 				}
 				islands.Add(copy);
 			}
-			return new JsonObject { ["island_id"] = I(user.Data, "island_id"), ["islands"] = islands, ["buildings"] = user.Buildings.DeepClone() };
+			return new JsonObject { ["island_id"] = I(user.Data, "island_id"), ["islands"] = islands, ["buildings"] = user.Buildings.DeepClone(), ["events"] = Map.Events(server, user) };
 		}
 	}
 }

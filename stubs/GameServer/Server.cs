@@ -142,7 +142,7 @@ namespace GameServer
 		{
 			if (method == "login")
 			{
-				return Login((string)args["device_id"]);
+				return Accounts.OnLogin(this, Login((string)args["device_id"]), args);
 			}
 			Func<User, JsonObject, JsonObject> handler;
 			if (!Methods.TryGetValue(method, out handler))
@@ -187,7 +187,7 @@ namespace GameServer
 
 		public JsonObject UserReply(User user)
 		{
-			return new JsonObject { ["user"] = user.Data.DeepClone(), ["heroes"] = user.Heroes.DeepClone(), ["tutorials"] = user.Tutorials.DeepClone() };
+			return new JsonObject { ["user"] = user.Data.DeepClone(), ["heroes"] = user.Heroes.DeepClone(), ["tutorials"] = user.Tutorials.DeepClone(), ["items"] = user.Items.DeepClone(), ["science_quests"] = ScienceQuests.Reply(this, user) };
 		}
 
 		private JsonObject Log(User user, JsonObject args)
@@ -228,5 +228,10 @@ namespace GameServer
 		public JsonArray Tutorials = new JsonArray();
 		// buildings in the user's cities: {id, city_dynamic_id, type}
 		public JsonArray Buildings = new JsonArray();
+		// the user's item copies: {id (server id), item_id, hero_id (0 = not worn), hero_slot}
+		public JsonArray Items = new JsonArray();
+		// map events: {dynamic_id, event_id, type_id, data_id, generation_time, active}; LastEventId counts them
+		public JsonArray Events = new JsonArray();
+		public int LastEventId;
 	}
 }
