@@ -31,10 +31,12 @@ namespace Example
 			Panels();
 			Heroes();
 			Clans();
+			League();
 			Items();
 			ProfilesShopsSettings();
 			ScienceQuests();
 			BattleWindows();
+			RaidsRushRating();
 			// the client of the server last: its Start begins the login once everything above has started
 			Root<ServerController>();
 		}
@@ -151,6 +153,70 @@ namespace Example
 			Parts(card, typeof(ColorBar));
 			report.CardPrefab = card.gameObject;
 			Find<Storage>().Profiles = Sprites("Flag", (int)FractionTypes.Players);
+		}
+
+		// Raids, rush and the leaderboard: the raids window (RaidController with the personal and the clan panel,
+		// each with a card per difficulty 1..3, its labels and the member card prefab; a member's team panel), the
+		// battle panel that the raid fight marks; the card prefabs of the rush rating and of the leaderboard.
+		static void RaidsRushRating()
+		{
+			Interface ui = Find<Interface>();
+			RaidController raids = ui.RaidsWindow.AddComponent<RaidController>();
+			raids.personalRaid = RaidPanel(ui.RaidsWindow, "PersonalRaid", false);
+			raids.clanRaid = RaidPanel(ui.RaidsWindow, "ClanRaid", true);
+			raids.usersList = Part(ui.RaidsWindow, "UsersList", typeof(UserPanelList)).GetComponent<UserPanelList>();
+			Parts(raids.usersList);
+			raids.usersList.heroIcons = Images(raids.usersList.gameObject, "HeroIcon", 8);
+			if (ui.BattlePanel.GetComponent<BattlePanel>() == null)
+			{
+				ui.BattlePanel.AddComponent<BattlePanel>();
+			}
+
+			RushRatingWindow rush = ui.RushRatingWindow.GetComponent<RushRatingWindow>();
+			RushRatingCard rushCard = Prefab<RushRatingCard>("RushRatingCard");
+			Parts(rushCard);
+			rush.CardPrefab = rushCard.gameObject;
+			rush.Content = Active(Part(rush.gameObject, "Content")).transform;
+			RatingCard card = Prefab<RatingCard>("RatingCard");
+			Parts(card);
+			ClanList(ui.RatingWindow.GetComponent<RatingWindow>(), card.gameObject);
+		}
+
+		static RaidPanelController RaidPanel(GameObject window, string name, bool clan)
+		{
+			RaidPanelController panel = Active(Part(window, name, typeof(RaidPanelController))).GetComponent<RaidPanelController>();
+			panel.isClanPanel = clan;
+			panel.raidCards = new RaidCard[3];
+			for (int i = 0; i < 3; i++)
+			{
+				panel.raidCards[i] = Active(Part(panel.gameObject, "RaidCard" + (i + 1), typeof(RaidCard))).GetComponent<RaidCard>();
+				Parts(panel.raidCards[i]);
+			}
+			RaidMemberCard member = Prefab<RaidMemberCard>("RaidMemberCard");
+			Parts(member);
+			member.Stars = Images(member.gameObject, "Star", 6);
+			panel.raidMemberCardPrefab = member.gameObject;
+			panel.memberContainer = Active(Part(panel.gameObject, "Members")).transform;
+			// the panel's labels (its private struct panelUI)
+			FieldInfo field = typeof(RaidPanelController).GetField("panelUI", BindingFlags.Instance | BindingFlags.NonPublic);
+			object labels = field.GetValue(panel);
+			foreach (FieldInfo f in field.FieldType.GetFields())
+			{
+				f.SetValue(labels, f.FieldType == typeof(GameObject) ? Part(panel.gameObject, f.Name) : (object)Active(Part(panel.gameObject, f.Name, f.FieldType)).GetComponent(f.FieldType));
+			}
+			field.SetValue(panel, labels);
+			return panel;
+		}
+
+		// active images, children of the object
+		static Image[] Images(GameObject parent, string name, int count)
+		{
+			Image[] images = new Image[count];
+			for (int i = 0; i < count; i++)
+			{
+				images[i] = Active(Part(parent, name + (i + 1), typeof(Image))).GetComponent<Image>();
+			}
+			return images;
 		}
 
 		// how each basic class fights: 1 and 3 melee, 2 long sword, 4 range, 5 and 6 magic
@@ -365,6 +431,25 @@ namespace Example
 			Parts(chest, typeof(Spine.Unity.SkeletonAnimation));
 			chest.cardSprites = Sprites("HeroCard", 10, 0);
 			prize.heroUnlockWindow = chest.gameObject;
+		}
+
+		// The league windows: the standings and the reward table, each with its card prefab and its scroll view; the
+		// reward window's up/down arrow (a ButtonState); the icons of places 1-3 and the big ones of places 1-4.
+		static void League()
+		{
+			Interface ui = Find<Interface>();
+			ClanList(ui.LeagueListWindow.GetComponent<LeagueList>(), ClanCard<MemberCard>("MemberCard"));
+			ClanList(ui.LeagueInfoWindow.GetComponent<LeagueInfoWindow>(), ClanCard<LeagueRewardInfo>("LeagueRewardInfo"));
+			LeagueRewardWindow reward = ui.LeagueRewardWindow.GetComponent<LeagueRewardWindow>();
+			reward.ButtonGrade = Part(reward.gameObject, "ButtonGrade", typeof(Image), typeof(ButtonState)).GetComponent<Image>();
+			reward.ButtonGrade.GetComponent<ButtonState>().normalSprite = new Sprite { name = "LeagueUp" };
+			reward.ButtonGrade.GetComponent<ButtonState>().normalAlternative = new Sprite { name = "LeagueDown" };
+			LeagueController league = Find<LeagueController>();
+			if (league.RankIcons.Count == 0)
+			{
+				league.RankIcons = new List<Sprite>(Sprites("RankIcon", 3));
+			}
+			league.RankIconsBig = new List<Sprite>(Sprites("RankIconBig", 4));
 		}
 
 		// The clan windows: each list with its card prefab and its own scroll view, the floating buttons that the

@@ -199,9 +199,10 @@ public class OnlineBuffer : MonoBehaviour
 		return sum;
 	}
 
+	// the stars of a rush fight by the share of the enemy's units killed: one per full third
 	public int GetRushStarsValue(float percent)
 	{
-		throw new NotImplementedException();
+		return Mathf.Clamp((int)(percent * 3f + 0.0001f), 0, 3);
 	}
 
 	public Player.QuestsPurchasing GetBuyQuestPoints()

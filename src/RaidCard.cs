@@ -73,7 +73,7 @@ public class RaidCard : MonoBehaviour {
         void checkByType()
         {
             OnlineBuffer.RaidModel.RaidErrorStatus status = isClan
-                ? OnlineBuffer.Instance.CurrentPersonalRaid.isCanBePlayedClan()
+                ? OnlineBuffer.Instance.CurrentClanRaid.isCanBePlayedClan()
                 : OnlineBuffer.Instance.CurrentPersonalRaid.isCanBePlayedPersonal();
             switch (status)
             {

@@ -152,6 +152,9 @@ public class RaidController : MonoBehaviour
         s = BalanceController.DAY_MINS_SECONS -
                       (OnlineBuffer.toDateTime(OnlineBuffer.ServerTime)
                            .Second % BalanceController.DAY_MINS_SECONS);
+        // borrow: seconds left take a minute, minutes (or seconds) left take an hour
+        if (s != BalanceController.DAY_MINS_SECONS) m--;
+        if (m != BalanceController.DAY_MINS_SECONS) h--;
         StringConcatenator.Instance.Add(string.Format("{0:00}", h))
             .Add(":")
             .Add(string.Format("{0:00}", m == BalanceController.DAY_MINS_SECONS ? 0 : m))

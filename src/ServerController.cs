@@ -319,6 +319,10 @@ public class ServerController : MonoBehaviour
 		{
 			OnTeamChange();
 		}
+		if (data["tournament"] != null)
+		{
+			ApplyTournament(data["tournament"]);
+		}
 	}
 
 	// the fields of the user data that the reply names
@@ -796,17 +800,21 @@ public class ServerController : MonoBehaviour
 
 	public void RaidPersonalFinish(int damage)
 	{
-		throw new NotImplementedException();
+		SendRaidFinish("raid_personal_finish", damage, false);
 	}
 
 	public void RaidClanFinish(int damage)
 	{
-		throw new NotImplementedException();
+		SendRaidFinish("raid_clan_finish", damage, true);
 	}
 
+	// the tournament records the fight; the reply has the new glory, gold and crystals and the standings
 	public void FinishLeagueFight(int enemyUserId, int result)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["enemy_id"] = enemyUserId;
+		args["result"] = result;
+		Send("league_fight_finish", args, data => ApplyUser(data, 1));
 	}
 
 	// the clan war records the fight; the reply has the war's new standings and the reward
@@ -822,9 +830,20 @@ public class ServerController : MonoBehaviour
 		});
 	}
 
+	// the rush fight's end: the victim's gold grabbed is the gold after it less the gold at the battle's start
+	// (FightController.gold), the rush reward
 	public void FinishRushFight(int enemyUserId, int stars, float percent)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["enemy_id"] = enemyUserId;
+		args["stars"] = stars;
+		args["percent"] = percent;
+		Send("rush_finish", args, data =>
+		{
+			ApplyUser(data, 1);
+			FightController.Instance.gold = OnlineBuffer.Instance.CurrentUserData.gold - (int)FightController.Instance.gold;
+			MainController.Instance.SetRushReward();
+		});
 	}
 
 	// a chest (1-based) bought: the price paid, the new items shown (OnItemsBought)
@@ -1115,25 +1134,87 @@ public class ServerController : MonoBehaviour
 
 	#endregion
 
+	#region --- League ---
+
+	// the player joins the tournament of the own league
 	public void JoinTournament()
 	{
-		throw new NotImplementedException();
+		Send("join_tournament", null, data =>
+		{
+			LeagueController.Instance.JoinOk();
+			ApplyTournament(data["tournament"]);
+		});
 	}
 
 	public void UpdateTournament()
 	{
-		throw new NotImplementedException();
+		Send("tournament", null, data => ApplyTournament(data["tournament"]));
 	}
 
+	// the league opponent (a member not yet fought) with the team, its worn items and battle science; the PVPLeague battle
 	public void SearchLeagueFight()
 	{
-		throw new NotImplementedException();
+		Send("league_fight", null, data =>
+		{
+			JsonNode enemy = data["enemy"];
+			OnlineBuffer.Instance.CurrentEnemy = new PublicUser { UserID = StaticParser.I(enemy, "user_id"), UserName = StaticParser.S(enemy, "name"), FactionID = StaticParser.I(enemy, "faction_id") };
+			OnlineBuffer.Instance.EnemyTeam = new List<Hero>();
+			foreach (JsonNode h in StaticParser.Rows(data, "heroes"))
+			{
+				OnlineBuffer.Instance.EnemyTeam.Add(ParseHero(h));
+			}
+			ApplyEnemyItems(data["items"]);
+			ApplyEnemyScience(data["science"]);
+			MainController.CurrentBattle = BattleType.PVPLeague;
+			Interface.Instance.ToBattle();
+		});
 	}
 
+	// the reward of the place is collected: the gold, crystals, experience and next league come with the user data
 	public void FinishTournament()
 	{
-		throw new NotImplementedException();
+		Send("finish_tournament", null, data =>
+		{
+			LeagueController.Instance.FinishTournament();
+			ApplyUser(data, 1);
+		});
 	}
+
+	// the player's tournament: joined or not, its phase and the time that phase began, the members as the player sees
+	// them (FightPerformed: fought by the player); then OnLeagueUpdate
+	private void ApplyTournament(JsonNode t)
+	{
+		LeagueController league = LeagueController.Instance;
+		bool joined = StaticParser.B(t, "joined");
+		if (joined && !league.isJoined())
+		{
+			league.JoinOk();
+		}
+		else if (!joined && league.isJoined())
+		{
+			league.FinishTournament();
+		}
+		LeagueController.TournamentState = StaticParser.I(t, "state");
+		LeagueController.LeagueTime = StaticParser.I(t, "time");
+		LeagueController.finished = StaticParser.B(t, "finished");
+		LeagueController.RewardCollected = StaticParser.B(t, "reward_collected");
+		Dictionary<int, Member> members = OnlineBuffer.Instance.LeagueMembers;
+		members.Clear();
+		foreach (JsonNode m in StaticParser.Rows(t, "members"))
+		{
+			Member member = new Member { PlayerID = StaticParser.I(m, "player_id"), Name = StaticParser.S(m, "name"), Wins = StaticParser.I(m, "wins"), Losses = StaticParser.I(m, "losses"), Rating = StaticParser.I(m, "rating"), FightPerformed = StaticParser.I(m, "fight_performed") };
+			members[member.PlayerID] = member;
+		}
+		// the league button's mark: fights on
+		BalanceController.Instance.UpdateAllIndicators();
+		MainStatusPanel.Instance.UpdateIndicators();
+		if (OnLeagueUpdate != null)
+		{
+			OnLeagueUpdate();
+		}
+	}
+
+	#endregion
 
 	#region --- Clans and clan war ---
 
@@ -1382,45 +1463,166 @@ public class ServerController : MonoBehaviour
 
 	#endregion
 
+	#region --- Raids, rush and ratings ---
+
+	// the player's personal raid with its other members and the raid points, then OnPersonalRaidUpdate
 	public void GetRaidPersonalList()
 	{
-		throw new NotImplementedException();
+		Send("raid_personal_list", null, data => ApplyRaidList(data, false));
 	}
 
 	public void GetRaidClanList()
 	{
-		throw new NotImplementedException();
+		Send("raid_clan_list", null, data => ApplyRaidList(data, true));
 	}
 
+	// the raid of the difficulty for the player's level becomes the player's; the reply is its list
 	public void RaidPersonalRegister(int difficulty)
 	{
-		throw new NotImplementedException();
+		SendRaidRegister("raid_personal_register", difficulty, false);
 	}
 
 	public void RaidClanRegister(int difficulty)
 	{
-		throw new NotImplementedException();
+		SendRaidRegister("raid_clan_register", difficulty, true);
 	}
 
+	private void SendRaidRegister(string method, int difficulty, bool clan)
+	{
+		JsonObject args = new JsonObject();
+		args["difficulty"] = difficulty;
+		Send(method, args, data => ApplyRaidList(data, clan));
+	}
+
+	// a raid point is paid; the raid's NPCs in waves of RaidUnitPerCount become the enemy team and the battle begins
+	// (RaidController.StartFight has put the members in their order before)
 	public void RaidPersonalFight()
 	{
-		throw new NotImplementedException();
+		SendRaidFight("raid_personal_fight", false);
 	}
 
 	public void RaidClanFight()
 	{
-		throw new NotImplementedException();
+		SendRaidFight("raid_clan_fight", true);
 	}
 
+	private void SendRaidFight(string method, bool clan)
+	{
+		Send(method, null, data =>
+		{
+			SetRaidPoints(data, clan);
+			OnlineBuffer.Instance.RaidUnitPerCount = StaticParser.I(data, "unit_per_count");
+			List<NPCStat> npcs = new List<NPCStat>();
+			foreach (JsonNode n in StaticParser.Rows(data, "npc"))
+			{
+				npcs.Add(StaticParser.ParseNPC(n));
+			}
+			OnlineBuffer.Instance.LoadNPCHeroes(npcs, true);
+			RaidController.Instance.ToFight();
+		});
+	}
+
+	// the raid fight's damage: the reply brings the reward in the user data and the raid's list
+	private void SendRaidFinish(string method, int damage, bool clan)
+	{
+		JsonObject args = new JsonObject();
+		args["damage"] = damage;
+		Send(method, args, data =>
+		{
+			ApplyUser(data, 1);
+			ApplyRaidList(data, clan);
+		});
+	}
+
+	// The raid (RaidID 0: none) and its other members with their teams, refilled in place (the raid panels keep
+	// the dictionaries), and the points; then the raid's event.
+	private void ApplyRaidList(JsonNode data, bool clan)
+	{
+		OnlineBuffer buffer = OnlineBuffer.Instance;
+		(clan ? buffer.CurrentClanRaid : buffer.CurrentPersonalRaid).RaidID = StaticParser.I(data, "raid_id");
+		Dictionary<int, PersonalRaidUser> members = clan ? buffer.RaidsClanMembers : buffer.RaidsPersonalMembers;
+		members.Clear();
+		foreach (JsonNode m in StaticParser.Rows(data, "members"))
+		{
+			PersonalRaidUser member = new PersonalRaidUser();
+			member.setUser(new RushUser { UserID = StaticParser.I(m, "user_id"), UserName = StaticParser.S(m, "name"), ClanName = StaticParser.S(m, "clan_name"), Level = StaticParser.I(m, "level") });
+			List<Hero> units = new List<Hero>();
+			foreach (JsonNode h in StaticParser.Rows(m, "heroes"))
+			{
+				units.Add(ParseHero(h));
+			}
+			member.SetAllUnits(units);
+			members[member.User.UserID] = member;
+		}
+		SetRaidPoints(data, clan);
+		Action update = clan ? OnClanRaidUpdate : OnPersonalRaidUpdate;
+		if (update != null)
+		{
+			update();
+		}
+	}
+
+	private static void SetRaidPoints(JsonNode data, bool clan)
+	{
+		if (clan)
+		{
+			OnlineBuffer.Instance.CurrentUserData.clanRaidPoints = StaticParser.I(data, "points");
+		}
+		else
+		{
+			OnlineBuffer.Instance.CurrentUserData.personalRaidPoints = StaticParser.I(data, "points");
+		}
+	}
+
+	// A victim for the search's gold (skip: another one, for the change price): the enemy with all its heroes, their
+	// worn items and its battle science for the Rush battle, shown by the rush window; none found: the message.
+	public void RushSearch(bool skip)
+	{
+		JsonObject args = new JsonObject();
+		args["skip"] = skip;
+		Send("rush_search", args, data =>
+		{
+			JsonNode enemy = data["enemy"];
+			if (enemy == null)
+			{
+				Interface.Instance.ShowRushNotVictimFound();
+				return;
+			}
+			OnlineBuffer buffer = OnlineBuffer.Instance;
+			buffer.CurrentUserData.gold = StaticParser.I(data, "gold");
+			buffer.CurrentEnemy = new PublicUser { UserID = StaticParser.I(enemy, "user_id"), UserName = StaticParser.S(enemy, "name"), FactionID = StaticParser.I(enemy, "faction_id") };
+			buffer.EnemyTeam = new List<Hero>();
+			foreach (JsonNode h in StaticParser.Rows(data, "heroes"))
+			{
+				buffer.EnemyTeam.Add(ParseHero(h));
+			}
+			ApplyEnemyItems(data["items"]);
+			ApplyEnemyScience(data["science"]);
+			buffer.InvokeUpdate();
+			RushController.Instance.ShowVictim(StaticParser.I(enemy, "level"), StaticParser.I(enemy, "gold"));
+		});
+	}
+
+	// the player's rush fights (made and suffered), newest first, into the rush history
+	public void RushHistoryGet()
+	{
+		Send("rush_history", null, data => RushController.Instance.SetHistory(data["fights"]));
+	}
+
+	// a leaderboard (teamstats, trophies or teamlevel) as the JSON array RatingWindow reads
 	public void RatingUsersGet(string board, bool first)
 	{
-		throw new NotImplementedException();
+		JsonObject args = new JsonObject();
+		args["board"] = board;
+		Send("rating", args, data => RatingWindow.Instance.getUsers(SimpleJSON.JSONNode.Parse(data["users"].ToJsonString())));
 	}
 
 	public void RushRatingsGet(string board)
 	{
-		throw new NotImplementedException();
+		Send("rush_rating", null, data => RushRatingWindow.Instance.getUsers(SimpleJSON.JSONNode.Parse(data["users"].ToJsonString())));
 	}
+
+	#endregion
 
 	// another player's profile into OnlineBuffer.ProfileData (public figures and team), then OnProfileLoaded
 	public void RequestProfile(int playerId)

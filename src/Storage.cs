@@ -218,10 +218,10 @@ public class Storage : MonoBehaviour
 		return Get(TaskIcons, typeId);
 	}
 
-	// the league's place icons
+	// the league's place icons of the reward table: places 1-3 and the other places (4)
 	public Sprite getRankIcon(int rank)
 	{
-		return LeagueController.Instance.getRankIcon(rank);
+		return LeagueController.Instance.getRankIconBig(rank);
 	}
 
 	public ClanLevelInfo GetClanLevel(int level)

@@ -58,7 +58,7 @@ public class TaxMapTests
 			TaxesWindow window = Interface.Instance.TaxesWindow.GetComponent<TaxesWindow>();
 			Assert.True(Host.RunUntil(() => window.AmountLabel.text == "440", 20), "taxes shown: " + window.AmountLabel.text);
 			Assert.Equal("80", window.PerHourLabel.text);
-			Assert.StartsWith("02:2", window.TimeLabel.text);
+			Assert.Matches("^02:(29|30):", window.TimeLabel.text);
 
 			window.Collect();
 			Assert.True(Host.RunUntil(() => Player.Instance.Gold == gold + 440, 20));

@@ -38,7 +38,7 @@ namespace GameServer
 		}
 
 		// the CONCRETE science (general branch 2): its highest learnt upgrade's reward raises the income by that share
-		static float ConcreteBonus(Server s, User u)
+		public static float ConcreteBonus(Server s, User u)
 		{
 			JsonNode learnt = Row(s, "general_science", 2)["upgrades"].AsArray().LastOrDefault(x => ScienceQuests.Of(u).General.Contains(Game.I(x, "id")));
 			return learnt == null ? 0f : F(learnt, "reward_value");
