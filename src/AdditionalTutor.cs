@@ -36,15 +36,9 @@ public class AdditionalTutor : MonoBehaviour
 		// distance from the target
 		public float Offset = 60f;
 
-		public RectTransform Target { get; private set; }
-
-		public Directions Direction { get; private set; }
-
 		// the arrow stands beside the target on the side of dir and points at it
 		public void setArrow(RectTransform target, Directions dir)
 		{
-			Target = target;
-			Direction = dir;
 			if (ArrowObject == null)
 			{
 				return;
@@ -71,7 +65,6 @@ public class AdditionalTutor : MonoBehaviour
 
 		public void ResetArrow()
 		{
-			Target = null;
 			if (ArrowObject != null)
 			{
 				ArrowObject.SetActive(false);

@@ -34,10 +34,4 @@ public class BattleEventWindow : MonoBehaviour
 		OnlineBuffer.Instance.LoadNPCHeroes(ev.NPCList, false);
 		Interface.Instance.ToBattle();
 	}
-
-	// scene button
-	public void Close()
-	{
-		Interface.Instance.CloseBattleEventWindow();
-	}
 }

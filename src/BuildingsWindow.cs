@@ -73,9 +73,4 @@ public class BuildingsWindow : MonoBehaviour
 		}
 		ServerController.Instance.BuildBuilding(buildingID, city.UserCityID);
 	}
-
-	public void Close()
-	{
-		Interface.Instance.CloseBuildingsWindow();
-	}
 }

@@ -53,10 +53,4 @@ public class CityWindow : MonoBehaviour
 		OnlineBuffer.Instance.LoadNPCHeroes(city.NPCList, false);
 		Interface.Instance.ToBattle();
 	}
-
-	// scene button
-	public void Close()
-	{
-		Interface.Instance.CloseCityWindow();
-	}
 }

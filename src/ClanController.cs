@@ -80,7 +80,7 @@ public class ClanController : MonoBehaviour
 	public void SetMyClan(ClanInfo clan, int rank)
 	{
 		CurrentClan = clan;
-		CurrentRank = ClanID > 0 ? rank : 0;
+		CurrentRank = rank;
 		UpdateClan();
 	}
 

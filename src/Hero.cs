@@ -16,7 +16,6 @@ public class Hero
 	// what GetBasicClass returns: the basic class and the text key of its name
 	public class BasicClassInfo
 	{
-		public int ID;
 		public string Name;
 	}
 
@@ -213,7 +212,6 @@ public class Hero
 	public BasicClassInfo GetBasicClass()
 	{
 		BasicClassInfo info = new BasicClassInfo();
-		info.ID = BasicClass;
 		SubClass basic = BalanceController.Instance.getSubClass(BasicClass, 0);
 		info.Name = basic != null ? basic.BasicName : "Unit" + BasicType + ".Name";
 		return info;

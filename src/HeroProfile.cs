@@ -14,17 +14,6 @@ public class HeroProfile : MonoBehaviour
 
 	public GameObject LevelUpEffect;
 
-	public int BasicClassID { get; private set; }
-
-	public int SubClassID { get; private set; }
-
-	public Enums.ProfileType Type { get; private set; }
-
-	public bool IsGold { get; private set; }
-
-	// animated picture (false: a still one)
-	public bool Animated { get; private set; }
-
 	public void SetScale(Vector3 scale)
 	{
 		transform.localScale = scale;
@@ -32,12 +21,6 @@ public class HeroProfile : MonoBehaviour
 
 	public void UpdateProfile(int basicClass, int subClass, Enums.ProfileType type, bool gold, bool animated = true)
 	{
-		BasicClassID = basicClass;
-		SubClassID = subClass;
-		Type = type;
-		IsGold = gold;
-		Animated = animated;
-
 		// the subclass picture, else the basic class one (ClassID 0)
 		ProfileContainer shown = null;
 		foreach (ProfileContainer profile in Profiles)

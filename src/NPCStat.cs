@@ -4,24 +4,20 @@ using CodeStage.AntiCheat.ObscuredTypes;
 [System.Serializable]
 public class NPCStat
 {
-	public ObscuredInt ID;
 	public ObscuredInt UnitID;
 	public ObscuredInt Level;
 	public ObscuredInt Rarity;
 	public ObscuredInt Count;
 	public ObscuredInt PrimaryStat;
 	public ObscuredInt SecondaryStat;
-	public ObscuredInt Position;
 
 	public NPCStat(int id, int unit_id, int level, int rarity, int count, int primary_stat, int secondary_stat, int position)
 	{
-		ID = id;
 		UnitID = unit_id;
 		Level = level;
 		Rarity = rarity;
 		Count = count;
 		PrimaryStat = primary_stat;
 		SecondaryStat = secondary_stat;
-		Position = position;
 	}
 }

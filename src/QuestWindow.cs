@@ -46,23 +46,8 @@ public class QuestWindow : MemberList
 			SetAllowPress(true);
 	}
 
-	int GetFractionCount()
-	{
-		return BalanceController.Instance.QuestGroupList.Count;
-	}
-
 	void UpdateList()
 	{
-		Load(GetFractionCount());
-	}
-
-	public void OnScroll(Vector2 dir)
-	{
-		OnScroll(dir, GetFractionCount());
-	}
-
-	public void Close()
-	{
-		Interface.Instance.closeQuestWindow();
+		Load(BalanceController.Instance.QuestGroupList.Count);
 	}
 }

@@ -1,12 +1,8 @@
-// A file to load from the server (OnlineBuffer.LoadResource), e.g. an island's map picture.
+// A file to load from the server (OnlineBuffer.LoadResource), e.g. an island's map picture. Nothing is
+// downloaded here (LoadResource reports it loaded at once), so nothing reads its name or address.
 public class Resource
 {
-	public string FileName;
-	public string Url;
-
 	public Resource(string fileName, string url)
 	{
-		FileName = fileName;
-		Url = url;
 	}
 }

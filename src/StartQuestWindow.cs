@@ -72,9 +72,4 @@ public class StartQuestWindow : MonoBehaviour
 		}
 		QuestController.Instance.StartQuest(quest);
 	}
-
-	public void Close()
-	{
-		Interface.Instance.CloseStartQuest();
-	}
 }

@@ -65,10 +65,7 @@ public class Storage : MonoBehaviour
 		Instance = this;
 		foreach (KeyValuePair<int, string> pair in CountryDictionary)
 		{
-			if (!LanguageDictionary.ContainsKey(pair.Key))
-			{
-				LanguageDictionary.Add(pair.Key, new LanguageType(pair.Key, pair.Value, ((LangNumbers)pair.Key).ToString()));
-			}
+			LanguageDictionary.Add(pair.Key, new LanguageType(pair.Key, pair.Value, ((LangNumbers)pair.Key).ToString()));
 		}
 	}
 

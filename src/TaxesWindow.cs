@@ -47,9 +47,4 @@ public class TaxesWindow : MonoBehaviour
 	{
 		ServerController.Instance.CollectTaxes();
 	}
-
-	public void Close()
-	{
-		Interface.Instance.CloseTaxesWindow();
-	}
 }

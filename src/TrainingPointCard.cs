@@ -7,12 +7,10 @@ public class TrainingPointCard : MonoBehaviour
 	public Text PointsLabel;
 	public Text PriceLabel;
 
-	public int Points;
 	public int Price;
 
 	public void SetInfo(int points, int price)
 	{
-		Points = points;
 		Price = price;
 		PointsLabel.text = points.ToString();
 		PriceLabel.text = price.ToString();

@@ -22,16 +22,8 @@ public class VictoryWindow : MonoBehaviour
 
 	public Text MagicDustLabel;
 
-	public BattleType Type { get; private set; }
-
-	public bool Win { get; private set; }
-
-	public Reward CurrentReward { get; private set; }
-
 	public void SetWindowType(BattleType type, bool win)
 	{
-		Type = type;
-		Win = win;
 		Enums.LabelType label = win ? Enums.LabelType.Label_Victory : Enums.LabelType.Label_Loose;
 		TitleLabel.text = TextController.Instance.getText(label.ToString());
 		WinState.SetActive(win);
@@ -40,7 +32,6 @@ public class VictoryWindow : MonoBehaviour
 
 	public void SetReward(Reward reward)
 	{
-		CurrentReward = reward;
 		RewardPanel.SetActive(reward != null);
 		if (reward == null)
 		{
@@ -52,10 +43,5 @@ public class VictoryWindow : MonoBehaviour
 		ExpLabel.text = reward.Exp.ToString();
 		int dust = (int)Player.Instance.MagicDust - (int)reward.PrevMagicDust;
 		MagicDustLabel.text = dust > 0 ? dust.ToString() : "-";
-	}
-
-	public void Close()
-	{
-		Interface.Instance.CloseResultWindow();
 	}
 }
