@@ -19,17 +19,33 @@ namespace Example
 		}
 
 		// Runs frames until the condition holds or the seconds (real time) pass; frames are not paced to real
-		// time, each only gives the server's replies a moment to come in.
+		// time, but the replies to the requests made so far come in before the condition is checked and the next
+		// frame runs (the server is near: its round trip is shorter than a frame), so simulated time never runs
+		// ahead of a reply.
 		public static bool RunUntil(Func<bool> condition, double seconds)
 		{
 			Stopwatch clock = Stopwatch.StartNew();
-			while (!condition())
+			while (!Answered(clock, seconds) || !condition())
 			{
 				if (clock.Elapsed.TotalSeconds > seconds || Engine.HasQuit)
 				{
 					return false;
 				}
 				Engine.Step();
+				Thread.Sleep(1);
+			}
+			return true;
+		}
+
+		// waits (within the seconds) until no request of the game is in flight
+		static bool Answered(Stopwatch clock, double seconds)
+		{
+			while (ServerController.Instance != null && ServerController.Instance.RequestsInFlight > 0)
+			{
+				if (clock.Elapsed.TotalSeconds > seconds)
+				{
+					return false;
+				}
 				Thread.Sleep(1);
 			}
 			return true;

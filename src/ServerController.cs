@@ -64,6 +64,8 @@ public class ServerController : MonoBehaviour
 	}
 
 	private readonly ConcurrentQueue<Reply> Replies = new ConcurrentQueue<Reply>();
+	// requests sent whose replies are not queued yet (the host waits for them between frames)
+	public int RequestsInFlight;
 	private LoginState State = LoginState.None;
 	// the two players of a login whose signed-in account is another player's than the device's
 	private JsonNode LoginAccounts;
@@ -128,6 +130,7 @@ public class ServerController : MonoBehaviour
 		string body = args.ToJsonString();
 		string url = ServerURL.TrimEnd('/') + "/" + method;
 		Reply reply = new Reply { Method = method, Apply = apply };
+		System.Threading.Interlocked.Increment(ref RequestsInFlight);
 		try
 		{
 			Http.PostAsync(url, new StringContent(body, Encoding.UTF8, "application/json")).ContinueWith(task =>
@@ -156,6 +159,7 @@ public class ServerController : MonoBehaviour
 					reply.Error = ex.GetBaseException().Message;
 				}
 				Replies.Enqueue(reply);
+				System.Threading.Interlocked.Decrement(ref RequestsInFlight);
 			});
 		}
 		catch (Exception ex)
@@ -163,6 +167,7 @@ public class ServerController : MonoBehaviour
 			reply.Unreachable = true;
 			reply.Error = ex.GetBaseException().Message;
 			Replies.Enqueue(reply);
+			System.Threading.Interlocked.Decrement(ref RequestsInFlight);
 		}
 	}
 

@@ -121,7 +121,8 @@ public class LeagueTests
 			gold = (int)Player.Instance.Gold;
 			Interface.Instance.PressLeague();
 			LeagueRewardWindow reward = Interface.Instance.LeagueRewardWindow.GetComponent<LeagueRewardWindow>();
-			Assert.True(reward.gameObject.activeSelf);
+			// (the tournament update the button asked for comes in before the user's tap on Ok)
+			Assert.True(Wait(() => reward.gameObject.activeSelf));
 			JsonNode prize = league["reward2"];
 			Assert.Equal(("2", prize["gold"].ToString(), prize["crystal"].ToString()), (reward.RankNumber.text, reward.Rewards.GoldLabel.text, reward.Rewards.CrystalLabel.text));
 			Assert.Equal(("SILVER LEAGUE", "LeagueUp"), (reward.NextLeagueLabel.text, reward.ButtonGrade.sprite.name));
