@@ -76,10 +76,10 @@ namespace Example
 			ui.MessageParent.SetActive(true);
 			ui.FriendProfilePrefab = ProfilePrefab("FriendProfile");
 			ui.EnemyProfilePrefab = ProfilePrefab("EnemyProfile");
-			ui.InfoLabelPrefab = LabelPrefab("InfoLabel");
-			ui.MissLabel = LabelPrefab("MissLabel");
-			ui.InfoLabel3D = LabelPrefab("InfoLabel3D");
-			ui.HealthLinePrefab = HealthLinePrefab();
+			ui.InfoLabelPrefab = PrefabWithParts<DamageLabel>("InfoLabel");
+			ui.MissLabel = PrefabWithParts<DamageLabel>("MissLabel");
+			ui.InfoLabel3D = PrefabWithParts<DamageLabel>("InfoLabel3D");
+			ui.HealthLinePrefab = PrefabWithParts<FillBar>("HealthLine");
 			// the team HP bars and the alive/reserve/dead panels, one each side (the engine would give both the same)
 			ui.HPBar1 = Bar(ui.gameObject, "HPBar1");
 			ui.HPBar2 = Bar(ui.gameObject, "HPBar2");
@@ -190,20 +190,6 @@ namespace Example
 				profile.Stars.Add(Part(profile.gameObject, "Star" + i));
 			}
 			return profile.gameObject;
-		}
-
-		static GameObject LabelPrefab(string name)
-		{
-			DamageLabel label = Prefab<DamageLabel>(name);
-			Parts(label);
-			return label.gameObject;
-		}
-
-		static GameObject HealthLinePrefab()
-		{
-			FillBar bar = Prefab<FillBar>("HealthLine");
-			Parts(bar);
-			return bar.gameObject;
 		}
 
 		static GameObject SoundPrefab(string name)

@@ -173,13 +173,9 @@ namespace Example
 			}
 
 			RushRatingWindow rush = ui.RushRatingWindow.GetComponent<RushRatingWindow>();
-			RushRatingCard rushCard = Prefab<RushRatingCard>("RushRatingCard");
-			Parts(rushCard);
-			rush.CardPrefab = rushCard.gameObject;
+			rush.CardPrefab = PrefabWithParts<RushRatingCard>("RushRatingCard");
 			rush.Content = Active(Part(rush.gameObject, "Content")).transform;
-			RatingCard card = Prefab<RatingCard>("RatingCard");
-			Parts(card);
-			ClanList(ui.RatingWindow.GetComponent<RatingWindow>(), card.gameObject);
+			ClanList(ui.RatingWindow.GetComponent<RatingWindow>(), PrefabWithParts<RatingCard>("RatingCard"));
 		}
 
 		static RaidPanelController RaidPanel(GameObject window, string name, bool clan)
@@ -438,8 +434,8 @@ namespace Example
 		static void League()
 		{
 			Interface ui = Find<Interface>();
-			ClanList(ui.LeagueListWindow.GetComponent<LeagueList>(), ClanCard<MemberCard>("MemberCard"));
-			ClanList(ui.LeagueInfoWindow.GetComponent<LeagueInfoWindow>(), ClanCard<LeagueRewardInfo>("LeagueRewardInfo"));
+			ClanList(ui.LeagueListWindow.GetComponent<LeagueList>(), PrefabWithParts<MemberCard>("MemberCard"));
+			ClanList(ui.LeagueInfoWindow.GetComponent<LeagueInfoWindow>(), PrefabWithParts<LeagueRewardInfo>("LeagueRewardInfo"));
 			LeagueRewardWindow reward = ui.LeagueRewardWindow.GetComponent<LeagueRewardWindow>();
 			reward.ButtonGrade = Part(reward.gameObject, "ButtonGrade", typeof(Image), typeof(ButtonState)).GetComponent<Image>();
 			reward.ButtonGrade.GetComponent<ButtonState>().normalSprite = new Sprite { name = "LeagueUp" };
@@ -458,7 +454,7 @@ namespace Example
 		{
 			Interface ui = Find<Interface>();
 			ClanSearchWindow search = ui.ClanSearchWindow.GetComponent<ClanSearchWindow>();
-			ClanList(search, ClanCard<ClanSearchCard>("ClanSearchCard"));
+			ClanList(search, PrefabWithParts<ClanSearchCard>("ClanSearchCard"));
 			search.ManageButtons = Part(search.gameObject, "ManageButtons", typeof(ClanManageButtons));
 			search.TypesList = Part(search.gameObject, "TypesList", typeof(TextList)).GetComponent<TextList>();
 			search.TypesList.Content = search.TypesList.transform;
@@ -467,10 +463,10 @@ namespace Example
 			search.TypesList.RowPrefab.AddComponent<Button>();
 			Part(search.TypesList.RowPrefab, "Text", typeof(Text)).SetActive(true);
 			ClanStatistics stats = ui.ClanStatsWindow.GetComponent<ClanStatistics>();
-			ClanList(stats, ClanCard<ClanStatisticsCard>("ClanStatisticsCard"));
+			ClanList(stats, PrefabWithParts<ClanStatisticsCard>("ClanStatisticsCard"));
 			stats.ManageButtons = Part(stats.gameObject, "ManageButtons", typeof(ClanManageButtons));
 			ClanWindow clan = ui.ClanWindow.GetComponent<ClanWindow>();
-			ClanList(clan, ClanCard<ClanMemberCard>("ClanMemberCard"));
+			ClanList(clan, PrefabWithParts<ClanMemberCard>("ClanMemberCard"));
 			clan.AdminButtons = Part(clan.gameObject, "AdminButtons", typeof(ClanAdminButtons));
 			ClanEditor editor = ui.ClanEditWindow.GetComponent<ClanEditor>();
 			editor.JoinTypeField = Part(editor.gameObject, "JoinTypeField", typeof(SelectField)).GetComponent<SelectField>();
@@ -478,7 +474,7 @@ namespace Example
 			editor.JoinTypeField.gameObject.SetActive(true);
 			editor.CountryField.gameObject.SetActive(true);
 			ClanWarList war = ui.ClanWarListWindow.GetComponent<ClanWarList>();
-			ClanList(war, ClanCard<ClanWarMember>("ClanWarMember"));
+			ClanList(war, PrefabWithParts<ClanWarMember>("ClanWarMember"));
 			war.BattleButton = Part(war.gameObject, "BattleButton", typeof(Image));
 			war.BattleButton.SetActive(true);
 			// the icons of places 1-3 that the war list's cards show (LeagueController.getRankIcon)
@@ -594,14 +590,6 @@ namespace Example
 			return go.GetComponent<Button>();
 		}
 
-		// a card prefab with its own labels and images
-		static GameObject ClanCard<T>(string name) where T : ListMember
-		{
-			T card = Prefab<T>(name);
-			Parts(card);
-			return card.gameObject;
-		}
-
 		// a list's card prefab, its scroll view and the scrolled content that holds the cards
 		static void ClanList(MemberList list, GameObject card)
 		{
@@ -631,7 +619,7 @@ namespace Example
 			science.HeroesLevelLimit = 3;
 			science.StatsLevelLimit = 4;
 			science.BattleLevelLimit = 5;
-			GameObject fraction = ClanCard<FractionCard>("FractionCard");
+			GameObject fraction = PrefabWithParts<FractionCard>("FractionCard");
 			fraction.AddComponent<Image>();
 			ClanList(ui.QuestWindow.GetComponent<QuestWindow>(), fraction);
 			ui.StartQuestWindow.AddComponent<StartQuestWindow>();
@@ -739,9 +727,7 @@ namespace Example
 			Parts(craft.itemCraft);
 			craft.rightScroll = Active(Part(ui.ItemsWindow, "RightScroll", typeof(RightScroll))).GetComponent<RightScroll>();
 			craft.rightScroll.container = Active(Part(craft.rightScroll.gameObject, "Container")).transform;
-			RightPanelItem right = Prefab<RightPanelItem>("RightPanelItem");
-			Parts(right);
-			craft.rightScroll.prefab = right.gameObject;
+			craft.rightScroll.prefab = PrefabWithParts<RightPanelItem>("RightPanelItem");
 			Parts(craft);
 
 			// the chest tab: the preview carousel of three chests, the two chest cards, the reward window
@@ -773,9 +759,7 @@ namespace Example
 			}
 			ChestRewardController reward = Part(ui.ResorceShopWindow, "ItemRewardWindow", typeof(ChestRewardController)).GetComponent<ChestRewardController>();
 			reward.isStartWithChestAnim = true;
-			ChestRewardItem rewardItem = Prefab<ChestRewardItem>("ChestRewardItem");
-			Parts(rewardItem);
-			reward.itemPrefab = rewardItem.gameObject;
+			reward.itemPrefab = PrefabWithParts<ChestRewardItem>("ChestRewardItem");
 			Parts(reward, typeof(Spine.Unity.SkeletonAnimation));
 			chests.itemRewardWindow = reward.gameObject;
 		}
@@ -831,6 +815,14 @@ namespace Example
 			GameObject go = new GameObject(name);
 			go.SetActive(false);
 			return go.AddComponent<T>();
+		}
+
+		// A prefab asset whose script has its own parts (labels, images...): a card or label that the code instantiates.
+		public static GameObject PrefabWithParts<T>(string name) where T : Component
+		{
+			T script = Prefab<T>(name);
+			Parts(script);
+			return script.gameObject;
 		}
 
 		// A part of an object: an inactive child (as a closed window or hidden state) with the given components.

@@ -8,47 +8,10 @@ using Example;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class BattleTests
 {
-	// a player past the tutorial (the server's user made before the login); strong: heroes far above the
-	// first cities' NPCs, so that their battles are won
-	static User NewPlayer(TestGame game, string device, bool strong)
-	{
-		game.Server.Dispatch("login", new JsonObject { ["device_id"] = device });
-		User user = game.Server.UsersByDevice[device];
-		for (int step = 1; step <= 29; step++)
-		{
-			user.Tutorials.Add(step);
-		}
-		foreach (JsonNode hero in user.Heroes)
-		{
-			if (strong)
-			{
-				hero["strength"] = 60;
-				hero["agility"] = 60;
-				hero["intellect"] = 60;
-			}
-		}
-		return user;
-	}
-
-	static JsonObject Call(Server server, User user, string method, JsonObject args)
-	{
-		args["user_id"] = user.Id;
-		return server.Dispatch(method, args);
-	}
-
-	static bool BattleStarted()
-	{
-		return Host.RunUntil(() => (bool)FightController.FightStarted, 10);
-	}
-
-	static bool BackOnTheMap()
-	{
-		return Host.RunUntil(() => !MainController.InBattle && FightController.Instance == null && !GatePanel.Instance.IsAnimating, 20);
-	}
-
 	// a blow of the unit at the target, with the crit and dodge chances of the pair set
 	static void Strike(HeroAI attacker, HeroAI target, float damage, float crit = 0f, float dodge = 0f)
 	{
@@ -67,7 +30,7 @@ public class BattleTests
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
-			NewPlayer(game, "debug", false);
+			NewUser(game.Server, "debug");
 			Assert.True(game.Login("debug"));
 			MainController.Instance.LoadDebugBattle(3, 100);
 			Assert.True(BattleStarted(), "no battle");
@@ -109,7 +72,8 @@ public class BattleTests
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
-			User user = NewPlayer(game, "city", true);
+			User user = NewUser(game.Server, "city");
+			Strong(user);
 			Assert.True(game.Login("city"));
 			City city = WorldController.Instance.GetCity(1);
 			int gold = (int)Player.Instance.Gold;
@@ -147,9 +111,10 @@ public class BattleTests
 		using (TestGame game = new TestGame())
 		{
 			// the user holds city 1 (taken through the server's rules), then the city revolts
-			User user = NewPlayer(game, "riot", true);
-			Call(game.Server, user, "map", new JsonObject());
-			Call(game.Server, user, "finish_city_capture", new JsonObject { ["user_city_id"] = (int)user.Cities[1]["user_city_id"], ["result"] = 1 });
+			User user = NewUser(game.Server, "riot");
+			Strong(user);
+			Ask(game.Server, user, "map", new JsonObject());
+			Ask(game.Server, user, "finish_city_capture", new JsonObject { ["user_city_id"] = (int)user.Cities[1]["user_city_id"], ["result"] = 1 });
 			Battles.StartRevolt(game.Server, user, 1);
 			Assert.True(game.Login("riot"));
 			City city = WorldController.Instance.GetCity(1);
@@ -173,9 +138,10 @@ public class BattleTests
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
-			User user = NewPlayer(game, "siege", true);
-			Call(game.Server, user, "map", new JsonObject());
-			Call(game.Server, user, "finish_city_capture", new JsonObject { ["user_city_id"] = (int)user.Cities[1]["user_city_id"], ["result"] = 1 });
+			User user = NewUser(game.Server, "siege");
+			Strong(user);
+			Ask(game.Server, user, "map", new JsonObject());
+			Ask(game.Server, user, "finish_city_capture", new JsonObject { ["user_city_id"] = (int)user.Cities[1]["user_city_id"], ["result"] = 1 });
 			user.Events.Add(new JsonObject { ["dynamic_id"] = 7, ["event_id"] = 2, ["type_id"] = (int)TypeOfEvent.Siege, ["data_id"] = 2, ["generation_time"] = game.Server.Now(), ["active"] = true });
 			Assert.True(game.Login("siege"));
 			GameEvent siege = WorldController.Instance.GetEventWithType(TypeOfEvent.Siege);
@@ -201,7 +167,7 @@ public class BattleTests
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
-			NewPlayer(game, "blows", false);
+			NewUser(game.Server, "blows");
 			Assert.True(game.Login("blows"));
 			MainController.Instance.LoadDebugBattle(1, 10);
 			Assert.True(BattleStarted(), "no battle");
@@ -250,7 +216,7 @@ public class BattleTests
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
-			NewPlayer(game, "deaths", false);
+			NewUser(game.Server, "deaths");
 			Assert.True(game.Login("deaths"));
 
 			// every enemy falls: a win, each kill counted, the dead lose their hurt box
@@ -291,7 +257,7 @@ public class BattleTests
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
-			NewPlayer(game, "reserves", false);
+			NewUser(game.Server, "reserves");
 			Assert.True(game.Login("reserves"));
 			// a siege of ten: eight fight, two wait
 			MainController.CurrentBattle = BattleType.Event;
@@ -319,40 +285,40 @@ public class BattleTests
 		Server server = new Server();
 		server.Dispatch("login", new JsonObject { ["device_id"] = "rules" });
 		User user = server.UsersByDevice["rules"];
-		Call(server, user, "map", new JsonObject());
+		Ask(server, user, "map", new JsonObject());
 		// only the cities that may be attacked have a user_city_id
 		Assert.True(user.Cities.ContainsKey(1));
 		Assert.False(user.Cities.ContainsKey(2));
 		int first = Game.I(user.Cities[1], "user_city_id");
 
 		// a lost battle changes nothing, a won one pays the city's reward and opens the next city
-		JsonObject lost = Call(server, user, "finish_city_capture", new JsonObject { ["user_city_id"] = first, ["result"] = 0 });
+		JsonObject lost = Ask(server, user, "finish_city_capture", new JsonObject { ["user_city_id"] = first, ["result"] = 0 });
 		Assert.Equal(0, Game.I(lost["reward"], "gold"));
 		Assert.False((bool)user.Cities[1]["owned"]);
 		int gold = Game.I(user.Data, "gold");
-		JsonObject won = Call(server, user, "finish_city_capture", new JsonObject { ["user_city_id"] = first, ["result"] = 1 });
+		JsonObject won = Ask(server, user, "finish_city_capture", new JsonObject { ["user_city_id"] = first, ["result"] = 1 });
 		Assert.Equal(100, Game.I(won["reward"], "gold"));
 		Assert.Equal(gold + 100, Game.I(won["user"], "gold"));
 		Assert.True((bool)user.Cities[1]["owned"]);
 		Assert.True(user.Cities.ContainsKey(2));
-		Assert.NotNull(Call(server, user, "finish_city_capture", new JsonObject { ["user_city_id"] = first, ["result"] = 1 })["error"]);
-		Assert.NotNull(Call(server, user, "finish_revolt", new JsonObject { ["dynamic_id"] = 99 })["error"]);
-		Assert.NotNull(Call(server, user, "finish_quest", new JsonObject { ["dynamic_id"] = 99, ["result"] = 1 })["error"]);
+		Assert.NotNull(Ask(server, user, "finish_city_capture", new JsonObject { ["user_city_id"] = first, ["result"] = 1 })["error"]);
+		Assert.NotNull(Ask(server, user, "finish_revolt", new JsonObject { ["dynamic_id"] = 99 })["error"]);
+		Assert.NotNull(Ask(server, user, "finish_quest", new JsonObject { ["dynamic_id"] = 99, ["result"] = 1 })["error"]);
 
 		// a revolt event of the map makes the city captured last revolt
 		user.Events.Add(new JsonObject { ["dynamic_id"] = 5, ["event_id"] = 3, ["type_id"] = Battles.RevoltEvent, ["data_id"] = 3, ["generation_time"] = 1000, ["active"] = true });
-		JsonNode map = Call(server, user, "map", new JsonObject());
+		JsonNode map = Ask(server, user, "map", new JsonObject());
 		JsonNode one = map["islands"][0]["cities"].AsArray().First(c => Game.I(c, "id") == 1);
 		Assert.True((bool)one["under_revolt"] && !(bool)one["owned"]);
 		Assert.Equal(1000, Game.I(one, "revolt_time"));
 
 		// a lost siege leaves the event, a won one pays it and ends it
 		user.Events.Add(new JsonObject { ["dynamic_id"] = 6, ["event_id"] = 2, ["type_id"] = Battles.SiegeEvent, ["data_id"] = 2, ["generation_time"] = 1000, ["active"] = true });
-		Call(server, user, "finish_siege", new JsonObject { ["dynamic_id"] = 6, ["result"] = 0 });
+		Ask(server, user, "finish_siege", new JsonObject { ["dynamic_id"] = 6, ["result"] = 0 });
 		Assert.True((bool)user.Events[1]["active"]);
-		JsonObject siege = Call(server, user, "finish_siege", new JsonObject { ["dynamic_id"] = 6, ["result"] = 1 });
+		JsonObject siege = Ask(server, user, "finish_siege", new JsonObject { ["dynamic_id"] = 6, ["result"] = 1 });
 		Assert.Equal(150, Game.I(siege["reward"], "gold"));
 		Assert.False((bool)user.Events[1]["active"]);
-		Assert.NotNull(Call(server, user, "finish_siege", new JsonObject { ["dynamic_id"] = 6, ["result"] = 1 })["error"]);
+		Assert.NotNull(Ask(server, user, "finish_siege", new JsonObject { ["dynamic_id"] = 6, ["result"] = 1 })["error"]);
 	}
 }

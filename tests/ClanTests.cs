@@ -7,34 +7,22 @@ using GameServer;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static TestGame;
 
 public class ClanTests
 {
 	// a player made on the server before its first game: its gold and glory, the tutorial done
 	static User NewUser(TestGame game, string device, int gold, int glory)
 	{
-		game.Server.Dispatch("login", new JsonObject { ["device_id"] = device });
-		User user = game.Server.UsersByDevice[device];
+		User user = TestGame.NewUser(game.Server, device);
 		user.Data["gold"] = gold;
 		user.Data["trophies"] = glory;
-		for (int step = 1; step <= 29; step++)
-		{
-			user.Tutorials.Add(step);
-		}
 		return user;
-	}
-
-	// what another client of the same server asks (the setup of a test)
-	static JsonObject Ask(TestGame game, User user, string method, JsonObject args = null)
-	{
-		args = args ?? new JsonObject();
-		args["user_id"] = user.Id;
-		return game.Server.Dispatch(method, args);
 	}
 
 	static int CreateClan(TestGame game, User leader, string name, int joinType = 1, int minGlory = 0, int country = 2)
 	{
-		Ask(game, leader, "clan_create", new JsonObject { ["name"] = name, ["description"] = "desc", ["join_type"] = joinType, ["min_glory"] = minGlory, ["country"] = country });
+		Ask(game.Server, leader, "clan_create", new JsonObject { ["name"] = name, ["description"] = "desc", ["join_type"] = joinType, ["min_glory"] = minGlory, ["country"] = country });
 		return Clans.ClanOf(Clans.Of(game.Server), leader.Id).Id;
 	}
 
@@ -43,11 +31,6 @@ public class ClanTests
 	{
 		Assert.True(game.Login(device), "the login did not finish");
 		GameServiceController._instance.isLoginIn = true;
-	}
-
-	static bool Wait(System.Func<bool> condition)
-	{
-		return Host.RunUntil(condition, 20);
 	}
 
 	// a press on a list's card (the card under the pointer)
@@ -179,8 +162,8 @@ public class ClanTests
 			User first = NewUser(game, "first", 0, 10);
 			User second = NewUser(game, "second", 0, 5);
 			int clanId = CreateClan(game, leader, "Bears");
-			Ask(game, first, "clan_join", new JsonObject { ["clan_id"] = clanId });
-			Ask(game, second, "clan_join", new JsonObject { ["clan_id"] = clanId });
+			Ask(game.Server, first, "clan_join", new JsonObject { ["clan_id"] = clanId });
+			Ask(game.Server, second, "clan_join", new JsonObject { ["clan_id"] = clanId });
 			Clans.Clan clan = Clans.Of(game.Server).ById[clanId];
 			System.Func<User, int> rank = u => clan.Members.First(m => m.UserId == u.Id).Rank;
 
@@ -253,15 +236,9 @@ public class ClanTests
 		using (TestGame game = new TestGame())
 		{
 			User fighter = NewUser(game, "fighter", 1000, 30), mate = NewUser(game, "mate", 0, 20), foe = NewUser(game, "foe", 1000, 50);
-			foreach (JsonNode hero in fighter.Heroes)
-			{
-				foreach (string stat in new[] { "strength", "agility", "intellect" })
-				{
-					hero[stat] = 60;
-				}
-			}
+			Strong(fighter);
 			int ours = CreateClan(game, fighter, "Hawks");
-			Ask(game, mate, "clan_join", new JsonObject { ["clan_id"] = ours });
+			Ask(game.Server, mate, "clan_join", new JsonObject { ["clan_id"] = ours });
 			int theirs = CreateClan(game, foe, "Snakes");
 			Clans.War war = Clans.StartWar(game.Server, theirs, ours);
 
@@ -367,7 +344,7 @@ public class ClanTests
 			User a = NewUser(game, "a", 1000, 100), b = NewUser(game, "b", 1000, 20), poor = NewUser(game, "poor", 10, 0);
 			int open = CreateClan(game, a, "Open ones", 1, 0, 2);
 			int closed = CreateClan(game, b, "Closed ones", 3, 0, 5);
-			JsonObject Error(User u, string method, JsonObject args = null) => Ask(game, u, method, args);
+			JsonObject Error(User u, string method, JsonObject args = null) => Ask(game.Server, u, method, args);
 
 			Assert.NotNull(Error(poor, "clan_create", new JsonObject { ["name"] = "Poor", ["join_type"] = 1 })["error"]);
 			Assert.Equal(10, (int)poor.Data["gold"]);
@@ -375,11 +352,11 @@ public class ClanTests
 			Assert.NotNull(Error(poor, "clan_join", new JsonObject { ["clan_id"] = closed })["error"]);
 			Assert.NotNull(Error(poor, "clan_request", new JsonObject { ["clan_id"] = closed })["error"]);
 			Assert.NotNull(Error(b, "clan_edit", new JsonObject { ["name"] = "x", ["join_type"] = 1 })["error"]);
-			Ask(game, poor, "clan_join", new JsonObject { ["clan_id"] = open });
+			Ask(game.Server, poor, "clan_join", new JsonObject { ["clan_id"] = open });
 			Clans.ClanMember member = Clans.Of(game.Server).ById[open].Members[1];
 			Assert.NotNull(Error(poor, "clan_kick", new JsonObject { ["dynamic_id"] = Clans.Of(game.Server).ById[open].Members[0].DynamicId })["error"]);
 			Assert.NotNull(Error(a, "clan_leave")["error"]);
-			Ask(game, a, "clan_promote", new JsonObject { ["dynamic_id"] = member.DynamicId });
+			Ask(game.Server, a, "clan_promote", new JsonObject { ["dynamic_id"] = member.DynamicId });
 			Assert.Equal(2, member.Rank);
 
 			// glory 100 + 0 and 20; levels 1; members 2 and 1; types open and closed; countries 2 and 5
@@ -388,7 +365,7 @@ public class ClanTests
 			{
 				JsonObject args = (JsonObject)all.DeepClone();
 				if (key != null) args[key] = value;
-				return Ask(game, a, "clan_search", args)["clans"].AsArray().Select(c => (string)c["name"]).OrderBy(n => n).ToArray();
+				return Ask(game.Server, a, "clan_search", args)["clans"].AsArray().Select(c => (string)c["name"]).OrderBy(n => n).ToArray();
 			}
 			Assert.Equal(new[] { "Closed ones", "Open ones" }, Found(null, null));
 			Assert.Equal(new[] { "Open ones" }, Found("glory_min", 50));
@@ -402,7 +379,7 @@ public class ClanTests
 			Clans.Of(game.Server).ById[open].MinGlory = 5;
 			Assert.Equal(new[] { "Closed ones" }, Found("glory", 4));
 			// the top list: by glory
-			Assert.Equal(new[] { "Open ones", "Closed ones" }, Ask(game, a, "clan_list")["clans"].AsArray().Select(c => (string)c["name"]));
+			Assert.Equal(new[] { "Open ones", "Closed ones" }, Ask(game.Server, a, "clan_list")["clans"].AsArray().Select(c => (string)c["name"]));
 		}
 	}
 }

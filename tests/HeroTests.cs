@@ -6,26 +6,10 @@ using Example;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static TestGame;
 
 public class HeroTests
 {
-	// A player who has finished the tutorial (the server knows every step of TutorialController, 1..29),
-	// changed as the test needs before the login.
-	static GameServer.User LogIn(TestGame game, Action<GameServer.User> change = null)
-	{
-		TestGame.Fresh();
-		string device = Guid.NewGuid().ToString();
-		game.Server.Dispatch("login", new JsonObject { ["device_id"] = device });
-		GameServer.User user = game.Server.UsersByDevice[device];
-		for (int step = 1; step <= 29; step++)
-		{
-			user.Tutorials.Add(step);
-		}
-		change?.Invoke(user);
-		Assert.True(game.Login(device), "the login did not finish");
-		return user;
-	}
-
 	// the user taps a card of the team bar (mouse down on it, then the panel's press event)
 	static void Tap(HeroCard card)
 	{
@@ -52,11 +36,6 @@ public class HeroTests
 		return game.Server.Static[table].AsArray().First(match);
 	}
 
-	static bool Wait(Func<bool> condition)
-	{
-		return Host.RunUntil(condition, 20);
-	}
-
 	static void AssertNeed(int count, ResourceType type)
 	{
 		NeedResourceWindow need = (NeedResourceWindow)Interface.Instance.GetMessageWindow(5);
@@ -71,7 +50,7 @@ public class HeroTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			GameServer.User user = LogIn(game);
+			GameServer.User user = game.LogInNew();
 			var cards = HeroPanel.Instance.CardList;
 			int slots = (int)user.Data["TeamSlots"];
 			JsonNode slot = Row(game, "slots", r => (int)r["index"] == slots + 1);
@@ -110,7 +89,7 @@ public class HeroTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			GameServer.User user = LogIn(game);
+			GameServer.User user = game.LogInNew();
 			Hero hero = Player.Instance.BattleHeroes[0];
 			JsonNode bonus = Row(game, "level_bonuses", r => (int)r["basic_class_id"] == hero.BasicClass && (int)r["level"] == 2);
 			int strength = (int)Hero(user, hero.ID)["strength"];
@@ -147,7 +126,7 @@ public class HeroTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			GameServer.User user = LogIn(game);
+			GameServer.User user = game.LogInNew();
 			Hero reserve = Player.Instance.AllHeroes.First(h => !h.isChoosen);
 
 			Tap(CardOf(reserve.ID));
@@ -185,7 +164,7 @@ public class HeroTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			GameServer.User user = LogIn(game);
+			GameServer.User user = game.LogInNew();
 			Hero hero = Player.Instance.BattleHeroes[0];
 			JsonNode training = Row(game, "trainings", r => (int)r["id"] == 2);
 			int points = (int)user.Data["training_points"], agility = hero.baseAgil;
@@ -215,7 +194,7 @@ public class HeroTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			GameServer.User user = LogIn(game);
+			GameServer.User user = game.LogInNew();
 			int count = Player.Instance.AllHeroes.Count;
 
 			Tap(HeroPanel.Instance.CardList[0]);
@@ -243,7 +222,7 @@ public class HeroTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			GameServer.User user = LogIn(game, u => u.Data["gems"] = 60);
+			GameServer.User user = game.LogInNew(u => u.Data["gems"] = 60);
 			JsonNode offer = Row(game, "hero_shop", r => (int)r["id"] == 2);
 			Interface.Instance.OpenHeroShop();
 			Engine.Step();
@@ -278,7 +257,7 @@ public class HeroTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			GameServer.User user = LogIn(game, u => u.Heroes[0]["level"] = 10);
+			GameServer.User user = game.LogInNew(u => u.Heroes[0]["level"] = 10);
 			Hero hero = Player.Instance.getHero((int)user.Heroes[0]["id"]);
 			JsonNode rarity = Row(game, "rarities", r => (int)r["basic_class_id"] == hero.BasicClass && (int)r["rarity_type"] == 2);
 

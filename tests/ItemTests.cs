@@ -3,36 +3,24 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
-using Example;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static TestGame;
 
 public class ItemTests
 {
 	// A player past the tutorial, with the item copies given (item id, count) and the changes made before the login.
 	static GameServer.User LogIn(TestGame game, int[][] items, Action<GameServer.User> change = null)
 	{
-		TestGame.Fresh();
-		string device = Guid.NewGuid().ToString();
-		game.Server.Dispatch("login", new JsonObject { ["device_id"] = device });
-		GameServer.User user = game.Server.UsersByDevice[device];
-		for (int step = 1; step <= 29; step++)
+		return game.LogInNew(user =>
 		{
-			user.Tutorials.Add(step);
-		}
-		foreach (int[] item in items)
-		{
-			GameServer.Items.Give(game.Server, user, item[0], item[1]);
-		}
-		change?.Invoke(user);
-		Assert.True(game.Login(device), "the login did not finish");
-		return user;
-	}
-
-	static bool Wait(Func<bool> condition)
-	{
-		return Host.RunUntil(condition, 20);
+			foreach (int[] item in items)
+			{
+				GameServer.Items.Give(game.Server, user, item[0], item[1]);
+			}
+			change?.Invoke(user);
+		});
 	}
 
 	static Item DB(int id)

@@ -7,6 +7,7 @@ using Example;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class LeagueTests
 {
@@ -15,27 +16,9 @@ public class LeagueTests
 	// a player made on the server before its first game: its glory, the tutorial done
 	static User NewUser(TestGame game, string device, int glory)
 	{
-		game.Server.Dispatch("login", new JsonObject { ["device_id"] = device });
-		User user = game.Server.UsersByDevice[device];
+		User user = TestGame.NewUser(game.Server, device);
 		user.Data["trophies"] = glory;
-		for (int step = 1; step <= 29; step++)
-		{
-			user.Tutorials.Add(step);
-		}
 		return user;
-	}
-
-	// what another client of the same server asks (the setup of a test)
-	static JsonObject Ask(TestGame game, User user, string method, JsonObject args = null)
-	{
-		args = args ?? new JsonObject();
-		args["user_id"] = user.Id;
-		return game.Server.Dispatch(method, args);
-	}
-
-	static bool Wait(System.Func<bool> condition)
-	{
-		return Host.RunUntil(condition, 20);
 	}
 
 	static League.Tournament TournamentOf(TestGame game, User user)
@@ -63,13 +46,7 @@ public class LeagueTests
 		{
 			User a = NewUser(game, "league-a", 40), b = NewUser(game, "league-b", 20);
 			// the first player's heroes are far stronger: it wins its fight
-			foreach (JsonNode hero in a.Heroes)
-			{
-				foreach (string stat in new[] { "strength", "agility", "intellect" })
-				{
-					hero[stat] = 60;
-				}
-			}
+			Strong(a);
 
 			// both join; the standings list both, the timer counts down the entries
 			Join(game, "league-a");
@@ -131,7 +108,7 @@ public class LeagueTests
 			Assert.Equal((2, true, false, 50), (LeagueController.CurrentLeague, LeagueController.RewardCollected, LeagueController.Instance.isJoined(), (int)Player.Instance.Exp));
 			// once only
 			reward.Ok();
-			Assert.Equal("no tournament to collect", (string)Ask(game, b, "finish_tournament")["error"]);
+			Assert.Equal("no tournament to collect", (string)Ask(game.Server, b, "finish_tournament")["error"]);
 			Engine.RunFrames(20);
 			Assert.Equal(gold + (int)prize["gold"], (int)Player.Instance.Gold);
 		}
@@ -146,19 +123,19 @@ public class LeagueTests
 		{
 			User a = NewUser(game, "phase-a", 0), b = NewUser(game, "phase-b", 0), c = NewUser(game, "phase-c", 0);
 			long start = game.Server.Now();
-			Ask(game, a, "join_tournament");
+			Ask(game.Server, a, "join_tournament");
 			game.Server.TimeShift += Entries / 2;
-			Ask(game, b, "join_tournament");
+			Ask(game.Server, b, "join_tournament");
 			Assert.Equal(new[] { a.Id, b.Id }, TournamentOf(game, a).Members);
-			Assert.Equal("already in a tournament", (string)Ask(game, a, "join_tournament")["error"]);
-			Assert.Equal("no tournament in its fights", (string)Ask(game, a, "league_fight")["error"]);
-			Assert.Equal("no tournament to collect", (string)Ask(game, a, "finish_tournament")["error"]);
+			Assert.Equal("already in a tournament", (string)Ask(game.Server, a, "join_tournament")["error"]);
+			Assert.Equal("no tournament in its fights", (string)Ask(game.Server, a, "league_fight")["error"]);
+			Assert.Equal("no tournament to collect", (string)Ask(game.Server, a, "finish_tournament")["error"]);
 
 			// the entries are over: a late player begins a new tournament; the first one fights
 			game.Server.TimeShift += Entries / 2;
-			Ask(game, c, "join_tournament");
+			Ask(game.Server, c, "join_tournament");
 			Assert.NotSame(TournamentOf(game, a), TournamentOf(game, c));
-			Assert.Equal(League.Auth, (int)Ask(game, c, "tournament")["tournament"]["state"]);
+			Assert.Equal(League.Auth, (int)Ask(game.Server, c, "tournament")["tournament"]["state"]);
 			Assert.True(game.Login("phase-a"));
 			Assert.True(LeagueController.Instance.isJoined());
 			Assert.Equal((2, start + Entries, 2), (LeagueController.TournamentState, (long)LeagueController.LeagueTime, LeagueController.Instance.GetMemberCount()));
@@ -186,19 +163,19 @@ public class LeagueTests
 			User a = NewUser(game, "fight-a", 40), b = NewUser(game, "fight-b", 5), c = NewUser(game, "fight-c", 45), d = NewUser(game, "fight-d", 100);
 			foreach (User u in new[] { a, b, c, d })
 			{
-				Ask(game, u, "join_tournament");
+				Ask(game.Server, u, "join_tournament");
 			}
 			game.Server.TimeShift += Entries;
-			System.Func<User, int> fight = u => (int)Ask(game, u, "league_fight")["enemy"]["user_id"];
+			System.Func<User, int> fight = u => (int)Ask(game.Server, u, "league_fight")["enemy"]["user_id"];
 			Assert.Equal(c.Id, fight(a));
-			Assert.Equal("no league fight with " + b.Id, (string)Ask(game, a, "league_fight_finish", new JsonObject { ["enemy_id"] = b.Id, ["result"] = 1 })["error"]);
-			Ask(game, a, "league_fight_finish", new JsonObject { ["enemy_id"] = c.Id, ["result"] = 0 });
+			Assert.Equal("no league fight with " + b.Id, (string)Ask(game.Server, a, "league_fight_finish", new JsonObject { ["enemy_id"] = b.Id, ["result"] = 1 })["error"]);
+			Ask(game.Server, a, "league_fight_finish", new JsonObject { ["enemy_id"] = c.Id, ["result"] = 0 });
 			// 30 glory now: b (5) is nearer than d (100)
 			Assert.Equal(b.Id, fight(a));
-			Ask(game, a, "league_fight_finish", new JsonObject { ["enemy_id"] = b.Id, ["result"] = 1 });
+			Ask(game.Server, a, "league_fight_finish", new JsonObject { ["enemy_id"] = b.Id, ["result"] = 1 });
 			Assert.Equal((1, 1, 40), (TournamentOf(game, a).Results[a.Id][0], TournamentOf(game, a).Results[a.Id][1], Game.I(a.Data, "trophies")));
 			Assert.Equal(a.Id, fight(b));
-			Ask(game, b, "league_fight_finish", new JsonObject { ["enemy_id"] = a.Id, ["result"] = 0 });
+			Ask(game.Server, b, "league_fight_finish", new JsonObject { ["enemy_id"] = a.Id, ["result"] = 0 });
 			Assert.Equal(0, Game.I(b.Data, "trophies"));
 
 			// the player sees one fight left, the fought members marked, the standings by wins, losses, glory
@@ -207,8 +184,8 @@ public class LeagueTests
 			Assert.Equal(new[] { 1, 1, 0 }, new[] { b, c, d }.Select(u => LeagueController.Instance.GetMemberByID(u.Id).FightPerformed));
 			Assert.Equal(new[] { a.Id, d.Id, c.Id, b.Id }, Enumerable.Range(0, 4).Select(i => LeagueController.Instance.getMember(i).PlayerID));
 			Assert.Equal(d.Id, fight(a));
-			Ask(game, a, "league_fight_finish", new JsonObject { ["enemy_id"] = d.Id, ["result"] = 1 });
-			Assert.Equal("no battles left", (string)Ask(game, a, "league_fight")["error"]);
+			Ask(game.Server, a, "league_fight_finish", new JsonObject { ["enemy_id"] = d.Id, ["result"] = 1 });
+			Assert.Equal("no battles left", (string)Ask(game.Server, a, "league_fight")["error"]);
 		}
 	}
 
@@ -224,7 +201,7 @@ public class LeagueTests
 			User[] users = glory.Select((g, i) => NewUser(game, "place-" + i, g)).ToArray();
 			foreach (User u in users)
 			{
-				Ask(game, u, "join_tournament");
+				Ask(game.Server, u, "join_tournament");
 			}
 			// wins, losses: places 1..5 are users 0, 2, 1, 4, 3 (the last two by glory)
 			int[][] results = { new[] { 3, 0 }, new[] { 1, 1 }, new[] { 1, 1 }, new[] { 0, 2 }, new[] { 0, 2 } };
@@ -241,7 +218,7 @@ public class LeagueTests
 			{
 				User u = users[order[place - 1]];
 				int gold = Game.I(u.Data, "gold"), gems = Game.I(u.Data, "gems");
-				JsonObject reply = Ask(game, u, "finish_tournament");
+				JsonObject reply = Ask(game.Server, u, "finish_tournament");
 				JsonNode prize = league[place <= 3 ? "reward" + place : "reward_other"];
 				Assert.Equal(place, (int)reply["place"]);
 				Assert.Equal(((int)prize["crystal"], exp[place - 1]), (Game.I(u.Data, "gems") - gems, Game.I(u.Data, "exp")));

@@ -20,19 +20,6 @@ public class ProfileShopTests
 		return Host.RunUntil(Host.LoggedIn, 20);
 	}
 
-	// a player that finished the tutorial
-	static GameServer.User PastTutorial(TestGame game, string device)
-	{
-		Assert.True(game.Login(device));
-		GameServer.User user = game.Server.UsersByDevice[device];
-		for (int step = 1; step <= TutorialController.Instance.LastStep; step++)
-		{
-			user.Tutorials.Add(step);
-		}
-		Assert.True(game.Login(device));
-		return user;
-	}
-
 	static JsonNode Product(TestGame game, string id)
 	{
 		return game.Server.Static["products"].AsArray().First(p => (string)p["id"] == id);
@@ -136,7 +123,7 @@ public class ProfileShopTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			GameServer.User user = PastTutorial(game, "buyer");
+			GameServer.User user = game.LogInNew();
 			int gold = (int)user.Data["gold"], gems = (int)user.Data["gems"];
 			Interface.Instance.OpenResourceShop();
 			Host.RunUntil(() => false, 0.2);
@@ -170,7 +157,8 @@ public class ProfileShopTests
 		{
 			// an offer of three days
 			game.Server.Static["stocks"][0]["duration"] = 3 * 86400;
-			GameServer.User user = PastTutorial(game, "offer");
+			GameServer.User user = TestGame.NewUser(game.Server, "offer");
+			Assert.True(game.Login("offer"));
 			// the offer window opens by itself a second after the login, and the button counts down
 			Assert.True(Host.RunUntil(() => Interface.Instance.ShortSharesWindow.activeSelf, 10));
 			Assert.True(Stock.Instance.StockButton.activeSelf);
@@ -221,41 +209,27 @@ public class ProfileShopTests
 	}
 
 	[Fact]
-	public void VolumesAndTheNotificationSwitchAreKept()
-	{
-		using (TestGame game = new TestGame())
-		{
-			try
-			{
-				Assert.True(game.Login("settings"));
-				Interface.Instance.OpenSettingWindow();
-				SettingWindow.Instance.SetSoundVolume(0.8f);
-				SettingWindow.Instance.SetMusicVolume(0.1f);
-				SettingWindow.Instance.SetNotifications(false);
-
-				Assert.True(game.Login("settings"));
-				Assert.Equal(0.8f, MainController.SoundVolume);
-				Assert.Equal(0.1f, MainController.MusicVolume);
-				Engine.SendApplicationPause(true);
-				Assert.Empty(AndroidNotifications.Scheduled);
-			}
-			finally
-			{
-				PlayerPrefs.DeleteKey("SoundVolume");
-				PlayerPrefs.DeleteKey("MusicVolume");
-				PlayerPrefs.DeleteKey("OnNotific");
-			}
-		}
-	}
-
-	[Fact]
-	public void NotificationsAreScheduledOnPauseAndClearedOnResume()
+	public void SettingsAreKeptAndNotificationsAreScheduledOnPauseWhenOn()
 	{
 		using (TestGame game = new TestGame())
 		{
 			try
 			{
 				Assert.True(game.Login("notify"));
+				Interface.Instance.OpenSettingWindow();
+				SettingWindow.Instance.SetSoundVolume(0.8f);
+				SettingWindow.Instance.SetMusicVolume(0.1f);
+				SettingWindow.Instance.SetNotifications(false);
+
+				// the next start keeps the volumes and the switch: off, nothing is scheduled
+				Assert.True(game.Login("notify"));
+				Assert.Equal(0.8f, MainController.SoundVolume);
+				Assert.Equal(0.1f, MainController.MusicVolume);
+				Engine.SendApplicationPause(true);
+				Assert.Empty(AndroidNotifications.Scheduled);
+				Engine.SendApplicationPause(false);
+
+				// on: scheduled on pause
 				Interface.Instance.OpenSettingWindow();
 				SettingWindow.Instance.SetNotifications(true);
 				Engine.SendApplicationPause(true);
@@ -280,6 +254,8 @@ public class ProfileShopTests
 			}
 			finally
 			{
+				PlayerPrefs.DeleteKey("SoundVolume");
+				PlayerPrefs.DeleteKey("MusicVolume");
 				PlayerPrefs.DeleteKey("OnNotific");
 			}
 		}
@@ -332,8 +308,11 @@ public class ProfileShopTests
 		GameServer.Server server = new GameServer.Server();
 		try
 		{
+			// no server at the address yet: the login fails and the connection window opens
 			TestGame.Load("http://127.0.0.1:" + port + "/", "restart");
-			Assert.True(Host.RunUntil(() => Interface.Instance.RestartWindow.activeSelf, 20));
+			Assert.True(Host.RunUntil(() => Interface.Instance.RestartWindow.activeSelf, 20), "no connection window");
+			Assert.False(Host.LoggedIn());
+			Assert.Equal(ServerController.LoginState.Failed, ServerController.Instance.getLoginStatus());
 			server.Start(port);
 			Interface.Instance.RestartWindow.GetComponentInChildren<Button>().onClick.Invoke();
 			Assert.True(Host.RunUntil(Host.LoggedIn, 20));

@@ -3,51 +3,31 @@
 // the rules of the raid points, registering and the rush search, and the raid timers.
 using System.Linq;
 using System.Text.Json.Nodes;
-using Example;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class RaidRushTests
 {
 	// a player past the tutorial, made on the server before its first game
 	static User NewPlayer(TestGame game, string device, int heroStat = 0)
 	{
-		game.Server.Dispatch("login", new JsonObject { ["device_id"] = device });
-		User user = game.Server.UsersByDevice[device];
-		for (int step = 1; step <= 29; step++)
+		User user = TestGame.NewUser(game.Server, device);
+		if (heroStat > 0)
 		{
-			user.Tutorials.Add(step);
-		}
-		foreach (JsonNode hero in user.Heroes.Where(h => heroStat > 0))
-		{
-			foreach (string stat in new[] { "strength", "agility", "intellect" })
-			{
-				hero[stat] = heroStat;
-			}
+			Strong(user, heroStat);
 		}
 		Game.UpdateTeam(user);
 		return user;
 	}
 
-	static JsonObject Call(TestGame game, User user, string method, JsonObject args = null)
-	{
-		args = args ?? new JsonObject();
-		args["user_id"] = user.Id;
-		return game.Server.Dispatch(method, args);
-	}
-
-	static bool Wait(System.Func<bool> condition, double seconds = 20)
-	{
-		return Host.RunUntil(condition, seconds);
-	}
-
 	// a raid or rush battle from its start to the map again
 	static void PlayBattle()
 	{
-		Assert.True(Wait(() => (bool)FightController.FightStarted, 10), "no battle");
+		Assert.True(BattleStarted(), "no battle");
 		Assert.True(Wait(() => (bool)MainController.BattleFinished, 60), "the battle did not end");
-		Assert.True(Wait(() => !MainController.InBattle && FightController.Instance == null && !GatePanel.Instance.IsAnimating), "not back on the map");
+		Assert.True(BackOnTheMap(), "not back on the map");
 	}
 
 	static int RaidDamage()
@@ -88,7 +68,7 @@ public class RaidRushTests
 			// three other players join the same raid; the window shows them when it opens again
 			foreach (string other in new[] { "mate1", "mate2", "mate3" })
 			{
-				Call(game, NewPlayer(game, other), "raid_personal_register", new JsonObject { ["difficulty"] = 1 });
+				Ask(game.Server, NewPlayer(game, other), "raid_personal_register", new JsonObject { ["difficulty"] = 1 });
 			}
 			Interface.Instance.CloseRaidsWindow();
 			Interface.Instance.OpenRaidsWindow();
@@ -104,7 +84,7 @@ public class RaidRushTests
 
 			int gold = (int)Player.Instance.Gold, dust = (int)Player.Instance.MagicDust, exp = (int)Player.Instance.Exp;
 			panel.raidCards[0].strartRaid(false);
-			Assert.True(Wait(() => (bool)FightController.FightStarted, 10), "no battle");
+			Assert.True(BattleStarted(), "no battle");
 			// the raid's 6 NPCs in waves of 4; the four members' 8 units, 4 at a time
 			Assert.Equal(6, OnlineBuffer.Instance.RaidNPCList.Count);
 			Assert.Equal(2, OnlineBuffer.Instance.NPCWaves.Count);
@@ -130,7 +110,7 @@ public class RaidRushTests
 		using (TestGame game = new TestGame())
 		{
 			User me = NewPlayer(game, "clanraider", 30);
-			Call(game, me, "clan_create", new JsonObject { ["name"] = "Raiders", ["join_type"] = 1, ["country"] = 2 });
+			Ask(game.Server, me, "clan_create", new JsonObject { ["name"] = "Raiders", ["join_type"] = 1, ["country"] = 2 });
 			Assert.True(game.Login("clanraider"));
 			Interface.Instance.OpenRaidsWindow();
 			RaidPanelController panel = RaidController.Instance.clanRaid;
@@ -141,9 +121,9 @@ public class RaidRushTests
 			Assert.True(Wait(() => OnlineBuffer.Instance.CurrentClanRaid.RaidID == 2));
 			// a clan mate registering joins the clan's raid, whatever difficulty it asks
 			User mate = NewPlayer(game, "clanmate");
-			Call(game, mate, "clan_join", new JsonObject { ["clan_id"] = Clans.ClanOf(Clans.Of(game.Server), me.Id).Id });
-			Assert.NotNull(Call(game, mate, "raid_clan_register", new JsonObject { ["difficulty"] = 1 })["error"]);
-			Assert.Equal(2, Game.I(Call(game, mate, "raid_clan_register", new JsonObject { ["difficulty"] = 2 }), "raid_id"));
+			Ask(game.Server, mate, "clan_join", new JsonObject { ["clan_id"] = Clans.ClanOf(Clans.Of(game.Server), me.Id).Id });
+			Assert.NotNull(Ask(game.Server, mate, "raid_clan_register", new JsonObject { ["difficulty"] = 1 })["error"]);
+			Assert.Equal(2, Game.I(Ask(game.Server, mate, "raid_clan_register", new JsonObject { ["difficulty"] = 2 }), "raid_id"));
 			Assert.True(panel.raidCards[1].startRaidButton.gameObject.activeSelf);
 
 			int items = me.Items.Count;
@@ -185,7 +165,7 @@ public class RaidRushTests
 			Assert.Equal(3, OnlineBuffer.Instance.EnemyTeam.Count);
 
 			RushController.Instance.Attack();
-			Assert.True(Wait(() => (bool)FightController.FightStarted, 10), "no battle");
+			Assert.True(BattleStarted(), "no battle");
 			// every unit of both sides fights in a rush, not only the team
 			Assert.Equal(3, FightController.Instance.EnemyPool.Count);
 			Assert.Equal(3, FightController.Instance.FriendsPool.Count);
@@ -215,7 +195,7 @@ public class RaidRushTests
 			RushController.Instance.OpenHistory();
 			Assert.True(Wait(() => RushController.Instance.historyText.text.StartsWith("Player1 → Player2")));
 			User other = game.Server.UsersByDevice["attacker"];
-			Assert.Null(Call(game, other, "rush_search")["enemy"]);
+			Assert.Null(Ask(game.Server, other, "rush_search")["enemy"]);
 		}
 	}
 
@@ -237,7 +217,7 @@ public class RaidRushTests
 				h["level"] = 4;
 			}
 			Game.UpdateTeam(c);
-			Call(game, b, "clan_create", new JsonObject { ["name"] = "Flags", ["join_type"] = 1, ["country"] = 3 });
+			Ask(game.Server, b, "clan_create", new JsonObject { ["name"] = "Flags", ["join_type"] = 1, ["country"] = 3 });
 			Assert.True(game.Login("a"));
 			Interface.Instance.OpenRatingWindow();
 			RatingWindow window = RatingWindow.Instance;
@@ -268,36 +248,36 @@ public class RaidRushTests
 		using (TestGame game = new TestGame())
 		{
 			User u = NewPlayer(game, "rules");
-			Assert.NotNull(Call(game, u, "raid_clan_register", new JsonObject { ["difficulty"] = 1 })["error"]);
-			Assert.NotNull(Call(game, u, "raid_personal_register", new JsonObject { ["difficulty"] = 4 })["error"]);
-			Assert.NotNull(Call(game, u, "raid_personal_fight")["error"]);
-			Assert.Equal(3, Game.I(Call(game, u, "raid_personal_register", new JsonObject { ["difficulty"] = 3 }), "raid_id"));
-			Assert.NotNull(Call(game, u, "raid_personal_register", new JsonObject { ["difficulty"] = 2 })["error"]);
+			Assert.NotNull(Ask(game.Server, u, "raid_clan_register", new JsonObject { ["difficulty"] = 1 })["error"]);
+			Assert.NotNull(Ask(game.Server, u, "raid_personal_register", new JsonObject { ["difficulty"] = 4 })["error"]);
+			Assert.NotNull(Ask(game.Server, u, "raid_personal_fight")["error"]);
+			Assert.Equal(3, Game.I(Ask(game.Server, u, "raid_personal_register", new JsonObject { ["difficulty"] = 3 }), "raid_id"));
+			Assert.NotNull(Ask(game.Server, u, "raid_personal_register", new JsonObject { ["difficulty"] = 2 })["error"]);
 			// not enough mates yet; a group takes RAID_MAX_ALLIES_COUNT + 1 players, the next one starts another
-			Assert.Equal("not enough mates", (string)Call(game, u, "raid_personal_fight")["error"]);
+			Assert.Equal("not enough mates", (string)Ask(game.Server, u, "raid_personal_fight")["error"]);
 			User[] mates = Enumerable.Range(1, 4).Select(i => NewPlayer(game, "m" + i)).ToArray();
 			foreach (User m in mates)
 			{
-				Call(game, m, "raid_personal_register", new JsonObject { ["difficulty"] = 3 });
+				Ask(game.Server, m, "raid_personal_register", new JsonObject { ["difficulty"] = 3 });
 			}
-			Assert.Equal(3, Call(game, u, "raid_personal_list")["members"].AsArray().Count);
-			Assert.Empty(Call(game, mates[3], "raid_personal_list")["members"].AsArray());
+			Assert.Equal(3, Ask(game.Server, u, "raid_personal_list")["members"].AsArray().Count);
+			Assert.Empty(Ask(game.Server, mates[3], "raid_personal_list")["members"].AsArray());
 			// each fight pays a point; with none left it is refused until the timer's next period brings one back
 			for (int points = 2; points >= 0; points--)
 			{
-				JsonObject fight = Call(game, u, "raid_personal_fight");
+				JsonObject fight = Ask(game.Server, u, "raid_personal_fight");
 				Assert.Equal(points, Game.I(fight, "points"));
 				Assert.Equal(4, Game.I(fight, "unit_per_count"));
 			}
-			Assert.Equal("no raid points", (string)Call(game, u, "raid_personal_fight")["error"]);
+			Assert.Equal("no raid points", (string)Ask(game.Server, u, "raid_personal_fight")["error"]);
 			game.Server.TimeShift += 3600 * 5;
-			Assert.Equal(3, Game.I(Call(game, u, "raid_personal_list"), "points"));
+			Assert.Equal(3, Game.I(Ask(game.Server, u, "raid_personal_list"), "points"));
 			// a finish pays only the fight begun: 650 damage is two packages of 300
 			int dust = Game.I(u.Data, "magic_dust");
-			Call(game, u, "raid_personal_fight");
-			Call(game, u, "raid_personal_finish", new JsonObject { ["damage"] = 650 });
+			Ask(game.Server, u, "raid_personal_fight");
+			Ask(game.Server, u, "raid_personal_finish", new JsonObject { ["damage"] = 650 });
 			Assert.Equal(dust + 2 * 30, Game.I(u.Data, "magic_dust"));
-			Assert.NotNull(Call(game, u, "raid_personal_finish", new JsonObject { ["damage"] = 650 })["error"]);
+			Assert.NotNull(Ask(game.Server, u, "raid_personal_finish", new JsonObject { ["damage"] = 650 })["error"]);
 		}
 	}
 
@@ -308,7 +288,7 @@ public class RaidRushTests
 		{
 			User u = NewPlayer(game, "seeker");
 			// nobody else: no victim, nothing paid
-			Assert.Null(Call(game, u, "rush_search")["enemy"]);
+			Assert.Null(Ask(game.Server, u, "rush_search")["enemy"]);
 			Assert.Equal(1000, Game.I(u.Data, "gold"));
 			User near = NewPlayer(game, "near");
 			User far = NewPlayer(game, "far");
@@ -316,12 +296,12 @@ public class RaidRushTests
 			User shielded = NewPlayer(game, "shielded");
 			shielded.Data["RushShieldTime"] = game.Server.Now() + 60;
 			// the nearest in level first; a skip finds another for the change price
-			Assert.Equal(near.Id, Game.I(Call(game, u, "rush_search")["enemy"], "user_id"));
-			Assert.Equal(far.Id, Game.I(Call(game, u, "rush_search", new JsonObject { ["skip"] = true })["enemy"], "user_id"));
+			Assert.Equal(near.Id, Game.I(Ask(game.Server, u, "rush_search")["enemy"], "user_id"));
+			Assert.Equal(far.Id, Game.I(Ask(game.Server, u, "rush_search", new JsonObject { ["skip"] = true })["enemy"], "user_id"));
 			Assert.Equal(1000 - 50 - 25, Game.I(u.Data, "gold"));
-			Assert.NotNull(Call(game, u, "rush_finish", new JsonObject { ["enemy_id"] = near.Id, ["stars"] = 3, ["percent"] = 1.0 })["error"]);
+			Assert.NotNull(Ask(game.Server, u, "rush_finish", new JsonObject { ["enemy_id"] = near.Id, ["stars"] = 3, ["percent"] = 1.0 })["error"]);
 			u.Data["gold"] = 10;
-			Assert.NotNull(Call(game, u, "rush_search")["error"]);
+			Assert.NotNull(Ask(game.Server, u, "rush_search")["error"]);
 		}
 		// stars: one per full third of the enemy's units killed
 		OnlineBuffer buffer = new GameObject().AddComponent<OnlineBuffer>();

@@ -7,32 +7,10 @@ using GameServer;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static TestGame;
 
 public class ScienceQuestTests
 {
-	// a player the server knows before the game logs in, the tutorial done
-	static User NewPlayer(Server server, string device)
-	{
-		server.Dispatch("login", new JsonObject { ["device_id"] = device });
-		User user = server.UsersByDevice[device];
-		for (int step = 1; step <= 29; step++)
-		{
-			user.Tutorials.Add(step);
-		}
-		return user;
-	}
-
-	// the player's heroes far stronger than the quests' enemies (so the battle is won)
-	static void Strong(User user)
-	{
-		foreach (JsonNode hero in user.Heroes)
-		{
-			hero["strength"] = 60;
-			hero["agility"] = 60;
-			hero["intellect"] = 60;
-		}
-	}
-
 	// the player opens the quest window and picks the fraction's card: the start-quest window opens
 	static StartQuestWindow PickFraction(int index)
 	{
@@ -65,7 +43,7 @@ public class ScienceQuestTests
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
-			User user = NewPlayer(game.Server, "science");
+			User user = NewUser(game.Server, "science");
 			user.Cities[1] = new JsonObject { ["user_city_id"] = 101, ["owned"] = true };
 			user.Buildings.Add(new JsonObject { ["id"] = 1, ["city_dynamic_id"] = 101, ["type"] = 1 });
 			Assert.True(game.Login("science"));
@@ -111,7 +89,7 @@ public class ScienceQuestTests
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
-			User user = NewPlayer(game.Server, "quests");
+			User user = NewUser(game.Server, "quests");
 			user.Cities[1] = new JsonObject { ["user_city_id"] = 101, ["owned"] = true };
 			ScienceQuests.Of(user).Reputation[1] = 30;
 			Assert.True(game.Login("quests"));
@@ -161,7 +139,7 @@ public class ScienceQuestTests
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
-			User user = NewPlayer(game.Server, "points");
+			User user = NewUser(game.Server, "points");
 			int period = (int)Game.Constant(game.Server, "QUEST_POINTS_GENERATION_PERIOD");
 			user.Data["quest_points"] = 5;
 			user.Data["last_quest_points_timestamp"] = game.Server.Now() - 3 * period - period / 2;
@@ -185,7 +163,7 @@ public class ScienceQuestTests
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
-			User user = NewPlayer(game.Server, "buy");
+			User user = NewUser(game.Server, "buy");
 			user.Data["quest_points"] = 0;
 			user.Data["last_quest_points_timestamp"] = game.Server.Now();
 			user.Data["gems"] = 25;
@@ -226,7 +204,7 @@ public class ScienceQuestTests
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
-			User user = NewPlayer(game.Server, "level");
+			User user = NewUser(game.Server, "level");
 			Strong(user);
 			user.Data["exp"] = (int)game.Server.Static["levels"][0]["total_exp"] - 1;
 			Assert.True(game.Login("level"));
@@ -257,7 +235,7 @@ public class ScienceQuestTests
 	public void ServerPaysQuestsByTheirRules()
 	{
 		Server server = new Server();
-		User user = NewPlayer(server, "rules");
+		User user = NewUser(server, "rules");
 		JsonObject me = new JsonObject { ["user_id"] = user.Id };
 		user.Data["quest_points"] = 0;
 		user.Data["last_quest_points_timestamp"] = server.Now();

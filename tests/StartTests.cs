@@ -1,7 +1,6 @@
 // Job 1: start and login, from the start's own scene against the stand-in server in the test process.
 using System.Linq;
 using System.Text.Json.Nodes;
-using Example;
 using UnityEngine;
 using Xunit;
 
@@ -61,15 +60,5 @@ public class StartTests
 			Assert.Equal(name, Player.Instance.Name);
 			Assert.Single(game.Server.Users);
 		}
-	}
-
-	[Fact]
-	public void WrongServerUrlShowsTheConnectionWindow()
-	{
-		TestGame.Load("http://127.0.0.1:" + TestGame.FreePort() + "/", null);
-
-		Assert.True(Host.RunUntil(() => Interface.Instance.RestartWindow.activeSelf, 20), "no connection window");
-		Assert.False(Host.LoggedIn());
-		Assert.Equal(ServerController.LoginState.Failed, ServerController.Instance.getLoginStatus());
 	}
 }

@@ -7,18 +7,14 @@ using GameServer;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static TestGame;
 
 public class TaxMapTests
 {
 	// a player the server knows before the game logs in: the tutorial done, these cities (ids) captured
 	static User NewPlayer(Server server, string device, params int[] captured)
 	{
-		server.Dispatch("login", new JsonObject { ["device_id"] = device });
-		User user = server.UsersByDevice[device];
-		for (int step = 1; step <= 29; step++)
-		{
-			user.Tutorials.Add(step);
-		}
+		User user = TestGame.NewUser(server, device);
 		foreach (int city in captured)
 		{
 			user.Cities[city] = new JsonObject { ["user_city_id"] = 100 + city, ["owned"] = true };

@@ -5,8 +5,10 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using Example;
 using UnityEngine;
+using Xunit;
 
 public sealed class TestGame : IDisposable
 {
@@ -47,6 +49,64 @@ public sealed class TestGame : IDisposable
 	{
 		Fresh();
 		Host.Start(url, deviceId);
+	}
+
+	// A player the server makes before its first game, past the tutorial (every step of TutorialController, 1..29).
+	public static GameServer.User NewUser(GameServer.Server server, string device)
+	{
+		server.Dispatch("login", new JsonObject { ["device_id"] = device });
+		GameServer.User user = server.UsersByDevice[device];
+		for (int step = 1; step <= 29; step++)
+		{
+			user.Tutorials.Add(step);
+		}
+		return user;
+	}
+
+	// A fresh game logs in a new player past the tutorial, changed as the test needs before the login.
+	public GameServer.User LogInNew(Action<GameServer.User> change = null)
+	{
+		Fresh();
+		string device = Guid.NewGuid().ToString();
+		GameServer.User user = NewUser(Server, device);
+		change?.Invoke(user);
+		Assert.True(Login(device), "the login did not finish");
+		return user;
+	}
+
+	// the heroes' three stats (60: far above the enemies of the first cities, quests and leagues, so their battles are won)
+	public static void Strong(GameServer.User user, int stat = 60)
+	{
+		foreach (JsonNode hero in user.Heroes)
+		{
+			foreach (string name in new[] { "strength", "agility", "intellect" })
+			{
+				hero[name] = stat;
+			}
+		}
+	}
+
+	// what another client of the same server asks (the setup of a test)
+	public static JsonObject Ask(GameServer.Server server, GameServer.User user, string method, JsonObject args = null)
+	{
+		args = args ?? new JsonObject();
+		args["user_id"] = user.Id;
+		return server.Dispatch(method, args);
+	}
+
+	public static bool Wait(Func<bool> condition, double seconds = 20)
+	{
+		return Host.RunUntil(condition, seconds);
+	}
+
+	public static bool BattleStarted()
+	{
+		return Host.RunUntil(() => (bool)FightController.FightStarted, 10);
+	}
+
+	public static bool BackOnTheMap()
+	{
+		return Host.RunUntil(() => !MainController.InBattle && FightController.Instance == null && !GatePanel.Instance.IsAnimating, 20);
 	}
 
 	// The game as a new process finds it: no objects (Engine.Reset), the game's static fields at their first values.
