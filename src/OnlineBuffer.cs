@@ -239,7 +239,6 @@ public class OnlineBuffer : MonoBehaviour
 		}
 
 		public int RaidID;
-		public int NextFightTime;
 
 		public RaidErrorStatus isCanBePlayedPersonal()
 		{
@@ -256,10 +255,6 @@ public class OnlineBuffer : MonoBehaviour
 			if (points <= 0)
 			{
 				return RaidErrorStatus.NOT_ENOUGHT_POINTS;
-			}
-			if (OnlineBuffer.ServerTime < NextFightTime)
-			{
-				return RaidErrorStatus.COOLDOWN;
 			}
 			if (members < needMembers)
 			{

@@ -241,9 +241,7 @@ public class ServerController : MonoBehaviour
 
 	private void RequestTexts()
 	{
-		JsonObject args = new JsonObject();
-		args["language"] = MainController.CurrentLanguage;
-		Send("texts", args, ApplyLoginTexts);
+		Send("texts", new JsonObject { ["language"] = MainController.CurrentLanguage }, ApplyLoginTexts);
 	}
 
 	private void ApplyLoginTexts(JsonNode data)
@@ -269,6 +267,7 @@ public class ServerController : MonoBehaviour
 	private void ApplyLoginUser(JsonNode data)
 	{
 		ApplyUser(data, 0);
+		LoaderController.LoadingStep = 11;
 		staticParser.StartParseRush();
 		LoaderController.LoadingStep = 12;
 		State = LoginState.Map;
@@ -289,21 +288,14 @@ public class ServerController : MonoBehaviour
 		if (data["heroes"] != null)
 		{
 			user.HeroesList.Clear();
-			foreach (JsonNode h in StaticParser.Rows(data, "heroes"))
-			{
-				user.HeroesList.Add(ParseHero(h));
-			}
+			user.HeroesList.AddRange(StaticParser.ParseRows(data, "heroes", ParseHero));
 		}
 		if (data["tutorials"] != null)
 		{
 			OnlineBuffer.Instance.MyTutorials.Clear();
-			foreach (JsonNode t in data["tutorials"].AsArray())
-			{
-				OnlineBuffer.Instance.MyTutorials[(int)t] = (int)t;
-			}
+			AddTutorials(data);
 		}
 		ApplyMyClan(data);
-		LoaderController.LoadingStep = 11;
 		if (OnlineBuffer.OnUserDataUpdate != null)
 		{
 			OnlineBuffer.OnUserDataUpdate(status);
@@ -368,6 +360,14 @@ public class ServerController : MonoBehaviour
 		hero.isChoosen = StaticParser.B(h, "is_choosen");
 		hero.UpdateBonuses();
 		return hero;
+	}
+
+	// the player enemy of a PvP reply ("enemy") and the enemy's heroes as the enemy team
+	private static void ApplyEnemy(JsonNode data)
+	{
+		JsonNode enemy = data["enemy"];
+		OnlineBuffer.Instance.CurrentEnemy = new PublicUser { UserID = StaticParser.I(enemy, "user_id"), UserName = StaticParser.S(enemy, "name"), FactionID = StaticParser.I(enemy, "faction_id") };
+		OnlineBuffer.Instance.EnemyTeam = StaticParser.ParseRows(data, "heroes", ParseHero);
 	}
 
 	private void ApplyLoginMap(JsonNode data)
@@ -541,17 +541,12 @@ public class ServerController : MonoBehaviour
 
 	public void SendLog(int type, string message, bool send)
 	{
-		JsonObject args = new JsonObject();
-		args["type"] = type;
-		args["message"] = message;
-		Send("log", args, null);
+		Send("log", new JsonObject { ["type"] = type, ["message"] = message }, null);
 	}
 
 	public void ChangeLocalization(int lang)
 	{
-		JsonObject args = new JsonObject();
-		args["language"] = lang;
-		Send("set_language", args, data =>
+		Send("set_language", new JsonObject { ["language"] = lang }, data =>
 		{
 			ApplyTexts(data);
 			if (OnLanguageChange != null)
@@ -564,9 +559,7 @@ public class ServerController : MonoBehaviour
 	// the player moves to another island: its map is built anew
 	public void SetIsland(int islandId)
 	{
-		JsonObject args = new JsonObject();
-		args["island_id"] = islandId;
-		Send("set_island", args, data =>
+		Send("set_island", new JsonObject { ["island_id"] = islandId }, data =>
 		{
 			ApplyUser(data, 1);
 			ApplyMap(data);
@@ -580,19 +573,14 @@ public class ServerController : MonoBehaviour
 	// the enemy team of a siege event, kept in the event for its battle
 	public void GetSiegeEnemy(int eventDataId)
 	{
-		JsonObject args = new JsonObject();
-		args["event_data_id"] = eventDataId;
-		Send("siege_enemy", args, data =>
+		Send("siege_enemy", new JsonObject { ["event_data_id"] = eventDataId }, data =>
 		{
 			foreach (GameEvent ev in WorldController.Instance.Events)
 			{
 				if (ev.EventDataID == StaticParser.I(data, "event_data_id"))
 				{
 					ev.NPCList.Clear();
-					foreach (JsonNode n in StaticParser.Rows(data, "npc"))
-					{
-						ev.NPCList.Add(StaticParser.ParseNPC(n));
-					}
+					ev.NPCList.AddRange(StaticParser.ParseRows(data, "npc", StaticParser.ParseNPC));
 				}
 			}
 		});
@@ -611,10 +599,7 @@ public class ServerController : MonoBehaviour
 	// a building of a type in a captured city (by its UserCityID): the price is paid, the tax income rises
 	public void BuildBuilding(int buildingId, int userCityId)
 	{
-		JsonObject args = new JsonObject();
-		args["building_id"] = buildingId;
-		args["user_city_id"] = userCityId;
-		Send("build", args, data =>
+		Send("build", new JsonObject { ["building_id"] = buildingId, ["user_city_id"] = userCityId }, data =>
 		{
 			ApplyUser(data, 1);
 			ApplyBuildings(data);
@@ -631,9 +616,7 @@ public class ServerController : MonoBehaviour
 	// a request about one hero; the reply brings the user data and the heroes
 	private void SendHero(string method, int heroId, Action<JsonNode> after)
 	{
-		JsonObject args = new JsonObject();
-		args["hero_id"] = heroId;
-		Send(method, args, data =>
+		Send(method, new JsonObject { ["hero_id"] = heroId }, data =>
 		{
 			ApplyUser(data, 1);
 			if (after != null)
@@ -661,9 +644,7 @@ public class ServerController : MonoBehaviour
 	// the new hero goes to the roulette of the premium shop
 	public void StartPremiumPurchase(int id)
 	{
-		JsonObject args = new JsonObject();
-		args["offer_id"] = id;
-		Send("premium_purchase", args, data =>
+		Send("premium_purchase", new JsonObject { ["offer_id"] = id }, data =>
 		{
 			ApplyUser(data, 1);
 			if (OnlineBuffer.OnPremiumHeroGetInfo != null)
@@ -676,9 +657,7 @@ public class ServerController : MonoBehaviour
 	// the hired heroes into OnlineBuffer.HiredHeroes, then the hire result window
 	public void HireStart(int locationId)
 	{
-		JsonObject args = new JsonObject();
-		args["location_id"] = locationId;
-		Send("hire_start", args, data =>
+		Send("hire_start", new JsonObject { ["location_id"] = locationId }, data =>
 		{
 			ApplyUser(data, 1);
 			OnlineBuffer.Instance.HiredHeroes.Clear();
@@ -714,10 +693,7 @@ public class ServerController : MonoBehaviour
 
 	public void SetHeroSubClass(int heroId, int subClass)
 	{
-		JsonObject args = new JsonObject();
-		args["hero_id"] = heroId;
-		args["sub_class"] = subClass;
-		Send("hero_subclass", args, data =>
+		Send("hero_subclass", new JsonObject { ["hero_id"] = heroId, ["sub_class"] = subClass }, data =>
 		{
 			ApplyUser(data, 1);
 			if (OnClassUpdate != null)
@@ -729,10 +705,7 @@ public class ServerController : MonoBehaviour
 
 	public void TrainHero(int heroId, int trainingId)
 	{
-		JsonObject args = new JsonObject();
-		args["hero_id"] = heroId;
-		args["training_id"] = trainingId;
-		Send("train_hero", args, data => ApplyUser(data, 1));
+		Send("train_hero", new JsonObject { ["hero_id"] = heroId, ["training_id"] = trainingId }, data => ApplyUser(data, 1));
 	}
 
 	#endregion
@@ -742,35 +715,23 @@ public class ServerController : MonoBehaviour
 	// the end of the battle for a city (result 1 won, 0 lost) with the primary stats of the team that fought
 	public void FinishCityCapture(int userCityId, int result, int primStat)
 	{
-		JsonObject args = new JsonObject();
-		args["user_city_id"] = userCityId;
-		args["result"] = result;
-		args["prim_stat"] = primStat;
-		Send("finish_city_capture", args, ApplyBattleEnd);
+		Send("finish_city_capture", new JsonObject { ["user_city_id"] = userCityId, ["result"] = result, ["prim_stat"] = primStat }, ApplyBattleEnd);
 	}
 
 	// a won riot: the revolt (a map event) ends and the city is the player's again
 	public void FinishRevolt(int dynamicId)
 	{
-		JsonObject args = new JsonObject();
-		args["dynamic_id"] = dynamicId;
-		Send("finish_revolt", args, ApplyBattleEnd);
+		Send("finish_revolt", new JsonObject { ["dynamic_id"] = dynamicId }, ApplyBattleEnd);
 	}
 
 	public void FinishQuest(int dynamicId, int result)
 	{
-		JsonObject args = new JsonObject();
-		args["dynamic_id"] = dynamicId;
-		args["result"] = result;
-		Send("finish_quest", args, ApplyBattleEnd);
+		Send("finish_quest", new JsonObject { ["dynamic_id"] = dynamicId, ["result"] = result }, ApplyBattleEnd);
 	}
 
 	public void FinishSiege(int dynamicId, int result)
 	{
-		JsonObject args = new JsonObject();
-		args["dynamic_id"] = dynamicId;
-		args["result"] = result;
-		Send("finish_siege", args, ApplyBattleEnd);
+		Send("finish_siege", new JsonObject { ["dynamic_id"] = dynamicId, ["result"] = result }, ApplyBattleEnd);
 	}
 
 	// The reply to the end of a battle. The reward goes first (the result window counts the magic dust from what the
@@ -816,22 +777,16 @@ public class ServerController : MonoBehaviour
 	// the tournament records the fight; the reply has the new glory, gold and crystals and the standings
 	public void FinishLeagueFight(int enemyUserId, int result)
 	{
-		JsonObject args = new JsonObject();
-		args["enemy_id"] = enemyUserId;
-		args["result"] = result;
-		Send("league_fight_finish", args, data => ApplyUser(data, 1));
+		Send("league_fight_finish", new JsonObject { ["enemy_id"] = enemyUserId, ["result"] = result }, data => ApplyUser(data, 1));
 	}
 
 	// the clan war records the fight; the reply has the war's new standings and the reward
 	public void FinishClanFight(int enemyUserId, int result)
 	{
-		JsonObject args = new JsonObject();
-		args["enemy_id"] = enemyUserId;
-		args["result"] = result;
-		Send("clan_war_finish", args, data =>
+		Send("clan_war_finish", new JsonObject { ["enemy_id"] = enemyUserId, ["result"] = result }, data =>
 		{
 			ApplyMyClan(data);
-			ApplyClanResources(data);
+			ApplyResources(data);
 		});
 	}
 
@@ -839,11 +794,7 @@ public class ServerController : MonoBehaviour
 	// (FightController.gold), the rush reward
 	public void FinishRushFight(int enemyUserId, int stars, float percent)
 	{
-		JsonObject args = new JsonObject();
-		args["enemy_id"] = enemyUserId;
-		args["stars"] = stars;
-		args["percent"] = percent;
-		Send("rush_finish", args, data =>
+		Send("rush_finish", new JsonObject { ["enemy_id"] = enemyUserId, ["stars"] = stars, ["percent"] = percent }, data =>
 		{
 			ApplyUser(data, 1);
 			FightController.Instance.gold = OnlineBuffer.Instance.CurrentUserData.gold - (int)FightController.Instance.gold;
@@ -854,9 +805,7 @@ public class ServerController : MonoBehaviour
 	// a chest (1-based) bought: the price paid, the new items shown (OnItemsBought)
 	public void RequestItemChest(int chestType)
 	{
-		JsonObject args = new JsonObject();
-		args["chest"] = chestType;
-		Send("buy_chest", args, data =>
+		Send("buy_chest", new JsonObject { ["chest"] = chestType }, data =>
 		{
 			ApplyUser(data, 1);
 			List<Item> bought = new List<Item>();
@@ -880,9 +829,7 @@ public class ServerController : MonoBehaviour
 	// four copies of the item's component make the item (OnItemCrafted)
 	public void RequestItemCraft(int resultItemId)
 	{
-		JsonObject args = new JsonObject();
-		args["item_id"] = resultItemId;
-		Send("craft_item", args, data =>
+		Send("craft_item", new JsonObject { ["item_id"] = resultItemId }, data =>
 		{
 			ApplyItems(data["items"]);
 			if (OnlineBuffer.OnItemCrafted != null)
@@ -895,19 +842,13 @@ public class ServerController : MonoBehaviour
 	// a copy of an item put on a hero's place (UIDRAGGER)
 	public void EquipItem(int serverId, int heroId, int heroSlot)
 	{
-		JsonObject args = new JsonObject();
-		args["server_id"] = serverId;
-		args["hero_id"] = heroId;
-		args["hero_slot"] = heroSlot;
-		Send("equip_item", args, data => ApplyItems(data["items"]));
+		Send("equip_item", new JsonObject { ["server_id"] = serverId, ["hero_id"] = heroId, ["hero_slot"] = heroSlot }, data => ApplyItems(data["items"]));
 	}
 
 	// a worn copy taken off (ClothContainer.TakeOff)
 	public void UnequipItem(int serverId)
 	{
-		JsonObject args = new JsonObject();
-		args["server_id"] = serverId;
-		Send("unequip_item", args, data => ApplyItems(data["items"]));
+		Send("unequip_item", new JsonObject { ["server_id"] = serverId }, data => ApplyItems(data["items"]));
 	}
 
 	// the items (static table "items") into OnlineBuffer.itemsDB, itemsDB[k].itemID == k
@@ -1009,9 +950,7 @@ public class ServerController : MonoBehaviour
 	// a quest's battle: its quest points are paid, then the battle with the quest's enemies begins
 	public void StartQuest(int dynamicId)
 	{
-		JsonObject args = new JsonObject();
-		args["dynamic_id"] = dynamicId;
-		Send("start_quest", args, data =>
+		Send("start_quest", new JsonObject { ["dynamic_id"] = dynamicId }, data =>
 		{
 			ApplyUser(data, 1);
 			QuestController.Instance.ToQuestBattle();
@@ -1161,13 +1100,7 @@ public class ServerController : MonoBehaviour
 	{
 		Send("league_fight", null, data =>
 		{
-			JsonNode enemy = data["enemy"];
-			OnlineBuffer.Instance.CurrentEnemy = new PublicUser { UserID = StaticParser.I(enemy, "user_id"), UserName = StaticParser.S(enemy, "name"), FactionID = StaticParser.I(enemy, "faction_id") };
-			OnlineBuffer.Instance.EnemyTeam = new List<Hero>();
-			foreach (JsonNode h in StaticParser.Rows(data, "heroes"))
-			{
-				OnlineBuffer.Instance.EnemyTeam.Add(ParseHero(h));
-			}
+			ApplyEnemy(data);
 			ApplyEnemyItems(data["items"]);
 			ApplyEnemyScience(data["science"]);
 			MainController.CurrentBattle = BattleType.PVPLeague;
@@ -1237,34 +1170,28 @@ public class ServerController : MonoBehaviour
 		args["join_type"] = joinType;
 		args["glory"] = glory;
 		args["country"] = countryCode;
-		Send("clan_search", args, data => ClanController.Instance.SetSearchList(ParseClans(data)));
+		Send("clan_search", args, data => ClanController.Instance.SetSearchList(StaticParser.ParseRows(data, "clans", ParseClan)));
 	}
 
 	// the top list of the clans
 	public void ClanList()
 	{
-		Send("clan_list", null, data => ClanController.Instance.SetTopList(ParseClans(data)));
+		Send("clan_list", null, data => ClanController.Instance.SetTopList(StaticParser.ParseRows(data, "clans", ParseClan)));
 	}
 
 	public void GetClanMembers(int clanId)
 	{
-		JsonObject args = new JsonObject();
-		args["clan_id"] = clanId;
-		Send("clan_members", args, ApplyClanMembers);
+		Send("clan_members", new JsonObject { ["clan_id"] = clanId }, ApplyClanMembers);
 	}
 
 	public void ClanJoin(int clanId)
 	{
-		JsonObject args = new JsonObject();
-		args["clan_id"] = clanId;
-		Send("clan_join", args, ApplyMyClan);
+		Send("clan_join", new JsonObject { ["clan_id"] = clanId }, ApplyMyClan);
 	}
 
 	public void ClanSendRequest(int clanId)
 	{
-		JsonObject args = new JsonObject();
-		args["clan_id"] = clanId;
-		Send("clan_request", args, ApplyMyClan);
+		Send("clan_request", new JsonObject { ["clan_id"] = clanId }, ApplyMyClan);
 	}
 
 	// the clan is made for its gold price
@@ -1273,7 +1200,7 @@ public class ServerController : MonoBehaviour
 		Send("clan_create", ClanFields(name, description, joinType, minGlory, country), data =>
 		{
 			ApplyMyClan(data);
-			ApplyClanResources(data);
+			ApplyResources(data);
 		});
 	}
 
@@ -1318,9 +1245,7 @@ public class ServerController : MonoBehaviour
 	// the reply is the clan's members as they are after the action
 	private void ClanMemberAction(string method, int dynamicId)
 	{
-		JsonObject args = new JsonObject();
-		args["dynamic_id"] = dynamicId;
-		Send(method, args, ApplyClanMembers);
+		Send(method, new JsonObject { ["dynamic_id"] = dynamicId }, ApplyClanMembers);
 	}
 
 	public void ClanLeave()
@@ -1338,13 +1263,7 @@ public class ServerController : MonoBehaviour
 	{
 		Send("clan_war_fight", null, data =>
 		{
-			JsonNode enemy = data["enemy"];
-			OnlineBuffer.Instance.CurrentEnemy = new PublicUser { UserID = StaticParser.I(enemy, "user_id"), UserName = StaticParser.S(enemy, "name"), FactionID = StaticParser.I(enemy, "faction_id") };
-			OnlineBuffer.Instance.EnemyTeam = new List<Hero>();
-			foreach (JsonNode h in StaticParser.Rows(data, "heroes"))
-			{
-				OnlineBuffer.Instance.EnemyTeam.Add(ParseHero(h));
-			}
+			ApplyEnemy(data);
 			OnlineBuffer.Instance.ClothAtEnemyUnit.Clear();
 			OnlineBuffer.Instance.ResetEnemyBattleScience();
 			MainController.CurrentBattle = BattleType.PVPClan;
@@ -1355,12 +1274,7 @@ public class ServerController : MonoBehaviour
 	private void ApplyClanMembers(JsonNode data)
 	{
 		ApplyMyClan(data);
-		List<ClanMember> members = new List<ClanMember>();
-		foreach (JsonNode m in StaticParser.Rows(data, "members"))
-		{
-			members.Add(ParseClanMember(m));
-		}
-		ClanController.Instance.SetMembers(ParseClan(data["clan"]), members);
+		ClanController.Instance.SetMembers(ParseClan(data["clan"]), StaticParser.ParseRows(data, "members", ParseClanMember));
 		if (OnlineBuffer.OnClanMembersUpdate != null)
 		{
 			OnlineBuffer.OnClanMembersUpdate();
@@ -1377,32 +1291,22 @@ public class ServerController : MonoBehaviour
 		}
 		ClanController.Instance.SetMyClan(data["my_clan"] != null ? ParseClan(data["my_clan"]) : null, StaticParser.I(data, "my_rank"));
 		ClanWarController war = ClanWarController.Instance;
-		JsonNode w = data["clan_war"];
-		war.Phase = w != null ? StaticParser.I(w, "phase") : 0;
-		war.Clan1 = w != null ? ParseClan(w["clan1"]) : new ClanInfo();
-		war.Clan2 = w != null ? ParseClan(w["clan2"]) : new ClanInfo();
-		war.Clan1MemberList = new List<ClanMember>();
-		war.Clan2MemberList = new List<ClanMember>();
-		if (w != null)
-		{
-			foreach (JsonNode m in StaticParser.Rows(w, "members1"))
-			{
-				war.Clan1MemberList.Add(ParseClanMember(m));
-			}
-			foreach (JsonNode m in StaticParser.Rows(w, "members2"))
-			{
-				war.Clan2MemberList.Add(ParseClanMember(m));
-			}
-		}
-		war.Clan1Fights = w != null ? StaticParser.I(w, "fights1") : 0;
-		war.Clan2Fights = w != null ? StaticParser.I(w, "fights2") : 0;
-		war.Clan1Score = w != null ? StaticParser.I(w, "score1") : 0;
-		war.Clan2Score = w != null ? StaticParser.I(w, "score2") : 0;
+		// no war: its figures are 0
+		JsonNode w = data["clan_war"] ?? new JsonObject();
+		war.Phase = StaticParser.I(w, "phase");
+		war.Clan1 = w["clan1"] != null ? ParseClan(w["clan1"]) : new ClanInfo();
+		war.Clan2 = w["clan2"] != null ? ParseClan(w["clan2"]) : new ClanInfo();
+		war.Clan1MemberList = StaticParser.ParseRows(w, "members1", ParseClanMember);
+		war.Clan2MemberList = StaticParser.ParseRows(w, "members2", ParseClanMember);
+		war.Clan1Fights = StaticParser.I(w, "fights1");
+		war.Clan2Fights = StaticParser.I(w, "fights2");
+		war.Clan1Score = StaticParser.I(w, "score1");
+		war.Clan2Score = StaticParser.I(w, "score2");
 		war.UpdateData();
 	}
 
-	// gold and crystals that a clan reply changed
-	private void ApplyClanResources(JsonNode data)
+	// gold and crystals that a clan or rush reply changed
+	private void ApplyResources(JsonNode data)
 	{
 		UserData user = OnlineBuffer.Instance.CurrentUserData;
 		user.gold = StaticParser.I(data, "gold");
@@ -1411,16 +1315,6 @@ public class ServerController : MonoBehaviour
 			user.gems = StaticParser.I(data, "gems");
 		}
 		OnlineBuffer.Instance.InvokeUpdate();
-	}
-
-	private static List<ClanInfo> ParseClans(JsonNode data)
-	{
-		List<ClanInfo> clans = new List<ClanInfo>();
-		foreach (JsonNode c in StaticParser.Rows(data, "clans"))
-		{
-			clans.Add(ParseClan(c));
-		}
-		return clans;
 	}
 
 	public static ClanInfo ParseClan(JsonNode c)
@@ -1494,9 +1388,7 @@ public class ServerController : MonoBehaviour
 
 	private void SendRaidRegister(string method, int difficulty, bool clan)
 	{
-		JsonObject args = new JsonObject();
-		args["difficulty"] = difficulty;
-		Send(method, args, data => ApplyRaidList(data, clan));
+		Send(method, new JsonObject { ["difficulty"] = difficulty }, data => ApplyRaidList(data, clan));
 	}
 
 	// a raid point is paid; the raid's NPCs in waves of RaidUnitPerCount become the enemy team and the battle begins
@@ -1517,12 +1409,7 @@ public class ServerController : MonoBehaviour
 		{
 			SetRaidPoints(data, clan);
 			OnlineBuffer.Instance.RaidUnitPerCount = StaticParser.I(data, "unit_per_count");
-			List<NPCStat> npcs = new List<NPCStat>();
-			foreach (JsonNode n in StaticParser.Rows(data, "npc"))
-			{
-				npcs.Add(StaticParser.ParseNPC(n));
-			}
-			OnlineBuffer.Instance.LoadNPCHeroes(npcs, true);
+			OnlineBuffer.Instance.LoadNPCHeroes(StaticParser.ParseRows(data, "npc", StaticParser.ParseNPC), true);
 			RaidController.Instance.ToFight();
 		});
 	}
@@ -1530,9 +1417,7 @@ public class ServerController : MonoBehaviour
 	// the raid fight's damage: the reply brings the reward in the user data and the raid's list
 	private void SendRaidFinish(string method, int damage, bool clan)
 	{
-		JsonObject args = new JsonObject();
-		args["damage"] = damage;
-		Send(method, args, data =>
+		Send(method, new JsonObject { ["damage"] = damage }, data =>
 		{
 			ApplyUser(data, 1);
 			ApplyRaidList(data, clan);
@@ -1551,12 +1436,7 @@ public class ServerController : MonoBehaviour
 		{
 			PersonalRaidUser member = new PersonalRaidUser();
 			member.setUser(new RushUser { UserID = StaticParser.I(m, "user_id"), UserName = StaticParser.S(m, "name"), ClanName = StaticParser.S(m, "clan_name"), Level = StaticParser.I(m, "level") });
-			List<Hero> units = new List<Hero>();
-			foreach (JsonNode h in StaticParser.Rows(m, "heroes"))
-			{
-				units.Add(ParseHero(h));
-			}
-			member.SetAllUnits(units);
+			member.SetAllUnits(StaticParser.ParseRows(m, "heroes", ParseHero));
 			members[member.User.UserID] = member;
 		}
 		SetRaidPoints(data, clan);
@@ -1583,9 +1463,7 @@ public class ServerController : MonoBehaviour
 	// worn items and its battle science for the Rush battle, shown by the rush window; none found: the message.
 	public void RushSearch(bool skip)
 	{
-		JsonObject args = new JsonObject();
-		args["skip"] = skip;
-		Send("rush_search", args, data =>
+		Send("rush_search", new JsonObject { ["skip"] = skip }, data =>
 		{
 			JsonNode enemy = data["enemy"];
 			if (enemy == null)
@@ -1593,17 +1471,11 @@ public class ServerController : MonoBehaviour
 				Interface.Instance.ShowRushNotVictimFound();
 				return;
 			}
-			OnlineBuffer buffer = OnlineBuffer.Instance;
-			buffer.CurrentUserData.gold = StaticParser.I(data, "gold");
-			buffer.CurrentEnemy = new PublicUser { UserID = StaticParser.I(enemy, "user_id"), UserName = StaticParser.S(enemy, "name"), FactionID = StaticParser.I(enemy, "faction_id") };
-			buffer.EnemyTeam = new List<Hero>();
-			foreach (JsonNode h in StaticParser.Rows(data, "heroes"))
-			{
-				buffer.EnemyTeam.Add(ParseHero(h));
-			}
+			ApplyEnemy(data);
 			ApplyEnemyItems(data["items"]);
 			ApplyEnemyScience(data["science"]);
-			buffer.InvokeUpdate();
+			// the search's price paid
+			ApplyResources(data);
 			RushController.Instance.ShowVictim(StaticParser.I(enemy, "level"), StaticParser.I(enemy, "gold"));
 		});
 	}
@@ -1617,14 +1489,12 @@ public class ServerController : MonoBehaviour
 	// a leaderboard (teamstats, trophies or teamlevel) as the JSON array RatingWindow reads
 	public void RatingUsersGet(string board, bool first)
 	{
-		JsonObject args = new JsonObject();
-		args["board"] = board;
-		Send("rating", args, data => RatingWindow.Instance.getUsers(SimpleJSON.JSONNode.Parse(data["users"].ToJsonString())));
+		Send("rating", new JsonObject { ["board"] = board }, data => RatingWindow.Instance.getUsers(StaticParser.Simple(data, "users")));
 	}
 
 	public void RushRatingsGet(string board)
 	{
-		Send("rush_rating", null, data => RushRatingWindow.Instance.getUsers(SimpleJSON.JSONNode.Parse(data["users"].ToJsonString())));
+		Send("rush_rating", null, data => RushRatingWindow.Instance.getUsers(StaticParser.Simple(data, "users")));
 	}
 
 	#endregion
@@ -1632,16 +1502,11 @@ public class ServerController : MonoBehaviour
 	// another player's profile into OnlineBuffer.ProfileData (public figures and team), then OnProfileLoaded
 	public void RequestProfile(int playerId)
 	{
-		JsonObject args = new JsonObject();
-		args["player_id"] = playerId;
-		Send("profile", args, data =>
+		Send("profile", new JsonObject { ["player_id"] = playerId }, data =>
 		{
 			UserData profile = new UserData();
 			ReadUserData(profile, data["user"]);
-			foreach (JsonNode h in StaticParser.Rows(data, "heroes"))
-			{
-				profile.HeroesList.Add(ParseHero(h));
-			}
+			profile.HeroesList.AddRange(StaticParser.ParseRows(data, "heroes", ParseHero));
 			OnlineBuffer.Instance.ProfileData = profile;
 			if (OnlineBuffer.OnProfileLoaded != null)
 			{
@@ -1654,15 +1519,16 @@ public class ServerController : MonoBehaviour
 	public void SetTutorialStep(int tutorialId)
 	{
 		OnlineBuffer.Instance.MyTutorials[tutorialId] = tutorialId;
-		JsonObject args = new JsonObject();
-		args["tutorial_id"] = tutorialId;
-		Send("set_tutorial", args, data =>
+		Send("set_tutorial", new JsonObject { ["tutorial_id"] = tutorialId }, AddTutorials);
+	}
+
+	// the finished tutorials of a reply into MyTutorials
+	private static void AddTutorials(JsonNode data)
+	{
+		foreach (JsonNode t in data["tutorials"].AsArray())
 		{
-			foreach (JsonNode t in data["tutorials"].AsArray())
-			{
-				OnlineBuffer.Instance.MyTutorials[(int)t] = (int)t;
-			}
-		});
+			OnlineBuffer.Instance.MyTutorials[(int)t] = (int)t;
+		}
 	}
 
 	// the special offers still open for the player, then the offer's button (Stock)
@@ -1685,16 +1551,12 @@ public class ServerController : MonoBehaviour
 	// the store was paid for the product: the server adds its goods
 	public void BuyProduct(string packageName)
 	{
-		JsonObject args = new JsonObject();
-		args["product_id"] = packageName;
-		Send("buy_product", args, data => ApplyUser(data, 1));
+		Send("buy_product", new JsonObject { ["product_id"] = packageName }, data => ApplyUser(data, 1));
 	}
 
 	public void SetFractionID(int fractionId)
 	{
-		JsonObject args = new JsonObject();
-		args["faction_id"] = fractionId;
-		Send("set_faction", args, data => OnlineBuffer.Instance.CurrentUserData.faction_id = (int)data["faction_id"]);
+		Send("set_faction", new JsonObject { ["faction_id"] = fractionId }, data => OnlineBuffer.Instance.CurrentUserData.faction_id = (int)data["faction_id"]);
 	}
 
 	// the account's player (first) and the device's player (second) in the account choice window
@@ -1713,9 +1575,7 @@ public class ServerController : MonoBehaviour
 	// the device plays the signed-in account's player from now on: the login starts again with it
 	public void setNewAccount()
 	{
-		JsonObject args = new JsonObject();
-		args["account_id"] = Social.localUser.id;
-		Send("set_new_account", args, data =>
+		Send("set_new_account", new JsonObject { ["account_id"] = Social.localUser.id }, data =>
 		{
 			LoginAccounts = null;
 			Interface.Instance.RestartGame();
@@ -1725,9 +1585,7 @@ public class ServerController : MonoBehaviour
 	// the device's player keeps playing and the signed-in account becomes its own
 	public void savePrevAccount()
 	{
-		JsonObject args = new JsonObject();
-		args["account_id"] = Social.localUser.id;
-		Send("save_prev_account", args, data => LoginAccounts = null);
+		Send("save_prev_account", new JsonObject { ["account_id"] = Social.localUser.id }, data => LoginAccounts = null);
 	}
 
 	#endregion

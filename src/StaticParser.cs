@@ -70,7 +70,19 @@ public class StaticParser
 		}
 	}
 
-	private static JSONNode Simple(JsonNode node, string key)
+	// each row of the array under the key, parsed
+	public static List<T> ParseRows<T>(JsonNode node, string key, Func<JsonNode, T> parse)
+	{
+		List<T> list = new List<T>();
+		foreach (JsonNode row in Rows(node, key))
+		{
+			list.Add(parse(row));
+		}
+		return list;
+	}
+
+	// a table as SimpleJSON (an empty array when it is missing)
+	public static JSONNode Simple(JsonNode node, string key)
 	{
 		JsonNode v = node[key];
 		return JSONNode.Parse(v == null ? "[]" : v.ToJsonString());
@@ -114,10 +126,7 @@ public class StaticParser
 		}
 		foreach (JsonNode r in Rows(t, "class_bonuses"))
 		{
-			BonusEffect effect = new BonusEffect();
-			foreach (JsonNode e in Rows(r, "effects"))
-				effect.AddEffect(I(e, "id"), F(e, "value"));
-			bc.AddClassBonus(I(r, "id"), effect);
+			bc.AddClassBonus(I(r, "id"), ParseEffect(r));
 		}
 		foreach (JsonNode r in Rows(t, "stats"))
 			bc.AddStat(new BasicStat { ID = I(r, "id") });
@@ -165,10 +174,7 @@ public class StaticParser
 			foreach (JsonNode u in Rows(r, "skills"))
 			{
 				SkillUpgrade skill = new SkillUpgrade(I(u, "id"), I(u, "req_id"), I(u, "req_level"), I(u, "level"), I(u, "price"), S(u, "name"), S(u, "description"));
-				BonusEffect effect = new BonusEffect();
-				foreach (JsonNode e in Rows(u, "effects"))
-					effect.AddEffect(I(e, "id"), F(e, "value"));
-				skill.SetEffect(effect);
+				skill.SetEffect(ParseEffect(u));
 				branch.AddSkill(skill);
 			}
 			bc.AddSkillBranch(branch);
@@ -264,10 +270,20 @@ public class StaticParser
 		return spell;
 	}
 
+	// the effects of a row ("effects": {id, value})
+	private static BonusEffect ParseEffect(JsonNode r)
+	{
+		BonusEffect effect = new BonusEffect();
+		foreach (JsonNode e in Rows(r, "effects"))
+			effect.AddEffect(I(e, "id"), F(e, "value"));
+		return effect;
+	}
+
 	public static NPCStat ParseNPC(JsonNode n)
 	{
 		return new NPCStat(I(n, "id"), I(n, "unit_id"), I(n, "level"), I(n, "rarity"), I(n, "count"), I(n, "primary_stat"), I(n, "secondary_stat"), I(n, "position"));
 	}
+
 
 	private static LeagueStat ParseLeague(JsonNode r)
 	{

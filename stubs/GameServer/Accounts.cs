@@ -101,7 +101,7 @@ namespace GameServer
 					user[key] = other.Data[key].DeepClone();
 				}
 			}
-			return new JsonObject { ["user"] = user, ["heroes"] = new JsonArray(other.Heroes.Where(h => (bool)h["is_choosen"]).Select(h => h.DeepClone()).ToArray()) };
+			return new JsonObject { ["user"] = user, ["heroes"] = Game.Team(other) };
 		}
 
 		// a tutorial step (1..29) or tutorial (101..108, 1000..) the player finished

@@ -38,7 +38,7 @@ namespace GameServer
 					}
 				}
 			}
-			foreach (JsonNode city in s.World["islands"].AsArray().SelectMany(i => i["cities"].AsArray()))
+			foreach (JsonNode city in Map.Cities(s))
 			{
 				int needs = Game.I(city, "condition_city_id");
 				JsonObject condition;
@@ -93,7 +93,7 @@ namespace GameServer
 			JsonObject reward = Reward(0, 0, 0);
 			if (win)
 			{
-				JsonNode row = s.World["islands"].AsArray().SelectMany(i => i["cities"].AsArray()).First(c => Game.I(c, "id") == city.Key);
+				JsonNode row = Map.City(s, city.Key);
 				city.Value["owned"] = true;
 				city.Value["captured_at"] = s.Now();
 				// the stats of the team that took it

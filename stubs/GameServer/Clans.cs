@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -67,11 +66,9 @@ namespace GameServer
 			public War War;
 		}
 
-		static readonly ConditionalWeakTable<Server, State> States = new ConditionalWeakTable<Server, State>();
-
 		public static State Of(Server s)
 		{
-			return States.GetOrCreateValue(s);
+			return s.AreaState<State>();
 		}
 
 		public static void Register(Server s)
@@ -373,16 +370,7 @@ namespace GameServer
 			ClanMember enemy = enemyClan.Members.OrderBy(m => w.Fights.Count(f => f[0] == u.Id && f[1] == m.UserId)).ThenBy(m => m.UserId).First();
 			User e = s.Users[enemy.UserId];
 			w.Pending[u.Id] = e.Id;
-			JsonArray team = new JsonArray();
-			foreach (JsonNode h in e.Heroes)
-			{
-				team.Add(h.DeepClone());
-			}
-			return new JsonObject
-			{
-				["enemy"] = new JsonObject { ["user_id"] = e.Id, ["name"] = (string)e.Data["name"], ["faction_id"] = Game.I(e.Data, "faction_id") },
-				["heroes"] = team,
-			};
+			return new JsonObject { ["enemy"] = Game.Enemy(e), ["heroes"] = e.Heroes.DeepClone() };
 		}
 
 		// the fight given by clan_war_fight ended (result 1 won, 0 lost): the war records it, a win scores for the
@@ -425,12 +413,10 @@ namespace GameServer
 			{
 				me.WarLosses++;
 			}
-			JsonNode league = s.Static["leagues"].AsArray().FirstOrDefault(l => Game.I(l, "id") == Game.I(u.Data, "league_id"));
+			JsonNode league = Game.Row(s, "leagues", Game.I(u.Data, "league_id"));
 			if (league != null)
 			{
-				JsonNode reward = league[result == 1 ? "fight_win" : "fight_loose"];
-				u.Data["gold"] = Game.I(u.Data, "gold") + Game.I(reward, "gold");
-				u.Data["gems"] = Game.I(u.Data, "gems") + Game.I(reward, "crystal");
+				League.PayReward(u, league[result == 1 ? "fight_win" : "fight_loose"]);
 			}
 			return Mine(s, st, u, new JsonObject { ["gold"] = Game.I(u.Data, "gold"), ["gems"] = Game.I(u.Data, "gems") });
 		}

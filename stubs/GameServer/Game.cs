@@ -13,16 +13,63 @@ namespace GameServer
 			return v == null ? 0 : (int)double.Parse(v.ToJsonString(), System.Globalization.CultureInfo.InvariantCulture);
 		}
 
+		public static float F(JsonNode node, string key)
+		{
+			return (float)double.Parse(node[key].ToJsonString(), System.Globalization.CultureInfo.InvariantCulture);
+		}
+
 		public static float Constant(Server server, string name)
 		{
 			foreach (JsonNode c in server.Static["constants"].AsArray())
 			{
 				if ((string)c["name"] == name)
 				{
-					return (float)double.Parse(c["value"].ToJsonString(), System.Globalization.CultureInfo.InvariantCulture);
+					return F(c, "value");
 				}
 			}
 			return 0f;
+		}
+
+		// the row of a static table with the id, or null
+		public static JsonNode Row(Server server, string table, int id)
+		{
+			return server.Static[table].AsArray().FirstOrDefault(r => I(r, "id") == id);
+		}
+
+		// takes the price from the user's resource; false if there is not enough of it
+		public static bool Pay(User user, string resource, int price)
+		{
+			int have = I(user.Data, resource);
+			if (have < price)
+			{
+				return false;
+			}
+			user.Data[resource] = have - price;
+			return true;
+		}
+
+		// copies of the heroes in the user's team
+		public static JsonArray Team(User user)
+		{
+			return new JsonArray(user.Heroes.Where(h => (bool)h["is_choosen"]).Select(h => h.DeepClone()).ToArray());
+		}
+
+		// another player as the enemy of a fight
+		public static JsonObject Enemy(User e)
+		{
+			return new JsonObject { ["user_id"] = e.Id, ["name"] = (string)e.Data["name"], ["faction_id"] = I(e.Data, "faction_id") };
+		}
+
+		// another player to fight: who it is and all its heroes, with their worn items and its battle science
+		public static JsonObject Opponent(User e)
+		{
+			return new JsonObject
+			{
+				["enemy"] = Enemy(e),
+				["heroes"] = e.Heroes.DeepClone(),
+				["items"] = Items.WornCopies(e),
+				["science"] = ScienceQuests.Science(e),
+			};
 		}
 
 		// a new player: the start values of world.json, the first island, the start heroes built from the class tree

@@ -40,18 +40,6 @@ namespace GameServer
 			return server.Static[table].AsArray().FirstOrDefault(r => match(r));
 		}
 
-		// takes the price from the user's resource; false if there is not enough of it
-		private static bool Pay(User user, string resource, int price)
-		{
-			int have = Game.I(user.Data, resource);
-			if (have < price)
-			{
-				return false;
-			}
-			user.Data[resource] = have - price;
-			return true;
-		}
-
 		private static void AddStats(JsonNode hero, JsonNode row)
 		{
 			foreach (string stat in new[] { "strength", "agility", "intellect" })
@@ -110,7 +98,7 @@ namespace GameServer
 			{
 				return Server.Error("slot " + index + " needs level " + Game.I(slot, "need_level"));
 			}
-			if (!Pay(user, "gold", Game.I(slot, "need_gold")))
+			if (!Game.Pay(user, "gold", Game.I(slot, "need_gold")))
 			{
 				return Server.Error("not enough gold");
 			}
@@ -127,7 +115,7 @@ namespace GameServer
 				return Server.Error("no such hero");
 			}
 			int level = Game.I(hero, "level") + 1;
-			JsonNode rarity = Row(server, "rarities", r => Game.I(r, "id") == Game.I(hero, "rarity_id"));
+			JsonNode rarity = Game.Row(server, "rarities", Game.I(hero, "rarity_id"));
 			if (rarity != null && level > Game.I(rarity, "max_level"))
 			{
 				return Server.Error("the hero's rarity allows no higher level");
@@ -137,7 +125,7 @@ namespace GameServer
 			{
 				return Server.Error("no level " + level + " for the hero's class");
 			}
-			if (!Pay(user, "gold", Game.I(bonus, "price")))
+			if (!Game.Pay(user, "gold", Game.I(bonus, "price")))
 			{
 				return Server.Error("not enough gold");
 			}
@@ -156,7 +144,7 @@ namespace GameServer
 			{
 				return Server.Error("no such hero");
 			}
-			JsonNode rarity = Row(server, "rarities", r => Game.I(r, "id") == Game.I(hero, "rarity_id"));
+			JsonNode rarity = Game.Row(server, "rarities", Game.I(hero, "rarity_id"));
 			if (rarity == null || (bool)rarity["max_rarity"])
 			{
 				return Server.Error("the hero has the highest rarity");
@@ -166,7 +154,7 @@ namespace GameServer
 			{
 				return Server.Error("no higher rarity");
 			}
-			if (!Pay(user, "gold", Game.I(next, "price")))
+			if (!Game.Pay(user, "gold", Game.I(next, "price")))
 			{
 				return Server.Error("not enough gold");
 			}
@@ -197,7 +185,7 @@ namespace GameServer
 		private static JsonObject Train(Server server, User user, JsonObject args)
 		{
 			JsonNode hero = Hero(user, args);
-			JsonNode training = Row(server, "trainings", r => Game.I(r, "id") == Game.I(args, "training_id"));
+			JsonNode training = Game.Row(server, "trainings", Game.I(args, "training_id"));
 			if (hero == null || training == null)
 			{
 				return Server.Error("no such hero or training");
@@ -206,9 +194,9 @@ namespace GameServer
 			{
 				return Server.Error("not enough resources");
 			}
-			Pay(user, "training_points", Game.I(training, "training_points"));
-			Pay(user, "gold", Game.I(training, "gold_price"));
-			Pay(user, "gems", Game.I(training, "crystal_price"));
+			Game.Pay(user, "training_points", Game.I(training, "training_points"));
+			Game.Pay(user, "gold", Game.I(training, "gold_price"));
+			Game.Pay(user, "gems", Game.I(training, "crystal_price"));
 			AddStats(hero, training);
 			return Changed(server, user);
 		}
@@ -223,7 +211,7 @@ namespace GameServer
 		// the hire location's heroes join the player (out of the team)
 		private static JsonObject Hire(Server server, User user, JsonObject args)
 		{
-			JsonNode hire = Row(server, "hires", r => Game.I(r, "id") == Game.I(args, "location_id"));
+			JsonNode hire = Game.Row(server, "hires", Game.I(args, "location_id"));
 			if (hire == null)
 			{
 				return Server.Error("no such hire location");
@@ -243,12 +231,12 @@ namespace GameServer
 		// a premium recruit for crystals: a hero of the offer's rarity with the offer's primary and other stats
 		private static JsonObject PremiumPurchase(Server server, User user, JsonObject args)
 		{
-			JsonNode offer = Row(server, "hero_shop", r => Game.I(r, "id") == Game.I(args, "offer_id"));
+			JsonNode offer = Game.Row(server, "hero_shop", Game.I(args, "offer_id"));
 			if (offer == null)
 			{
 				return Server.Error("no such offer");
 			}
-			if (!Pay(user, "gems", Game.I(offer, "price_crystals")))
+			if (!Game.Pay(user, "gems", Game.I(offer, "price_crystals")))
 			{
 				return Server.Error("not enough crystals");
 			}

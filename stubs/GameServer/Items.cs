@@ -100,7 +100,7 @@ namespace GameServer
 		private static JsonObject Craft(Server server, User user, JsonObject args)
 		{
 			int itemId = Game.I(args, "item_id");
-			JsonNode row = server.Static["items"].AsArray().FirstOrDefault(r => Game.I(r, "id") == itemId);
+			JsonNode row = Game.Row(server, "items", itemId);
 			if (row == null || Game.I(row, "component") < 0)
 			{
 				return Server.Error("the item can't be crafted");
@@ -133,13 +133,10 @@ namespace GameServer
 			}
 			JsonNode row = chests[chest - 1];
 			string currency = chest == 1 ? "magic_dust" : "gems";
-			int cost = Game.I(row, "cost");
-			int have = Game.I(user.Data, currency);
-			if (have < cost)
+			if (!Game.Pay(user, currency, Game.I(row, "cost")))
 			{
 				return Server.Error("not enough " + currency);
 			}
-			user.Data[currency] = have - cost;
 
 			int level = Game.I(user.Data, "level");
 			JsonArray bought = new JsonArray();
@@ -150,7 +147,7 @@ namespace GameServer
 					continue;
 				}
 				List<int> ofLevel = server.Static["items"].AsArray().Where(r => Game.I(r, "level") == Game.I(drop, "item_level")).Select(r => Game.I(r, "id")).ToList();
-				int count = (int)Math.Round(double.Parse(drop["item_count"].ToJsonString(), System.Globalization.CultureInfo.InvariantCulture));
+				int count = (int)Math.Round(Game.F(drop, "item_count"));
 				for (int i = 0; i < count && ofLevel.Count > 0; i++)
 				{
 					foreach (JsonObject copy in Give(server, user, ofLevel[Dice.Next(ofLevel.Count)], 1))

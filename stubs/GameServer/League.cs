@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -37,11 +36,9 @@ namespace GameServer
 			public List<Tournament> All = new List<Tournament>();
 		}
 
-		static readonly ConditionalWeakTable<Server, State> States = new ConditionalWeakTable<Server, State>();
-
 		public static State Of(Server s)
 		{
-			return States.GetOrCreateValue(s);
+			return s.AreaState<State>();
 		}
 
 		public static void Register(Server s)
@@ -100,23 +97,25 @@ namespace GameServer
 				.ThenByDescending(id => Game.I(s.Users[id].Data, "trophies")).ThenBy(id => id).ToList();
 		}
 
-		static JsonNode LeagueRow(Server s, int leagueId)
-		{
-			return s.Static["leagues"].AsArray().FirstOrDefault(l => Game.I(l, "id") == leagueId);
-		}
-
 		// the reward row of a place: reward1..3, then reward_other
 		public static JsonNode PlaceReward(JsonNode league, int place)
 		{
 			return league[place >= 1 && place <= 3 ? "reward" + place : "reward_other"];
 		}
 
+		// the gold and crystals of a reward row of a league
+		public static void PayReward(User u, JsonNode reward)
+		{
+			u.Data["gold"] = Game.I(u.Data, "gold") + Game.I(reward, "gold");
+			u.Data["gems"] = Game.I(u.Data, "gems") + Game.I(reward, "crystal");
+		}
+
 		// one league up when the glory is above the league's range, one down when below, while such a league exists
 		public static int NextLeague(Server s, int leagueId, int glory)
 		{
-			JsonNode league = LeagueRow(s, leagueId);
+			JsonNode league = Game.Row(s, "leagues", leagueId);
 			int next = leagueId + (glory > Game.I(league, "max_rating") ? 1 : glory < Game.I(league, "min_rating") ? -1 : 0);
-			return LeagueRow(s, next) != null ? next : leagueId;
+			return Game.Row(s, "leagues", next) != null ? next : leagueId;
 		}
 
 		// ---- requests ----
@@ -157,13 +156,7 @@ namespace GameServer
 			}
 			User e = s.Users[left.OrderBy(id => Math.Abs(Game.I(s.Users[id].Data, "trophies") - glory)).ThenBy(id => id).First()];
 			t.Pending[u.Id] = e.Id;
-			return new JsonObject
-			{
-				["enemy"] = new JsonObject { ["user_id"] = e.Id, ["name"] = (string)e.Data["name"], ["faction_id"] = Game.I(e.Data, "faction_id") },
-				["heroes"] = e.Heroes.DeepClone(),
-				["items"] = Items.WornCopies(e),
-				["science"] = ScienceQuests.Science(e),
-			};
+			return Game.Opponent(e);
 		}
 
 		// the fight given by league_fight ended (result 1 won, 0 lost): a win or a loss for the user, the glory up or
@@ -182,9 +175,7 @@ namespace GameServer
 			JsonObject d = u.Data;
 			int glory = (int)Game.Constant(s, "TOURNAMENT_FIGHT_GLORY");
 			d["trophies"] = Math.Max(0, Game.I(d, "trophies") + (result == 1 ? glory : -glory));
-			JsonNode reward = LeagueRow(s, t.LeagueId)[result == 1 ? "fight_win" : "fight_loose"];
-			d["gold"] = Game.I(d, "gold") + Game.I(reward, "gold");
-			d["gems"] = Game.I(d, "gems") + Game.I(reward, "crystal");
+			PayReward(u, Game.Row(s, "leagues", t.LeagueId)[result == 1 ? "fight_win" : "fight_loose"]);
 			if (result == 1)
 			{
 				Game.AddExp(s, u, (int)Game.Constant(s, "TOURNAMENT_FIGHT_WIN_EXP_REWARD"));
@@ -203,9 +194,7 @@ namespace GameServer
 			}
 			int place = Standings(s, t).IndexOf(u.Id) + 1;
 			JsonObject d = u.Data;
-			JsonNode reward = PlaceReward(LeagueRow(s, t.LeagueId), place);
-			d["gold"] = Game.I(d, "gold") + Game.I(reward, "gold");
-			d["gems"] = Game.I(d, "gems") + Game.I(reward, "crystal");
+			PayReward(u, PlaceReward(Game.Row(s, "leagues", t.LeagueId), place));
 			if (place <= 3)
 			{
 				Game.AddExp(s, u, (int)Game.Constant(s, place == 1 ? "TOURNAMENT_PLACE_1_EXP_REWARD" : "TOURNAMENT_PLACE_2_3_EXP_REWARD"));

@@ -1,5 +1,6 @@
 // Stand-in game server: the island map of a user – the king's taxes, buildings in the captured cities, moving on to
 // the next island, and the map events (exchange, siege) that come near the last captured city.
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -15,33 +16,29 @@ namespace GameServer
 			s.Methods["siege_enemy"] = (u, a) => SiegeEnemy(s, Game.I(a, "event_data_id"));
 		}
 
-		static JsonNode Row(Server s, string table, int id)
+		// the world's cities of all islands
+		public static IEnumerable<JsonNode> Cities(Server s)
 		{
-			return s.Static[table].AsArray().FirstOrDefault(r => Game.I(r, "id") == id);
-		}
-
-		static float F(JsonNode node, string key)
-		{
-			return (float)double.Parse(node[key].ToJsonString(), System.Globalization.CultureInfo.InvariantCulture);
+			return s.World["islands"].AsArray().SelectMany(i => i["cities"].AsArray());
 		}
 
 		// the world's row of a city
-		static JsonNode City(Server s, int cityId)
+		public static JsonNode City(Server s, int cityId)
 		{
-			return s.World["islands"].AsArray().SelectMany(i => i["cities"].AsArray()).First(c => Game.I(c, "id") == cityId);
+			return Cities(s).First(c => Game.I(c, "id") == cityId);
 		}
 
 		// gold per hour of the user's buildings
 		public static int Income(Server s, User u)
 		{
-			return u.Buildings.Sum(b => Game.I(Row(s, "buildings", Game.I(b, "type")), "gold_reward"));
+			return u.Buildings.Sum(b => Game.I(Game.Row(s, "buildings", Game.I(b, "type")), "gold_reward"));
 		}
 
 		// the CONCRETE science (general branch 2): its highest learnt upgrade's reward raises the income by that share
 		public static float ConcreteBonus(Server s, User u)
 		{
-			JsonNode learnt = Row(s, "general_science", 2)["upgrades"].AsArray().LastOrDefault(x => ScienceQuests.Of(u).General.Contains(Game.I(x, "id")));
-			return learnt == null ? 0f : F(learnt, "reward_value");
+			JsonNode learnt = Game.Row(s, "general_science", 2)["upgrades"].AsArray().LastOrDefault(x => ScienceQuests.Of(u).General.Contains(Game.I(x, "id")));
+			return learnt == null ? 0f : Game.F(learnt, "reward_value");
 		}
 
 		// the taxes since the last collection: hours × income (with CONCRETE) × the K of the period the whole hours fall in
@@ -50,7 +47,7 @@ namespace GameServer
 			float hours = (s.Now() - Game.I(u.Data, "last_tax_timestamp")) / 3600f;
 			JsonArray periods = s.Static["tax"].AsArray();
 			JsonNode period = periods.FirstOrDefault(p => (int)hours <= Game.I(p, "hour_to")) ?? periods[periods.Count - 1];
-			return (int)(hours * (Income(s, u) * (1f + ConcreteBonus(s, u)) * F(period, "koeff")));
+			return (int)(hours * (Income(s, u) * (1f + ConcreteBonus(s, u)) * Game.F(period, "koeff")));
 		}
 
 		static JsonObject CollectTaxes(Server s, User u)
@@ -66,7 +63,7 @@ namespace GameServer
 		static JsonObject Build(Server s, User u, int type, int userCityId)
 		{
 			int cityId = u.Cities.Where(c => Game.I(c.Value, "user_city_id") == userCityId && (bool)c.Value["owned"]).Select(c => c.Key).FirstOrDefault();
-			JsonNode info = Row(s, "buildings", type);
+			JsonNode info = Game.Row(s, "buildings", type);
 			if (cityId == 0 || info == null)
 			{
 				return Server.Error("no such building or captured city");
@@ -140,7 +137,7 @@ namespace GameServer
 		// the enemy team of a siege: the NPCs of its static event
 		static JsonObject SiegeEnemy(Server s, int dataId)
 		{
-			JsonNode ev = Row(s, "events", dataId);
+			JsonNode ev = Game.Row(s, "events", dataId);
 			if (ev == null || ev["npc"] == null)
 			{
 				return Server.Error("no siege " + dataId);

@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -40,16 +39,9 @@ namespace GameServer
 			public List<JsonObject> History = new List<JsonObject>();
 		}
 
-		static readonly ConditionalWeakTable<Server, State> States = new ConditionalWeakTable<Server, State>();
-
-		public static State Of(Server s)
-		{
-			return States.GetOrCreateValue(s);
-		}
-
 		public static void Register(Server s)
 		{
-			State st = Of(s);
+			State st = s.AreaState<State>();
 			s.Methods["raid_personal_list"] = (u, a) => List(s, st, u, false);
 			s.Methods["raid_clan_list"] = (u, a) => List(s, st, u, true);
 			s.Methods["raid_personal_register"] = (u, a) => RaidRegister(s, st, u, false, Game.I(a, "difficulty"));
@@ -59,15 +51,10 @@ namespace GameServer
 			s.Methods["raid_personal_finish"] = (u, a) => RaidFinish(s, st, u, false, Game.I(a, "damage"));
 			s.Methods["raid_clan_finish"] = (u, a) => RaidFinish(s, st, u, true, Game.I(a, "damage"));
 			s.Methods["rush_search"] = (u, a) => RushSearch(s, st, u, a["skip"] != null && (bool)a["skip"]);
-			s.Methods["rush_finish"] = (u, a) => RushFinish(s, st, u, Game.I(a, "enemy_id"), Game.I(a, "stars"), F(a, "percent"));
+			s.Methods["rush_finish"] = (u, a) => RushFinish(s, st, u, Game.I(a, "enemy_id"), Game.I(a, "stars"), Game.F(a, "percent"));
 			s.Methods["rush_history"] = (u, a) => new JsonObject { ["fights"] = new JsonArray(st.History.Where(f => Game.I(f, "attacker_id") == u.Id || Game.I(f, "victim_id") == u.Id).Reverse().Select(f => f.DeepClone()).ToArray()) };
 			s.Methods["rush_rating"] = (u, a) => RushRating(s, st);
 			s.Methods["rating"] = (u, a) => Rating(s, (string)a["board"]);
-		}
-
-		static float F(JsonNode node, string key)
-		{
-			return (float)double.Parse(node[key].ToJsonString(), System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		// ---- raids ----
@@ -105,11 +92,6 @@ namespace GameServer
 			return st.Personal.FirstOrDefault(g => g.Members.Contains(u.Id));
 		}
 
-		static JsonNode RaidRow(Server s, int raidId)
-		{
-			return s.Static["raids"].AsArray().FirstOrDefault(r => Game.I(r, "id") == raidId);
-		}
-
 		// the player's raid (raid_id 0: none), the other members with their teams, the points
 		static JsonObject List(Server s, State st, User u, bool clan)
 		{
@@ -127,7 +109,7 @@ namespace GameServer
 						["name"] = (string)m.Data["name"],
 						["clan_name"] = c != null ? c.Name : "",
 						["level"] = Game.I(m.Data, "level"),
-						["heroes"] = new JsonArray(m.Heroes.Where(h => (bool)h["is_choosen"]).Select(h => h.DeepClone()).ToArray()),
+						["heroes"] = Game.Team(m),
 					});
 				}
 			}
@@ -200,7 +182,7 @@ namespace GameServer
 			}
 			u.Data[PointsKey(clan)] = points - 1;
 			st.Fights[u.Id] = new KeyValuePair<Group, bool>(g, clan);
-			JsonNode row = RaidRow(s, g.RaidId);
+			JsonNode row = Game.Row(s, "raids", g.RaidId);
 			return new JsonObject { ["points"] = points - 1, ["unit_per_count"] = Game.I(row, "unit_per_count"), ["npc"] = row["npc"].DeepClone() };
 		}
 
@@ -214,7 +196,7 @@ namespace GameServer
 				return Server.Error("no raid fight");
 			}
 			st.Fights.Remove(u.Id);
-			JsonNode row = RaidRow(s, fight.Key.RaidId);
+			JsonNode row = Game.Row(s, "raids", fight.Key.RaidId);
 			JsonNode reward = row[clan ? "clan_reward" : "personal_reward"][0];
 			int packages = damage / Game.I(reward, "reward_hp_package");
 			if (clan)
@@ -225,7 +207,7 @@ namespace GameServer
 			else
 			{
 				float perHour = Map.Income(s, u) * (1f + Map.ConcreteBonus(s, u));
-				u.Data["gold"] = Game.I(u.Data, "gold") + (int)(packages * F(reward, "gold_tax_percent") * perHour);
+				u.Data["gold"] = Game.I(u.Data, "gold") + (int)(packages * Game.F(reward, "gold_tax_percent") * perHour);
 				u.Data["magic_dust"] = Game.I(u.Data, "magic_dust") + packages * Game.I(reward, "magic_dust");
 				Game.AddExp(s, u, packages * Game.I(reward, "user_exp"));
 			}
@@ -266,14 +248,11 @@ namespace GameServer
 			}
 			u.Data["gold"] = Game.I(u.Data, "gold") - price;
 			st.Victims[u.Id] = e.Id;
-			return new JsonObject
-			{
-				["gold"] = Game.I(u.Data, "gold"),
-				["enemy"] = new JsonObject { ["user_id"] = e.Id, ["name"] = (string)e.Data["name"], ["faction_id"] = Game.I(e.Data, "faction_id"), ["level"] = Game.I(e.Data, "level"), ["gold"] = Game.I(e.Data, "gold") },
-				["heroes"] = e.Heroes.DeepClone(),
-				["items"] = Items.WornCopies(e),
-				["science"] = ScienceQuests.Science(e),
-			};
+			JsonObject reply = Game.Opponent(e);
+			reply["enemy"]["level"] = Game.I(e.Data, "level");
+			reply["enemy"]["gold"] = Game.I(e.Data, "gold");
+			reply["gold"] = Game.I(u.Data, "gold");
+			return reply;
 		}
 
 		// The fight with the victim found: the attacker grabs RUSH_GOLD_GRAB_PERCENT % of the victim's gold times the

@@ -115,7 +115,7 @@ namespace GameServer
 			{
 				return true;
 			}
-			JsonNode required = s.Static["quest_groups"].AsArray().FirstOrDefault(r => Game.I(r, "id") == req);
+			JsonNode required = Game.Row(s, "quest_groups", req);
 			return required != null && Reputation(st, req) >= Game.I(required, "max_reputation");
 		}
 
@@ -261,13 +261,10 @@ namespace GameServer
 		private static JsonObject BuyQuestPoints(Server s, User user)
 		{
 			State st = Of(user);
-			int price = Game.I(Purchase(s, st), "gems");
-			int gems = Game.I(user.Data, "gems");
-			if (gems < price)
+			if (!Game.Pay(user, "gems", Game.I(Purchase(s, st), "gems")))
 			{
 				return Server.Error("not enough gems");
 			}
-			user.Data["gems"] = gems - price;
 			user.Data["quest_points"] = SettleQuestPoints(s, user) + QuestPointPack;
 			st.QuestPurchases++;
 			return s.UserReply(user);

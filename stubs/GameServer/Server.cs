@@ -2,6 +2,7 @@
 // Protocol: POST /<method> with a JSON object (the client adds "user_id"); the reply is a JSON object with
 // "server_time" (unix seconds) and the data that the request changed, or {"error": "..."}.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -26,6 +27,8 @@ namespace GameServer
 		private Thread Loop;
 		private readonly object Gate = new object();
 		public readonly Dictionary<string, Func<User, JsonObject, JsonObject>> Methods;
+		// what each area of the game keeps on this server, by the type of its state (made at the first use)
+		private readonly ConcurrentDictionary<Type, object> AreaStates = new ConcurrentDictionary<Type, object>();
 
 		public Server(string dataDir = null)
 		{
@@ -58,6 +61,11 @@ namespace GameServer
 		private JsonObject Load(string name)
 		{
 			return (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, name)));
+		}
+
+		public T AreaState<T>() where T : new()
+		{
+			return (T)AreaStates.GetOrAdd(typeof(T), t => new T());
 		}
 
 		public long Now()
