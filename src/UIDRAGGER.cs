@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 // Drag and drop of the inventory: an item card of the grid dragged onto an item place (ClothContainer) of the
 // selected hero is put on: the copy is marked as worn on that hero and place, the hero gets its bonus,
-// and the inventory counts one copy less
+// and the inventory counts one copy less; a worn item dragged from its place back onto the grid is taken off
 public class UIDRAGGER : MonoBehaviour
 {
 	public static UIDRAGGER Instance;
@@ -22,11 +22,13 @@ public class UIDRAGGER : MonoBehaviour
 
 	// the dragged card
 	private ItemSlot DragItem;
+	// the place whose worn item is dragged back onto the grid
+	private ClothContainer DragCloth;
 
 	// no switching heroes while an item is dragged
 	public bool CanSwithProfile
 	{
-		get { return DragItem == null; }
+		get { return DragItem == null && DragCloth == null; }
 	}
 
 	void Awake()
@@ -40,10 +42,16 @@ public class UIDRAGGER : MonoBehaviour
 		{
 			EmptyClick = true;
 			DragItem = null;
+			DragCloth = null;
 			foreach (GameObject go in GetObjectsUnderPointer())
 			{
-				if (go.GetComponentInParent<ClothContainer>() != null)
+				ClothContainer container = go.GetComponentInParent<ClothContainer>();
+				if (container != null)
+				{
 					EmptyClick = false;
+					if (container.MyItem != null)
+						DragCloth = container;
+				}
 				ItemSlot slot = go.GetComponentInParent<ItemSlot>();
 				if (slot != null && slot.IsInventoryItem && slot.MyItem != null)
 				{
@@ -56,6 +64,20 @@ public class UIDRAGGER : MonoBehaviour
 				DragIcon.sprite = DragItem.MyItem.ico;
 				DragIcon.gameObject.SetActive(true);
 			}
+		}
+
+		// a worn item dropped on the grid is taken off
+		if (DragCloth != null && Input.GetMouseButtonUp(0))
+		{
+			foreach (GameObject go in GetObjectsUnderPointer())
+			{
+				if (go.GetComponentInParent<ItemsCreatePlace>() != null)
+				{
+					DragCloth.TakeOff();
+					break;
+				}
+			}
+			DragCloth = null;
 		}
 
 		if (DragItem != null)

@@ -180,6 +180,13 @@ public class ItemTests
 			Assert.True(Wait(() => OnlineBuffer.Instance.ClothAtUnit.Count == 1), "the reply did not come");
 			Assert.Equal((int)user.Heroes[0]["strength"] + bonus, hero.Strength);
 			Assert.Equal(new[] { "0%", bonus.ToString() }, new[] { Filter(10).CountLabel.text, Filter(3).CountLabel.text });
+
+			// the other one dragged from its place back onto the grid comes off too
+			Drag(Place(1).Icon.gameObject, DB(0).ItemCell.gameObject);
+			Assert.Null(Place(1).MyItem);
+			Assert.Equal((int)user.Heroes[0]["strength"], hero.Strength);
+			Assert.Equal("3", DB(0).ItemCell.Count.text);
+			Assert.True(Wait(() => Copies(user, 0).All(c => (int)c["hero_id"] == 0)), "the server did not record it");
 		}
 	}
 

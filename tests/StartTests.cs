@@ -40,7 +40,8 @@ public class StartTests
 			Assert.True(MapController.MapLoaded);
 			Assert.Equal(island["cities"].AsArray().Select(c => (int)c["id"]).OrderBy(id => id), MapController.Instance.BuildingObjects.Select(b => b.CityID).OrderBy(id => id));
 
-			// the team bar shows the team
+			// the status panel and the team bar show them
+			Assert.Equal(user.Data["gold"].ToString(), MainStatusPanel.Instance.GoldLabel.text);
 			Assert.Equal(Player.Instance.BattleHeroes.Select(h => h.ID), HeroPanel.Instance.CardList.Where(c => c.CurrentHero != null && c.CurrentHero.isChoosen).Select(c => c.CurrentHero.ID));
 		}
 	}

@@ -55,6 +55,8 @@ public class TaxMapTests
 			Assert.True(Host.RunUntil(() => window.AmountLabel.text == "440", 20), "taxes shown: " + window.AmountLabel.text);
 			Assert.Equal("80", window.PerHourLabel.text);
 			Assert.Matches("^02:(29|30):", window.TimeLabel.text);
+			// the period's fill: (5.5 - 4) of its 8 hours
+			Assert.Equal(0.1875f, window.ProgressBar.fillAmount, 2);
 
 			window.Collect();
 			Assert.True(Host.RunUntil(() => Player.Instance.Gold == gold + 440, 20));
