@@ -9,9 +9,11 @@ namespace Example
 {
 	public static class Host
 	{
-		// deviceId null or "": a new device (the game makes up an id), so a new player
-		public static void Start(string serverUrl, string deviceId)
+		// deviceId null or "": a new device (the game makes up an id), so a new player;
+		// account: the game services' account the device is signed in to (null: signed out)
+		public static void Start(string serverUrl, string deviceId, string account = null)
 		{
+			Social.SignIn(account);
 			ServerController.ServerURL = serverUrl;
 			ServerController.DeviceID = deviceId ?? "";
 			BattleScene.Register();

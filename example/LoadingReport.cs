@@ -80,7 +80,8 @@ namespace Example
 			}
 			Print("logged in: device " + ServerController.DeviceID + ", user " + ServerController.UserID + " '" + p.Name + "', registered "
 				+ OnlineBuffer.toDateTime(d.register_timestamp).ToString("u") + ", level " + p.Level + ", gold " + p.Gold + ", crystals " + p.Crystals
-				+ ", heroes " + p.AllHeroes.Count + " (" + inTeam + " in the team), flag " + Player.FractionID);
+				+ ", heroes " + p.AllHeroes.Count + " (" + inTeam + " in the team), flag " + Player.FractionID
+				+ ", game services " + (Social.localUser.authenticated ? "signed in as " + Social.localUser.id : "signed out"));
 			Island island = Storage.Instance.GetIsland(WorldController.IslandID);
 			List<string> cities = new List<string>();
 			foreach (Building b in MapController.Instance.BuildingObjects)

@@ -1,7 +1,8 @@
 // The start of the game: does the host's part (the engine's player loop) against a running game server.
-// Usage: Example <server-url> [<device-id> | -] [<frames>]
+// Usage: Example <server-url> [<device-id> | -] [<frames> | -] [<account>]
 //   <device-id>: the device the player is known by ("-" or none: a new device, so a new player);
-//   <frames>: run that many frames and stop (none: run until Ctrl+C).
+//   <frames>: run that many frames and stop ("-" or none: run until Ctrl+C);
+//   <account>: the game services' account the device is signed in to (none: signed out).
 // Prints what the game logs, and lines beginning "[start]" that tell how the loading goes.
 using System;
 using System.Diagnostics;
@@ -16,12 +17,12 @@ namespace Example
 		{
 			if (args.Length < 1)
 			{
-				Console.Error.WriteLine("usage: Example <server-url> [<device-id> | -] [<frames>]");
+				Console.Error.WriteLine("usage: Example <server-url> [<device-id> | -] [<frames> | -] [<account>]");
 				return 2;
 			}
 			string deviceId = args.Length > 1 && args[1] != "-" ? args[1] : null;
 			int frames = -1;
-			if (args.Length > 2 && !int.TryParse(args[2], out frames))
+			if (args.Length > 2 && args[2] != "-" && !int.TryParse(args[2], out frames))
 			{
 				Console.Error.WriteLine("frames must be a number: " + args[2]);
 				return 2;
@@ -30,7 +31,7 @@ namespace Example
 			bool stop = false;
 			Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop = true; };
 
-			Host.Start(args[0], deviceId);
+			Host.Start(args[0], deviceId, args.Length > 3 ? args[3] : null);
 			LoadingReport report = new LoadingReport();
 
 			// frames at the pace of real time, until Ctrl+C, the game quits, or the frame count is reached

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // The game services wrapper (sign-in and achievements). It signs in at the start through Social.localUser, which
-// here is signed out unless a test's own call signed an account in; achievements are only recorded while signed in.
+// here is signed out unless the start signed an account in; achievements are only recorded while signed in.
 public class GameServiceController : MonoBehaviour
 {
 	public static GameServiceController _instance;

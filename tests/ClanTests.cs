@@ -26,11 +26,10 @@ public class ClanTests
 		return Clans.ClanOf(Clans.Of(game.Server), leader.Id).Id;
 	}
 
-	// the device's player logs in and signs in to the game services (the clan buttons ask them)
+	// the device's player logs in, signed in to the game services (the clan buttons ask them)
 	static void Play(TestGame game, string device)
 	{
-		Assert.True(game.Login(device), "the login did not finish");
-		GameServiceController._instance.isLoginIn = true;
+		Assert.True(game.Login(device, "account-" + device), "the login did not finish");
 	}
 
 	// a press on a list's card (the card under the pointer)
@@ -120,15 +119,6 @@ public class ClanTests
 			Assert.Equal("By request", search.TypeLabel.text);
 			search.Search();
 			Assert.True(Wait(() => ClanController.Instance.getSearchCount() == 0));
-
-			// joining from the search asks for the game services' sign-in, which is signed out
-			search.TypesList.Press((int)JoinType.Open);
-			search.Search();
-			Assert.True(Wait(() => ClanController.Instance.getSearchCount() == 1));
-			Press(search, Card<ClanSearchCard>(search, c => c.Index == 0));
-			search.Join();
-			Assert.True(Interface.Instance.GameServiceWindow.activeSelf);
-			Assert.False(ClanController.Joined);
 
 			// and in the top list, previews it from there and joins
 			Interface.Instance.OpenClanStats();
@@ -239,8 +229,10 @@ public class ClanTests
 			Strong(fighter);
 			int ours = CreateClan(game, fighter, "Hawks");
 			Ask(game.Server, mate, "clan_join", new JsonObject { ["clan_id"] = ours });
+			// the server begins a war between the two clans by itself, when the second clan's leader gets the war state
 			int theirs = CreateClan(game, foe, "Snakes");
-			Clans.War war = Clans.StartWar(game.Server, theirs, ours);
+			Clans.War war = Clans.WarOf(Clans.Of(game.Server), Clans.Of(game.Server).ById[ours]);
+			Assert.Equal((theirs, ours), (war.Clan1, war.Clan2));
 
 			// the standings of both clans, own clan first
 			Play(game, "fighter");

@@ -12,14 +12,6 @@ using Xunit;
 
 public class ProfileShopTests
 {
-	// a fresh game of the device, signed in to the game services with the account (null: signed out)
-	static bool LoginSignedIn(TestGame game, string device, string account)
-	{
-		TestGame.Load(game.Url, device);
-		Social.SignIn(account);
-		return Host.RunUntil(Host.LoggedIn, 20);
-	}
-
 	static JsonNode Product(TestGame game, string id)
 	{
 		return game.Server.Static["products"].AsArray().First(p => (string)p["id"] == id);
@@ -268,13 +260,13 @@ public class ProfileShopTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			Assert.True(LoginSignedIn(game, "phone", "account-1"));
+			Assert.True(game.Login("phone", "account-1"));
 			GameServer.User phone = game.Server.UsersByDevice["phone"];
 			Assert.True(game.Login("tablet"));
 			GameServer.User tablet = game.Server.UsersByDevice["tablet"];
 			tablet.Data["gold"] = 4321;
 
-			Assert.True(LoginSignedIn(game, "tablet", "account-1"));
+			Assert.True(game.Login("tablet", "account-1"));
 			Assert.True(GameServiceController._instance.isLoginIn);
 			SelectGameUser choice = Interface.Instance.UserChooseWindow.GetComponent<SelectGameUser>();
 			Assert.True(Interface.Instance.UserChooseWindow.activeSelf);
@@ -294,7 +286,7 @@ public class ProfileShopTests
 				&& ServerController.UserID == chosen.Id && Player.Instance.Name == (string)chosen.Data["name"], 10));
 
 			// the next start of the tablet with the account: the chosen player, no question
-			Assert.True(LoginSignedIn(game, "tablet", "account-1"));
+			Assert.True(game.Login("tablet", "account-1"));
 			Host.RunUntil(() => false, 0.5);
 			Assert.False(Interface.Instance.UserChooseWindow.activeSelf);
 			Assert.Equal(chosen.Id, ServerController.UserID);

@@ -37,18 +37,19 @@ public sealed class TestGame : IDisposable
 		return port;
 	}
 
-	// A fresh game (as a new process) loads the main scene and logs in with the device (null: a new device).
-	public bool Login(string deviceId = null)
+	// A fresh game (as a new process) loads the main scene and logs in with the device (null: a new device),
+	// signed in to the game services with the account (null: signed out).
+	public bool Login(string deviceId = null, string account = null)
 	{
-		Load(Url, deviceId);
+		Load(Url, deviceId, account);
 		return Host.RunUntil(Host.LoggedIn, 20);
 	}
 
 	// A fresh game loads the main scene against the server's address; no frame runs yet.
-	public static void Load(string url, string deviceId)
+	public static void Load(string url, string deviceId, string account = null)
 	{
 		Fresh();
-		Host.Start(url, deviceId);
+		Host.Start(url, deviceId, account);
 	}
 
 	// A player the server makes before its first game, past the tutorial (every step of TutorialController, 1..29).

@@ -22,7 +22,7 @@ namespace UnityEngine
 		public static int height { get { return 1080; } }
 	}
 
-	// The game services' player: signed out, unless the host signs an account in (SignIn, until Engine.Reset).
+	// The game services' player: signed out, unless the host (the start's account argument) signs an account in (SignIn, until Engine.Reset).
 	public static class Social
 	{
 		static string account;

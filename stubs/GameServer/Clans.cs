@@ -63,7 +63,7 @@ namespace GameServer
 			public Dictionary<int, Clan> ById = new Dictionary<int, Clan>();
 			public int LastClanId;
 			public int LastDynamicId;
-			public War War;
+			public List<War> Wars = new List<War>();
 		}
 
 		public static State Of(Server s)
@@ -93,10 +93,9 @@ namespace GameServer
 			s.Methods["user"] = (u, a) => Mine(s, st, u, user(u, a));
 		}
 
-		// A war between two clans begins (nothing in the game starts one: the server's schedule, here its owner's call)
-		public static War StartWar(Server s, int clan1, int clan2)
+		// A war between two clans begins (nothing in the game starts one: the server's schedule, here the rule in Mine)
+		static War StartWar(State st, int clan1, int clan2)
 		{
-			State st = Of(s);
 			foreach (Clan c in new[] { st.ById[clan1], st.ById[clan2] })
 			{
 				foreach (ClanMember m in c.Members)
@@ -105,8 +104,15 @@ namespace GameServer
 					m.WarLosses = 0;
 				}
 			}
-			st.War = new War { Clan1 = clan1, Clan2 = clan2 };
-			return st.War;
+			War w = new War { Clan1 = clan1, Clan2 = clan2 };
+			st.Wars.Add(w);
+			return w;
+		}
+
+		// the war of a clan, while both its clans exist
+		public static War WarOf(State st, Clan c)
+		{
+			return c == null ? null : st.Wars.FirstOrDefault(w => (w.Clan1 == c.Id || w.Clan2 == c.Id) && st.ById.ContainsKey(w.Clan1) && st.ById.ContainsKey(w.Clan2));
 		}
 
 		public static Clan ClanOf(State st, int userId)
@@ -352,9 +358,9 @@ namespace GameServer
 		// a fight of the war: the enemy clan's member whom the user fought least (then the lowest id), with the team
 		static JsonObject WarFight(Server s, State st, User u)
 		{
-			War w = st.War;
 			Clan mine = ClanOf(st, u.Id);
-			if (w == null || w.Phase != 1 || mine == null || (mine.Id != w.Clan1 && mine.Id != w.Clan2))
+			War w = WarOf(st, mine);
+			if (w == null || w.Phase != 1)
 			{
 				return Server.Error("your clan is not at war");
 			}
@@ -377,7 +383,7 @@ namespace GameServer
 		// clan and gives it experience; the player gets the league's fight reward, as the battle's reward window shows
 		static JsonObject WarFinish(Server s, State st, User u, int enemyId, int result)
 		{
-			War w = st.War;
+			War w = WarOf(st, ClanOf(st, u.Id));
 			int pending;
 			if (w == null || !w.Pending.TryGetValue(u.Id, out pending) || pending != enemyId)
 			{
@@ -423,14 +429,20 @@ namespace GameServer
 
 		// ---- replies ----
 
-		// adds the user's clan, rank and war to a reply
+		// adds the user's clan, rank and war to a reply. The server's schedule: when the user's clan has no war and
+		// another clan with members has none either, a war between the two begins (the user's clan first).
 		static JsonObject Mine(Server s, State st, User u, JsonObject reply)
 		{
 			Clan c = ClanOf(st, u.Id);
 			reply["my_clan"] = c == null ? null : Info(s, st, c);
 			reply["my_rank"] = c == null ? 0 : Rank(c, u.Id);
-			War w = st.War;
-			if (c == null || w == null || (w.Clan1 != c.Id && w.Clan2 != c.Id) || !st.ById.ContainsKey(w.Clan1) || !st.ById.ContainsKey(w.Clan2))
+			War w = WarOf(st, c);
+			Clan other = c == null || w != null ? null : st.ById.Values.FirstOrDefault(o => o != c && o.Members.Count > 0 && WarOf(st, o) == null);
+			if (other != null)
+			{
+				w = StartWar(st, c.Id, other.Id);
+			}
+			if (w == null)
 			{
 				reply["clan_war"] = null;
 				return reply;
