@@ -104,9 +104,9 @@ namespace Example
 			{
 				ui.HeroIcons.Add(new BattleIcon { BasicClass = basicClass, Icon = icons[basicClass - 1] });
 			}
-			// the raid's wave cards (the engine fills no fields of a nested object that is already there)
-			ui.RaidController.RootMyTeam = Part(ui.gameObject, "RootMyTeam", typeof(DraftCard));
-			ui.RaidController.RootEnemyTeam = Part(ui.gameObject, "RootEnemyTeam", typeof(DraftCard));
+			// the raid's wave cards with the Animator they get (the engine fills no fields of a nested object that is already there)
+			ui.RaidController.RootMyTeam = Part(ui.gameObject, "RootMyTeam", typeof(DraftCard), typeof(Animator));
+			ui.RaidController.RootEnemyTeam = Part(ui.gameObject, "RootEnemyTeam", typeof(DraftCard), typeof(Animator));
 			ui.RaidController.MyCard = ui.RaidController.RootMyTeam.GetComponent<DraftCard>();
 			ui.RaidController.EnemyCard = ui.RaidController.RootEnemyTeam.GetComponent<DraftCard>();
 		}

@@ -175,7 +175,10 @@ namespace Example
 			RushRatingWindow rush = ui.RushRatingWindow.GetComponent<RushRatingWindow>();
 			rush.CardPrefab = PrefabWithParts<RushRatingCard>("RushRatingCard");
 			rush.Content = Active(Part(rush.gameObject, "Content")).transform;
-			ClanList(ui.RatingWindow.GetComponent<RatingWindow>(), PrefabWithParts<RatingCard>("RatingCard"));
+			// a leaderboard row is a ListMember too: the list's press selects it, its profile opens from the selection
+			GameObject row = PrefabWithParts<RatingCard>("RatingCard");
+			row.AddComponent<ListMember>();
+			ClanList(ui.RatingWindow.GetComponent<RatingWindow>(), row);
 		}
 
 		static RaidPanelController RaidPanel(GameObject window, string name, bool clan)
@@ -278,17 +281,28 @@ namespace Example
 			map.CloudRootObject = Part(map.ScrollObject, "Clouds").transform;
 			map.CloudRootObject.gameObject.SetActive(true);
 			map.CloudList = new List<GameObject> { Part(map.gameObject, "Cloud") };
+			// the zoom buttons' MapScale on the scroll view: it scales the map image and moves the scrolled object
+			MapScale scale = map.MapScroll.gameObject.AddComponent<MapScale>();
+			scale.MapObject = map.MapImage;
+			scale.ScrollObject = map.ScrollObject;
 		}
 
 		// Interface: the overlay shown during the login, the windows (each with the CanvasGroup that
 		// EnableWindow fades in, and the component that the code gets from it).
-		// The taxes and buildings windows with their own labels; the map events: a prefab per type (an exchange
+		// The taxes and buildings windows with their own labels; the taxes window's island list with its card prefab
+		// (a card's "Go" button goes to its island); the map events: a prefab per type (an exchange
 		// and a siege, each with its Spine animation) and the hex types they may stand on.
 		static void TaxesAndBuildings()
 		{
 			Interface ui = Find<Interface>();
 			Parts(ui.TaxesWindow.GetComponent<TaxesWindow>());
 			Parts(ui.BuildingsWindow.GetComponent<BuildingsWindow>());
+			IslandCard island = Prefab<IslandCard>("IslandCard");
+			Parts(island);
+			Button go = Button(island.gameObject, "Go");
+			go.gameObject.AddComponent<RaycastButton>();
+			go.onClick.AddListener(island.Go);
+			ClanList(Active(Part(ui.TaxesWindow, "IslandList", typeof(IslandList))).GetComponent<IslandList>(), island.gameObject);
 			Storage storage = Find<Storage>();
 			storage.EventPrefabs = new GameObject[2];
 			foreach (TypeOfEvent type in new[] { TypeOfEvent.Exchange, TypeOfEvent.Siege })

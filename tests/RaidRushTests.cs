@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using static TestGame;
 
@@ -92,6 +93,8 @@ public class RaidRushTests
 			Assert.Equal(4, FightController.Instance.FriendsPool.Count);
 			Assert.Equal(8, FightController.Instance.RaidHeroes.Count);
 			PlayBattle();
+			// both waves came in and were all killed
+			Assert.Equal(6, BattleController.Instance.EnemyAnalytics.Count(s => s.HealthLeft <= 0));
 			int packages = RaidDamage() / 100;
 			Assert.True(packages > 0);
 			Assert.True(Wait(() => (int)Player.Instance.MagicDust != dust));
@@ -239,6 +242,14 @@ public class RaidRushTests
 			Assert.True(Wait(() => names()[0] == "Player3"));
 			Assert.Equal(new[] { "8", "2", "2" }, cards().Take(3).Select(r => r.hero_level.text));
 			Assert.Equal("Top team level", window.titleWindow.text);
+
+			// a pressed row's profile opens
+			string pressed = cards()[2].name.text;
+			EventSystem.SetHits(cards()[2].gameObject);
+			window.OnPress();
+			EventSystem.SetHits();
+			window.OpenProfile();
+			Assert.True(Wait(() => Interface.Instance.PlayerWindow.activeSelf && OnlineBuffer.Instance.ProfileData.name == pressed));
 		}
 	}
 

@@ -119,6 +119,14 @@ public class TaxMapTests
 			User user = NewPlayer(game.Server, "islands", 1, 2, 3);
 			Assert.True(game.Login("islands"));
 			Assert.True(MapController.Instance.BuildingObjects.All(b => b.getStatus() == Enums.CityStatus.Captured));
+			// the zoom buttons: the map image scales to each level and back
+			MapScale zoom = MapController.Instance.MapScroll.GetComponent<MapScale>();
+			foreach ((System.Action level, float scale) in new (System.Action, float)[] { (zoom.ToMiniMap, 0.6f), (zoom.ToSuperMiniMap, 0.3f), (zoom.ToNormalMap, 1f) })
+			{
+				level();
+				Host.RunUntil(() => false, 0.5);
+				Assert.Equal(scale, MapController.Instance.MapImage.transform.localScale.x, 3);
+			}
 			Assert.True(MapController.Instance.ButtonNextLocation.activeSelf);
 
 			MapController.Instance.NextIsland();
@@ -136,6 +144,18 @@ public class TaxMapTests
 			Assert.Equal(2, WorldController.IslandID);
 			MapController.Instance.NextIsland();
 			Assert.True(MapController.Instance.ButtonNextLocation.activeSelf);
+
+			// the island list in the taxes window: each island's captured cities; Go on the first card goes back to it
+			Interface.Instance.OpenTaxesWindow();
+			IslandList list = Interface.Instance.TaxesWindow.GetComponentInChildren<IslandList>();
+			Assert.True(Wait(() => list.SlideObject.GetComponentsInChildren<IslandCard>().Length == 2));
+			IslandCard[] cards = list.SlideObject.GetComponentsInChildren<IslandCard>().OrderBy(c => c.Index).ToArray();
+			Assert.Equal(new[] { "3/3", "2/2" }, cards.Select(c => c.ProgressLabel.text));
+			EventSystem.SetHits(cards[0].GetComponentInChildren<RaycastButton>().gameObject);
+			list.OnPress();
+			EventSystem.SetHits();
+			Assert.True(Host.RunUntil(() => WorldController.IslandID == 1 && City(1) != null, 20));
+			Assert.False(Interface.Instance.TaxesWindow.activeSelf);
 		}
 	}
 
