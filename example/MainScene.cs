@@ -414,6 +414,7 @@ namespace Example
 
 			PremiumHeroPrizeController prize = Part(ui.HeroShopWindow, "HeroPrize", typeof(PremiumHeroPrizeController)).GetComponent<PremiumHeroPrizeController>();
 			prize.gameObject.SetActive(true);
+			prize.moveSpeed = 200f;
 			ui.HeroShopWindow.AddComponent<PrimeHeroShop>().heroPrize = prize;
 			prize.heroes = new RectTransform[10];
 			for (int i = 0; i < prize.heroes.Length; i++)
@@ -422,6 +423,17 @@ namespace Example
 				portrait.SetActive(true);
 				prize.heroes[i] = (RectTransform)portrait.transform;
 				prize.heroes[i].localPosition = new Vector3(160f * i, 0f, 0f);
+			}
+			// the two offers' cards with the stats of the portrait in front (PrimeHeroCard.index 1, 2)
+			prize.heroCards = new PrimeHeroCard[2];
+			for (int i = 0; i < prize.heroCards.Length; i++)
+			{
+				PrimeHeroCard card = Part(ui.HeroShopWindow, "PrimeHeroCard" + (i + 1), typeof(PrimeHeroCard)).GetComponent<PrimeHeroCard>();
+				Parts(card);
+				card.index = i + 1;
+				card.attributes = Array.ConvertAll(new[] { "Str", "Agi", "Int" }, n => Active(Part(card.gameObject, n, typeof(Text))).GetComponent<Text>());
+				Active(card.gameObject);
+				prize.heroCards[i] = card;
 			}
 			ChestAnimController chest = Part(ui.HeroShopWindow, "HeroUnlockWindow", typeof(ChestAnimController)).GetComponent<ChestAnimController>();
 			Parts(chest, typeof(Spine.Unity.SkeletonAnimation));

@@ -66,18 +66,30 @@ public class BattleTests
 		}
 	}
 
-	[Fact]
-	public void CityBattleFromItsWindowCapturesTheCity()
+	// city 1, and city 10 of the last island (after it the building tutorial) for a player of the top level who holds the cities before it
+	[Theory]
+	[InlineData(1)]
+	[InlineData(10)]
+	public void CityBattleFromItsWindowCapturesTheCity(int id)
 	{
 		TestGame.Fresh();
 		using (TestGame game = new TestGame())
 		{
 			User user = NewUser(game.Server, "city");
 			Strong(user);
+			if (id == 10)
+			{
+				user.Data["island_id"] = 3;
+				user.Data["level"] = 5;
+				foreach (int held in new[] { 1, 2, 3, 4, 5 })
+				{
+					user.Cities[held] = new JsonObject { ["user_city_id"] = 100 + held, ["owned"] = true };
+				}
+			}
 			Assert.True(game.Login("city"));
-			City city = WorldController.Instance.GetCity(1);
+			City city = WorldController.Instance.GetCity(id);
 			int gold = (int)Player.Instance.Gold;
-			MapController.Instance.BuildingObjects.First(b => b.CityID == 1).OnPress();
+			MapController.Instance.BuildingObjects.First(b => b.CityID == id).OnPress();
 			Assert.True(Interface.Instance.CityCaptureWindow.activeSelf);
 			Interface.Instance.CityCaptureWindow.GetComponent<CityWindow>().Attack();
 			Assert.True(BattleStarted(), "no battle");
@@ -96,11 +108,15 @@ public class BattleTests
 			Assert.Equal(((int)city.RewardGold).ToString(), victory.GoldLabel.text);
 			Assert.Equal(gold + (int)city.RewardGold, (int)Player.Instance.Gold);
 			Assert.Equal((int)city.RewardXP, (int)Player.Instance.Exp);
-			Assert.True((bool)city.Owned && (bool)user.Cities[1]["owned"]);
+			Assert.True((bool)city.Owned && (bool)user.Cities[id]["owned"]);
 			Assert.Equal(Enums.CityStatus.Captured, city.Status);
-			// the city it opened may be attacked now
-			Assert.Equal(Enums.CityStatus.Available, WorldController.Instance.GetCity(2).Status);
-			Assert.NotEqual(0, (int)WorldController.Instance.GetCity(2).UserCityID);
+			Assert.Equal("Victory", victory.TitleLabel.text);
+			if (id == 1)
+			{
+				// the city it opened may be attacked now
+				Assert.Equal(Enums.CityStatus.Available, WorldController.Instance.GetCity(2).Status);
+				Assert.NotEqual(0, (int)WorldController.Instance.GetCity(2).UserCityID);
+			}
 		}
 	}
 

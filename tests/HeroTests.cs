@@ -113,6 +113,14 @@ public class HeroTests
 			Assert.Equal("+" + bonus["strength"], window.MightAddLabel.text);
 			Assert.True(window.ProfileObject.LevelUpEffect.activeSelf);
 
+			// on past level 3: levels 3 and 4 for 200 and 300 gold
+			for (int level = 3; level <= 4; level++)
+			{
+				window.LevelUp();
+				Assert.True(Wait(() => hero.Level == level));
+			}
+			Assert.Equal(1000 - 100 - 200 - 300, (int)Player.Instance.Gold);
+
 			// Next and Prev go through the team
 			window.Next();
 			Assert.Equal(Player.Instance.BattleHeroes[1], window.CurrentHero);
@@ -230,6 +238,11 @@ public class HeroTests
 			PremiumHeroPrizeController prize = PrimeHeroShop.Instance.heroPrize;
 			ChestAnimController chest = prize.heroUnlockWindow.GetComponent<ChestAnimController>();
 
+			// the idle roulette turns from portrait 1 (class 3) past portrait 2 (class 2) to 3 (class 5); the cards show its primary stat
+			var stats = prize.heroCards[0].attributes;
+			Assert.Equal("150", stats[1].text);
+			Assert.True(Wait(() => stats[2].text == "150"), "the idle roulette stopped");
+
 			shop.TitanRecruit();
 			Assert.True(Wait(() => chest.chestPanel.activeSelf), "the roulette did not stop");
 			JsonNode made = user.Heroes.Last();
@@ -257,7 +270,7 @@ public class HeroTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			GameServer.User user = game.LogInNew(u => u.Heroes[0]["level"] = 10);
+			GameServer.User user = game.LogInNew(u => { u.Heroes[0]["level"] = 10; u.Data["gold"] = 2000; });
 			Hero hero = Player.Instance.getHero((int)user.Heroes[0]["id"]);
 			JsonNode rarity = Row(game, "rarities", r => (int)r["basic_class_id"] == hero.BasicClass && (int)r["rarity_type"] == 2);
 
@@ -284,8 +297,13 @@ public class HeroTests
 			message.Upgrade();
 			Assert.True(Wait(() => hero.RareLevel == 2));
 			Assert.Equal((int)rarity["id"], hero.RarityID);
-			Assert.Equal(1000 - (int)rarity["price"], (int)Player.Instance.Gold);
+			Assert.Equal(2000 - (int)rarity["price"], (int)Player.Instance.Gold);
 			Assert.True(HeroWindow.Instance.LevelButton.activeSelf);
+			Assert.Equal("RARE", HeroWindow.Instance.RarityLabel.text);
+
+			// the new rarity lets it rise past level 10
+			HeroWindow.Instance.LevelUp();
+			Assert.True(Wait(() => hero.Level == 11));
 		}
 	}
 

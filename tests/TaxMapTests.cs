@@ -129,11 +129,18 @@ public class TaxMapTests
 			Assert.Equal(2, Game.I(user.Data, "island_id"));
 			Assert.False(MapController.Instance.ButtonNextLocation.activeSelf);
 
-			// the last island finished: no further island is asked for, the button stays
+			// island 2 finished: island 3 with city 10, which may be attacked
 			user.Cities[4] = new JsonObject { ["user_city_id"] = 104, ["owned"] = true };
 			user.Cities[5] = new JsonObject { ["user_city_id"] = 105, ["owned"] = true };
 			Assert.True(game.Login("islands"));
-			Assert.Equal(2, WorldController.IslandID);
+			MapController.Instance.NextIsland();
+			Assert.True(Host.RunUntil(() => WorldController.IslandID == 3, 20));
+			Assert.Equal(Enums.CityStatus.Avaliable, City(10).getStatus());
+
+			// the last island finished: no further island is asked for, the button stays
+			user.Cities[10] = new JsonObject { ["user_city_id"] = 110, ["owned"] = true };
+			Assert.True(game.Login("islands"));
+			Assert.Equal(3, WorldController.IslandID);
 			MapController.Instance.NextIsland();
 			Assert.True(MapController.Instance.ButtonNextLocation.activeSelf);
 		}
