@@ -166,7 +166,7 @@ namespace Example
 			raids.clanRaid = RaidPanel(ui.RaidsWindow, "ClanRaid", true);
 			raids.usersList = Part(ui.RaidsWindow, "UsersList", typeof(UserPanelList)).GetComponent<UserPanelList>();
 			Parts(raids.usersList);
-			raids.usersList.heroIcons = Images(raids.usersList.gameObject, "HeroIcon", 8);
+			raids.usersList.heroIcons = Children<Image>(raids.usersList.gameObject, "HeroIcon", 8);
 			if (ui.BattlePanel.GetComponent<BattlePanel>() == null)
 			{
 				ui.BattlePanel.AddComponent<BattlePanel>();
@@ -193,7 +193,7 @@ namespace Example
 			}
 			RaidMemberCard member = Prefab<RaidMemberCard>("RaidMemberCard");
 			Parts(member);
-			member.Stars = Images(member.gameObject, "Star", 6);
+			member.Stars = Children<Image>(member.gameObject, "Star", 6);
 			panel.raidMemberCardPrefab = member.gameObject;
 			panel.memberContainer = Active(Part(panel.gameObject, "Members")).transform;
 			// the panel's labels (its private struct panelUI)
@@ -207,15 +207,15 @@ namespace Example
 			return panel;
 		}
 
-		// active images, children of the object
-		static Image[] Images(GameObject parent, string name, int count)
+		// active images or labels, children of the object
+		static T[] Children<T>(GameObject parent, string name, int count) where T : Component
 		{
-			Image[] images = new Image[count];
+			T[] children = new T[count];
 			for (int i = 0; i < count; i++)
 			{
-				images[i] = Active(Part(parent, name + (i + 1), typeof(Image))).GetComponent<Image>();
+				children[i] = Active(Part(parent, name + (i + 1), typeof(T))).GetComponent<T>();
 			}
-			return images;
+			return children;
 		}
 
 		// how each basic class fights: 1 and 3 melee, 2 long sword, 4 range, 5 and 6 magic
@@ -413,7 +413,8 @@ namespace Example
 		}
 
 		// Heroes: the pressed part of a team bar card, the hero window's own picture, the class choice,
-		// the hire location card, the premium shop's roulette of 10 portraits and its prize window.
+		// the hire location card, the premium shop's recruit cards of offers 1 and 2 (each with its three stat
+		// labels), its roulette of 10 portraits at its speed and its prize window with the speed of the prize card's fall.
 		static void Heroes()
 		{
 			Interface ui = Find<Interface>();
@@ -438,19 +439,19 @@ namespace Example
 				prize.heroes[i] = (RectTransform)portrait.transform;
 				prize.heroes[i].localPosition = new Vector3(160f * i, 0f, 0f);
 			}
-			// the two offers' cards with the stats of the portrait in front (PrimeHeroCard.index 1, 2)
-			prize.heroCards = new PrimeHeroCard[2];
-			for (int i = 0; i < prize.heroCards.Length; i++)
+			HeroShop shop = ui.HeroShopWindow.GetComponent<HeroShop>();
+			for (int index = 1; index <= 2; index++)
 			{
-				PrimeHeroCard card = Part(ui.HeroShopWindow, "PrimeHeroCard" + (i + 1), typeof(PrimeHeroCard)).GetComponent<PrimeHeroCard>();
+				PrimeHeroCard card = Active(Part(ui.HeroShopWindow, "PrimeHeroCard" + index, typeof(PrimeHeroCard))).GetComponent<PrimeHeroCard>();
+				card.index = index;
 				Parts(card);
-				card.index = i + 1;
-				card.attributes = Array.ConvertAll(new[] { "Str", "Agi", "Int" }, n => Active(Part(card.gameObject, n, typeof(Text))).GetComponent<Text>());
-				Active(card.gameObject);
-				prize.heroCards[i] = card;
+				card.attributes = Children<Text>(card.gameObject, "Attribute", 3);
+				shop.CardList.Add(card);
 			}
+			prize.heroCards = shop.CardList.ToArray();
 			ChestAnimController chest = Part(ui.HeroShopWindow, "HeroUnlockWindow", typeof(ChestAnimController)).GetComponent<ChestAnimController>();
 			Parts(chest, typeof(Spine.Unity.SkeletonAnimation));
+			chest.cardSpeed = 400f;
 			chest.cardSprites = Sprites("HeroCard", 10, 0);
 			prize.heroUnlockWindow = chest.gameObject;
 		}
@@ -511,9 +512,11 @@ namespace Example
 			}
 		}
 
-		// Flag, shops, settings, tutorial, accounts: the ten flag buttons; the shop tabs' lists with their cards (and
+		// Flag, shops, settings, tutorial, accounts: the ten flag buttons (a press selects its flag) and the Next
+		// button that keeps the selection; the shop tabs' lists with their cards (and
 		// each card's buy button, tagged "Button"); the special offer's button; the language buttons (a press selects
-		// the language); the tutorial's mask and step hints; the two account panels and the buttons of the account
+		// the language); the tutorial's mask and step hints; the building tutorials 1000-1002 that StartTutor
+		// and EndTutor name, a text step each, with their mask, text and the button that makes the next step; the two account panels and the buttons of the account
 		// choice; the restart button of the connection window.
 		static void ProfilesShopsSettings()
 		{
@@ -525,7 +528,10 @@ namespace Example
 				flag.SetActive(true);
 				flag.transform.localPosition = new Vector3(60f * i, 0f, 0f);
 				flags.ButtonList.Add(flag.GetComponent<Button>());
+				int n = i;
+				flag.GetComponent<Button>().onClick.AddListener(() => flags.SetFlag(n));
 			}
+			Button(flags.gameObject, "Next").onClick.AddListener(flags.Next);
 
 			ResourceWindow shop = ui.ResorceShopWindow.GetComponent<ResourceWindow>();
 			shop.PackagePanel = Part(shop.gameObject, "PackagePanel", typeof(PackageShop));
@@ -551,6 +557,18 @@ namespace Example
 			for (int step = 1; step <= Find<TutorialController>().LastStep; step++)
 			{
 				tutorial.StepPanels.Add(Part(tutorial.gameObject, "Step" + step));
+			}
+			BuildingTutorial building = Find<BuildingTutorial>();
+			building.mask = (RectTransform)Part(building.gameObject, "Mask").transform;
+			building.text = (RectTransform)Part(building.gameObject, "Text", typeof(TMPro.TextMeshProUGUI)).transform;
+			Button next = Button(building.gameObject, "Button");
+			next.onClick.AddListener(building.MakeStep);
+			building.button = (RectTransform)next.transform;
+			building.tutorInfos = new BuildingTutorial.TutorialInfo[3];
+			for (int i = 0; i < 3; i++)
+			{
+				BuildingTutorial.Step text = new BuildingTutorial.Step { textPos = new Rect(0f, 0f, 400f, 100f), buttonPos = new Vector2(0f, -150f) };
+				building.tutorInfos[i] = new BuildingTutorial.TutorialInfo { ID = 1000 + i, steps = new[] { text } };
 			}
 
 			SelectGameUser accounts = ui.UserChooseWindow.GetComponent<SelectGameUser>();

@@ -257,9 +257,11 @@ public class HeroTests
 			Assert.Equal(chest.cardSprites[index], chest.cardImage.sprite);
 			Assert.Equal(hero.Strength.ToString(), chest.strength.text);
 			Assert.Equal(hero.Intellect.ToString(), chest.magic.text);
+			// the prize card lands within seconds
+			Assert.True(Wait(() => chest.cardShine.activeSelf, 5));
 
-			// too few crystals for another one
-			shop.TitanRecruit();
+			// too few crystals for another one, from the offer's card
+			shop.CardList[1].GoldRecruit();
 			AssertNeed((int)offer["price_crystals"] - (int)Player.Instance.Crystals, ResourceType.Crystals);
 			Assert.Equal(60 - (int)offer["price_crystals"], (int)user.Data["gems"]);
 		}

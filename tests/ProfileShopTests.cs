@@ -62,9 +62,9 @@ public class ProfileShopTests
 			Interface.Instance.OpenFlagWindow();
 			FlagWindow window = Interface.Instance.FlagWindow.GetComponent<FlagWindow>();
 			int flag = (int)user.Data["faction_id"] % 10 + 1;
-			window.SetFlag(flag);
+			window.ButtonList[flag - 1].onClick.Invoke();
 			Assert.Equal(window.ButtonList[flag - 1].transform.position, window.SelectImage.transform.position);
-			window.Next();
+			window.GetComponentsInChildren<Button>().Single(b => b.name == "Next").onClick.Invoke();
 			Assert.False(Interface.Instance.FlagWindow.activeSelf);
 			Assert.True(ChatControllerNew.Instance.IsShown);
 			Assert.True(Host.RunUntil(() => (int)user.Data["faction_id"] == flag, 10));

@@ -155,9 +155,9 @@ public class TaxMapTests
 			// the island list in the taxes window: each island's captured cities; Go on the first card goes back to it
 			Interface.Instance.OpenTaxesWindow();
 			IslandList list = Interface.Instance.TaxesWindow.GetComponentInChildren<IslandList>();
-			Assert.True(Wait(() => list.SlideObject.GetComponentsInChildren<IslandCard>().Length == 2));
+			Assert.True(Wait(() => list.SlideObject.GetComponentsInChildren<IslandCard>().Length == 3));
 			IslandCard[] cards = list.SlideObject.GetComponentsInChildren<IslandCard>().OrderBy(c => c.Index).ToArray();
-			Assert.Equal(new[] { "3/3", "2/2" }, cards.Select(c => c.ProgressLabel.text));
+			Assert.Equal(new[] { "3/3", "2/2", "1/1" }, cards.Select(c => c.ProgressLabel.text));
 			EventSystem.SetHits(cards[0].GetComponentInChildren<RaycastButton>().gameObject);
 			list.OnPress();
 			EventSystem.SetHits();

@@ -72,6 +72,40 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void BuildingTutorialFollowsTheResultOfCity10AndIsRecorded()
+	{
+		using (TestGame game = new TestGame())
+		{
+			// a player of two heroes on island 3, whose city 10 revolts
+			GameServer.User user = game.LogInNew(u =>
+			{
+				u.Heroes.RemoveAt(2);
+				TestGame.Strong(u);
+				foreach (int city in new[] { 1, 2, 3, 4, 5, 10 })
+				{
+					u.Cities[city] = new JsonObject { ["user_city_id"] = 100 + city, ["owned"] = true };
+				}
+				u.Data["island_id"] = 3;
+				GameServer.Battles.StartRevolt(game.Server, u, 10);
+			});
+			MapController.Instance.BuildingObjects.First(b => b.CityID == 10).OnPress();
+			Interface.Instance.CityCaptureWindow.GetComponent<CityWindow>().Attack();
+			Assert.True(Host.RunUntil(() => Interface.Instance.CityResultWindow.activeSelf, 60), "no city result window");
+			CityResultWindow.Instance.Close();
+
+			// one text step each: the building tutorial, then the slot or the hire tutorial
+			BuildingTutorial tutor = BuildingTutorial.THIS;
+			Assert.True(tutor.bg.activeSelf);
+			Assert.Equal("Build in a captured city: a building brings gold", tutor.text.GetComponent<TMPro.TextMeshProUGUI>().text);
+			tutor.button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			Assert.True(tutor.bg.activeSelf);
+			tutor.button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			Assert.False(tutor.bg.activeSelf);
+			Assert.True(Host.RunUntil(() => Recorded(game, user.DeviceId).Contains(1000) && Recorded(game, user.DeviceId).Intersect(new[] { 1001, 1002 }).Count() == 1, 10));
+		}
+	}
+
+	[Fact]
 	public void FeatureTutorialsFollowTheirActionsAndEndForGood()
 	{
 		using (TestGame game = new TestGame())
