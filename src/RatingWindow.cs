@@ -178,6 +178,7 @@ public class RatingWindow : MemberList
 
 			if (message ["clan_country"] != null) {
 				card.clan.sprite = Storage.Instance.GetCountryIcon (message ["clan_country"].AsInt); 	
+				card.clan.gameObject.SetActive(true);
 			} else {
 				card.clan.gameObject.SetActive(false);
 			}

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using UnityEngine;
 
 // The client of the game server: every request goes as JSON over HTTP (POST ServerURL + "/" + method),
@@ -66,6 +67,9 @@ public class ServerController : MonoBehaviour
 	private readonly ConcurrentQueue<Reply> Replies = new ConcurrentQueue<Reply>();
 	// requests sent whose replies are not queued yet (the host waits for them between frames)
 	public int RequestsInFlight;
+	// the last request's reply queued: each request goes after it, so that the server answers the player's requests
+	// and Update applies their replies in the order they were sent
+	private Task LastReply = Task.CompletedTask;
 	private LoginState State = LoginState.None;
 	// the two players of a login whose signed-in account is another player's than the device's
 	private JsonNode LoginAccounts;
@@ -133,7 +137,7 @@ public class ServerController : MonoBehaviour
 		System.Threading.Interlocked.Increment(ref RequestsInFlight);
 		try
 		{
-			Http.PostAsync(url, new StringContent(body, Encoding.UTF8, "application/json")).ContinueWith(task =>
+			LastReply = LastReply.ContinueWith(_ => Http.PostAsync(url, new StringContent(body, Encoding.UTF8, "application/json"))).Unwrap().ContinueWith(task =>
 			{
 				try
 				{
@@ -422,6 +426,9 @@ public class ServerController : MonoBehaviour
 			}
 		}
 		ApplyBuildings(data);
+		// the player's city until a tap chooses one: the island's last captured city, else its first
+		Island current = Storage.Instance.GetIsland(WorldController.IslandID);
+		WorldController.Instance.SetCurrentCity(current.GetLastCapturedCity() ?? (City)current.CityList.ElementAtIndex(0));
 		LoaderController.LoadingStep = 14;
 
 		// the events stood on the hexes that go now; ApplyEvents puts them on the new map
@@ -1258,14 +1265,15 @@ public class ServerController : MonoBehaviour
 		Send("clan_war", null, ApplyMyClan);
 	}
 
-	// the opponent of a clan war fight (a member of the enemy clan with the team) and the PVPClan battle with it
+	// the opponent of a clan war fight (a member of the enemy clan with the team, its worn items and battle science) and
+	// the PVPClan battle with it
 	public void SearchClanWarFight()
 	{
 		Send("clan_war_fight", null, data =>
 		{
 			ApplyEnemy(data);
-			OnlineBuffer.Instance.ClothAtEnemyUnit.Clear();
-			OnlineBuffer.Instance.ResetEnemyBattleScience();
+			ApplyEnemyItems(data["items"]);
+			ApplyEnemyScience(data["science"]);
 			MainController.CurrentBattle = BattleType.PVPClan;
 			Interface.Instance.ToBattle();
 		});

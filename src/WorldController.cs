@@ -13,7 +13,7 @@ public class WorldController : MonoBehaviour
 		set { MapController.IslandID = value; }
 	}
 
-	// the city the player tapped last (null before)
+	// the city the player tapped last (before a tap, the player's city that the map was built with)
 	public City CurrentCity { get; private set; }
 
 	// the map events the server sent

@@ -158,6 +158,10 @@ public class BattleTests
 			Assert.Equal(siege.GoldReward.ToString(), Interface.Instance.ResultWindow.GetComponent<VictoryWindow>().GoldLabel.text);
 			Assert.Empty(MapController.Instance.MapEventObject);
 			Assert.Equal(1, Game.I(user.Data, "SiegesWon"));
+			// its period passed, the next event comes
+			game.Server.TimeShift = 3600;
+			Assert.True(game.Login("siege"));
+			Assert.Single(MapController.Instance.MapEventObject);
 		}
 	}
 

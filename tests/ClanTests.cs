@@ -234,6 +234,11 @@ public class ClanTests
 			Clans.War war = Clans.WarOf(Clans.Of(game.Server), Clans.Of(game.Server).ById[ours]);
 			Assert.Equal((theirs, ours), (war.Clan1, war.Clan2));
 
+			// the foe's first hero wears an item
+			JsonObject worn = GameServer.Items.Give(game.Server, foe, 0, 1)[0];
+			worn["hero_id"] = (int)foe.Heroes[0]["id"];
+			worn["hero_slot"] = 1;
+
 			// the standings of both clans, own clan first
 			Play(game, "fighter");
 			Assert.True(ClanWarController.Instance.isWarStarted());
@@ -250,6 +255,7 @@ public class ClanTests
 			Assert.True(Wait(() => FightController.Instance != null), "no battle");
 			Assert.Equal(BattleType.PVPClan, MainController.CurrentBattle);
 			Assert.Equal(foe.Id, OnlineBuffer.Instance.CurrentEnemy.UserID);
+			Assert.True(Wait(() => FightController.Instance.EnemyPool.Any(ai => ai.CurrentHero.ID == (int)worn["hero_id"] && ai.CurrentHero.ClothBonuses.ContainsKey(3))), "no worn item");
 			Assert.True(Host.RunUntil(() => war.Fights2 == 1 && !MainController.InBattle, 90), "the fight was not recorded");
 			int result = (int)MainController.BattleResult;
 			Assert.Equal((result, 1 - result), (war.Score2, Clans.Of(game.Server).ById[ours].Members[0].WarLosses));

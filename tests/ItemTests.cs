@@ -137,6 +137,14 @@ public class ItemTests
 			Assert.True(Wait(() => OnlineBuffer.Instance.ClothAtUnit.Count == 1 && DB(0).itemCount == 1), "the reply did not come");
 			Assert.Equal(strength + (int)DB(0).ItemStatValue, hero.Strength);
 
+			// the other copy dragged onto the place: the first taken off, then it put on; the replies applied as the server has it
+			int first = OnlineBuffer.Instance.ClothAtUnit.Keys.Single();
+			Drag(DB(0).ItemCell.gameObject, Place(1).Icon.gameObject);
+			Assert.True(Wait(() => Copies(user, 0).Any(c => (int)c["hero_id"] == hero.ID && (int)c["id"] != first)), "the server did not record it");
+			Engine.Step();
+			Assert.Equal(Copies(user, 0).Where(c => (int)c["hero_id"] != 0).Select(c => (int)c["id"]), OnlineBuffer.Instance.ClothAtUnit.Keys);
+			Assert.Equal(strength + (int)DB(0).ItemStatValue, hero.Strength);
+
 			// the battle's unit of the hero starts with the health that the item gives
 			int withItem = hero.Health;
 			Interface.Instance.CloseInventoryWindow();
@@ -195,7 +203,8 @@ public class ItemTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			GameServer.User user = LogIn(game, new[] { new[] { 0, 5 }, new[] { 1, 3 } });
+			// the four copies of item 0 have the highest ids: the crafted copy takes none of them again
+			GameServer.User user = LogIn(game, new[] { new[] { 1, 3 }, new[] { 0, 4 } });
 			Interface.Instance.OpenItemsWindow();
 			Engine.Step();
 
@@ -216,8 +225,8 @@ public class ItemTests
 			Assert.Equal(DB(2).NameWithoutColor, ItemObjectsController.Instance.craftedItemName.text);
 			Assert.Same(DB(2).ico, ItemObjectsController.Instance.craftedItemIco.sprite);
 
-			Assert.Equal(new[] { 1, 1 }, new[] { Copies(user, 0).Count(), Copies(user, 2).Count() });
-			Assert.Equal(new[] { 1, 3, 1 }, new[] { DB(0).itemCount, DB(1).itemCount, DB(2).itemCount });
+			Assert.Equal(new[] { 0, 1 }, new[] { Copies(user, 0).Count(), Copies(user, 2).Count() });
+			Assert.Equal(new[] { 0, 3, 1 }, new[] { DB(0).itemCount, DB(1).itemCount, DB(2).itemCount });
 			Assert.Contains(2, Player.Instance.ItemsIDs);
 			Assert.True(ItemObjectsController.Instance.itemLevels[1].items[0].gameObject.activeSelf);
 		}

@@ -235,6 +235,7 @@ public class RaidRushTests
 			Assert.True(Wait(() => names()[0] == "Player2"));
 			Assert.Equal(new[] { "Player2", "Player3", "Player1" }, names());
 			Assert.Equal("50", cards()[0].glory.text);
+			Assert.Equal(new[] { true, false, false }, cards().Take(3).Select(r => r.clan.gameObject.activeSelf));
 			window.sortButtons.button1.onClick.Invoke();
 			Assert.True(Wait(() => names()[0] == "Player3"));
 			Assert.Equal(new[] { "8", "2", "2" }, cards().Take(3).Select(r => r.hero_level.text));

@@ -228,6 +228,11 @@ public class ScienceQuestTests
 			window.Close();
 			Engine.Step();
 			Assert.True(window == null);
+			// the quest's reward in the city result window (no city tapped: the player's city), which closes
+			CityResultWindow result = Interface.Instance.CityResultWindow.GetComponent<CityResultWindow>();
+			Assert.Equal((quest.GoldReward.ToString(), "OAKWOOD"), (result.GoldLabel.text, result.CityName.text));
+			result.Close();
+			Assert.False(result.gameObject.activeSelf);
 		}
 	}
 

@@ -355,7 +355,8 @@ namespace GameServer
 			return Mine(s, st, u, new JsonObject());
 		}
 
-		// a fight of the war: the enemy clan's member whom the user fought least (then the lowest id), with the team
+		// a fight of the war: the enemy clan's member whom the user fought least (then the lowest id), with the team, its
+		// worn items and its battle science
 		static JsonObject WarFight(Server s, State st, User u)
 		{
 			Clan mine = ClanOf(st, u.Id);
@@ -376,7 +377,7 @@ namespace GameServer
 			ClanMember enemy = enemyClan.Members.OrderBy(m => w.Fights.Count(f => f[0] == u.Id && f[1] == m.UserId)).ThenBy(m => m.UserId).First();
 			User e = s.Users[enemy.UserId];
 			w.Pending[u.Id] = e.Id;
-			return new JsonObject { ["enemy"] = Game.Enemy(e), ["heroes"] = e.Heroes.DeepClone() };
+			return Game.Opponent(e);
 		}
 
 		// the fight given by clan_war_fight ended (result 1 won, 0 lost): the war records it, a win scores for the

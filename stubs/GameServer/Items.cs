@@ -23,14 +23,13 @@ namespace GameServer
 			s.Methods["buy_chest"] = (u, a) => BuyChest(s, u, a);
 		}
 
-		// new copies of an item for the user (server ids are unique on the server); returns them
+		// new copies of an item for the user (server ids are unique on the server and never given again); returns them
 		public static List<JsonObject> Give(Server server, User user, int itemId, int count)
 		{
-			int next = server.Users.Values.SelectMany(x => x.Items).Select(c => Game.I(c, "id")).DefaultIfEmpty(0).Max() + 1;
 			List<JsonObject> added = new List<JsonObject>();
 			for (int i = 0; i < count; i++)
 			{
-				JsonObject copy = new JsonObject { ["id"] = next++, ["item_id"] = itemId, ["hero_id"] = 0, ["hero_slot"] = 0 };
+				JsonObject copy = new JsonObject { ["id"] = ++server.LastItemId, ["item_id"] = itemId, ["hero_id"] = 0, ["hero_slot"] = 0 };
 				user.Items.Add(copy);
 				added.Add(copy);
 			}

@@ -117,13 +117,13 @@ namespace GameServer
 		}
 
 		// The user's map events. Once a period after the last one, while the user holds a city of its island and
-		// has no event, a new one comes: the static events take turns. Its data is the static event's enemy.
+		// has no active event, a new one comes: the static events take turns. Its data is the static event's enemy.
 		public static JsonArray Events(Server s, User u)
 		{
 			long now = s.Now();
 			int island = Game.I(u.Data, "island_id");
 			bool holds = u.Cities.Any(c => (bool)c.Value["owned"] && s.World["islands"].AsArray().First(i => Game.I(i, "id") == island)["cities"].AsArray().Any(x => Game.I(x, "id") == c.Key));
-			if (holds && u.Events.Count == 0 && now - Game.I(u.Data, "last_event_timestamp") >= Game.Constant(s, "EVENT_GENERATION_PERIOD"))
+			if (holds && !u.Events.Any(e => (bool)e["active"]) && now - Game.I(u.Data, "last_event_timestamp") >= Game.Constant(s, "EVENT_GENERATION_PERIOD"))
 			{
 				JsonArray kinds = s.Static["events"].AsArray();
 				JsonNode kind = kinds[u.LastEventId % kinds.Count];

@@ -22,6 +22,8 @@ namespace GameServer
 		public readonly Dictionary<int, User> Users = new Dictionary<int, User>();
 		// seconds added to the real clock (a test may move time on)
 		public long TimeShift;
+		// the last server id of an item copy (Items.Give)
+		public int LastItemId;
 
 		private HttpListener Listener;
 		private Thread Loop;
