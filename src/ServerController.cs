@@ -427,7 +427,7 @@ public class ServerController : MonoBehaviour
 		}
 		ApplyBuildings(data);
 		// the player's city until a tap chooses one: the island's last captured city, else its first
-		Island current = Storage.Instance.GetIsland(WorldController.IslandID);
+		Island current = storage.GetIsland(WorldController.IslandID);
 		WorldController.Instance.SetCurrentCity(current.GetLastCapturedCity() ?? (City)current.CityList.ElementAtIndex(0));
 		LoaderController.LoadingStep = 14;
 

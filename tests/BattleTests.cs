@@ -81,10 +81,7 @@ public class BattleTests
 			{
 				user.Data["island_id"] = 3;
 				user.Data["level"] = 5;
-				foreach (int held in new[] { 1, 2, 3, 4, 5 })
-				{
-					user.Cities[held] = new JsonObject { ["user_city_id"] = 100 + held, ["owned"] = true };
-				}
+				Hold(user, 1, 2, 3, 4, 5);
 			}
 			Assert.True(game.Login("city"));
 			City city = WorldController.Instance.GetCity(id);

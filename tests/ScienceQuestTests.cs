@@ -44,7 +44,7 @@ public class ScienceQuestTests
 		using (TestGame game = new TestGame())
 		{
 			User user = NewUser(game.Server, "science");
-			user.Cities[1] = new JsonObject { ["user_city_id"] = 101, ["owned"] = true };
+			Hold(user, 1);
 			user.Buildings.Add(new JsonObject { ["id"] = 1, ["city_dynamic_id"] = 101, ["type"] = 1 });
 			Assert.True(game.Login("science"));
 			float taxes = (float)MainController.TaxesPerHourBest;
@@ -90,7 +90,7 @@ public class ScienceQuestTests
 		using (TestGame game = new TestGame())
 		{
 			User user = NewUser(game.Server, "quests");
-			user.Cities[1] = new JsonObject { ["user_city_id"] = 101, ["owned"] = true };
+			Hold(user, 1);
 			ScienceQuests.Of(user).Reputation[1] = 30;
 			Assert.True(game.Login("quests"));
 

@@ -15,10 +15,7 @@ public class TaxMapTests
 	static User NewPlayer(Server server, string device, params int[] captured)
 	{
 		User user = TestGame.NewUser(server, device);
-		foreach (int city in captured)
-		{
-			user.Cities[city] = new JsonObject { ["user_city_id"] = 100 + city, ["owned"] = true };
-		}
+		Hold(user, captured);
 		return user;
 	}
 
@@ -138,15 +135,14 @@ public class TaxMapTests
 			Assert.False(MapController.Instance.ButtonNextLocation.activeSelf);
 
 			// island 2 finished: island 3 with city 10, which may be attacked
-			user.Cities[4] = new JsonObject { ["user_city_id"] = 104, ["owned"] = true };
-			user.Cities[5] = new JsonObject { ["user_city_id"] = 105, ["owned"] = true };
+			Hold(user, 4, 5);
 			Assert.True(game.Login("islands"));
 			MapController.Instance.NextIsland();
 			Assert.True(Host.RunUntil(() => WorldController.IslandID == 3, 20));
 			Assert.Equal(Enums.CityStatus.Avaliable, City(10).getStatus());
 
 			// the last island finished: no further island is asked for, the button stays
-			user.Cities[10] = new JsonObject { ["user_city_id"] = 110, ["owned"] = true };
+			Hold(user, 10);
 			Assert.True(game.Login("islands"));
 			Assert.Equal(3, WorldController.IslandID);
 			MapController.Instance.NextIsland();
@@ -230,7 +226,7 @@ public class TaxMapTests
 		}
 
 		Assert.NotNull(Call("set_island", new JsonObject { ["island_id"] = 2 })["error"]);
-		user.Cities[3] = new JsonObject { ["user_city_id"] = 103, ["owned"] = true };
+		Hold(user, 3);
 		Assert.NotNull(Call("set_island", new JsonObject { ["island_id"] = 3 })["error"]);
 		Assert.Equal(2, Game.I(Call("set_island", new JsonObject { ["island_id"] = 2 })["user"], "island_id"));
 		Assert.Equal(1, Game.I(Call("set_island", new JsonObject { ["island_id"] = 1 }), "island_id"));

@@ -75,6 +75,15 @@ public sealed class TestGame : IDisposable
 		return user;
 	}
 
+	// the user holds these cities (ids), as captured
+	public static void Hold(GameServer.User user, params int[] cities)
+	{
+		foreach (int city in cities)
+		{
+			user.Cities[city] = new JsonObject { ["user_city_id"] = 100 + city, ["owned"] = true };
+		}
+	}
+
 	// the heroes' three stats (60: far above the enemies of the first cities, quests and leagues, so their battles are won)
 	public static void Strong(GameServer.User user, int stat = 60)
 	{

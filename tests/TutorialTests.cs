@@ -81,10 +81,7 @@ public class TutorialTests
 			{
 				u.Heroes.RemoveAt(2);
 				TestGame.Strong(u);
-				foreach (int city in new[] { 1, 2, 3, 4, 5, 10 })
-				{
-					u.Cities[city] = new JsonObject { ["user_city_id"] = 100 + city, ["owned"] = true };
-				}
+				TestGame.Hold(u, 1, 2, 3, 4, 5, 10);
 				u.Data["island_id"] = 3;
 				GameServer.Battles.StartRevolt(game.Server, u, 10);
 			});

@@ -384,7 +384,8 @@ namespace GameServer
 		// clan and gives it experience; the player gets the league's fight reward, as the battle's reward window shows
 		static JsonObject WarFinish(Server s, State st, User u, int enemyId, int result)
 		{
-			War w = WarOf(st, ClanOf(st, u.Id));
+			Clan mine = ClanOf(st, u.Id);
+			War w = WarOf(st, mine);
 			int pending;
 			if (w == null || !w.Pending.TryGetValue(u.Id, out pending) || pending != enemyId)
 			{
@@ -392,7 +393,6 @@ namespace GameServer
 			}
 			w.Pending.Remove(u.Id);
 			w.Fights.Add(new[] { u.Id, enemyId });
-			Clan mine = ClanOf(st, u.Id);
 			ClanMember me = mine.Members.First(m => m.UserId == u.Id);
 			bool first = mine.Id == w.Clan1;
 			if (first)
