@@ -101,6 +101,11 @@ public class AdditionalTutor : MonoBehaviour
 		OnlineBuffer.OnUserDataUpdate += OnUserDataUpdate;
 	}
 
+	void OnDestroy()
+	{
+		OnlineBuffer.OnUserDataUpdate -= OnUserDataUpdate;
+	}
+
 	// at login the player's tutorials are those the server has not recorded as finished
 	private void OnUserDataUpdate(int status)
 	{

@@ -131,6 +131,11 @@ public class BalanceController : MonoBehaviour
 		ServerController.OnScienceUpdate += UpdateAllSciences;
 	}
 
+	void OnDestroy ()
+	{
+		ServerController.OnScienceUpdate -= UpdateAllSciences;
+	}
+
 	public void UpdateAllSciences ()
 	{
 		//Update all stat sciences
@@ -1129,7 +1134,7 @@ public class BalanceController : MonoBehaviour
 
 	public BuildingPrice GetBuildingPrice (int build_type)
 	{
-		BuildingInfo building = CityBuildingList [build_type];
+		BuildingInfo building = GetBuildingInfo (build_type);
 		if (building != null) {
 			return building.GetPrice ();
 		}

@@ -169,7 +169,8 @@ public class BuildingTutorial : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Space)) {
+        // the developers' test tutorial, in the editor only
+        if (Application.isEditor && Input.GetKeyDown(KeyCode.Space)) {
             StartTutor(2020);
         }
     }

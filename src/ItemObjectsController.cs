@@ -50,6 +50,10 @@ public class ItemObjectsController : MonoBehaviour
         AdditionalTutor.Instance.checkTutorialCancel(AdditionalTutor.TutorialType.CraftCloth, 2);
         AdditionalTutor.Instance.checkTutorialCancel(AdditionalTutor.TutorialType.CraftCloth, 3);
     }
+    void OnDestroy()
+    {
+        OnlineBuffer.OnItemCrafted -= craftOK;
+    }
 
     private int indexToLevelID(int id)
     {
@@ -61,8 +65,8 @@ public class ItemObjectsController : MonoBehaviour
         rightScroll.gameObject.SetActive(false);
         itemCraft.gameObject.SetActive(true);
 
-        itemLevels[indexToLevelID(index)].getSlot(index).listItemState(true);
         itemLevels[indexToLevelID(curIndex)].getSlot(curIndex).listItemState(false);
+        itemLevels[indexToLevelID(index)].getSlot(index).listItemState(true);
 
 		itemCraft.setItemCraft(OnlineBuffer.Instance.itemsDB[index]);
         curIndex = index;

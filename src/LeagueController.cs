@@ -89,6 +89,11 @@ public class LeagueController : MonoBehaviour {
 		ServerController.OnLeagueUpdate += LoadOnlineMembers;
 	}
 
+	void OnDestroy(){
+		ServerController.OnStaticLoaded -= Load;
+		ServerController.OnLeagueUpdate -= LoadOnlineMembers;
+	}
+
 
 	void Load () {
 	}

@@ -75,12 +75,12 @@ public class LoaderController : MonoBehaviour {
 		else
 		{
 			LoadingLoadText.text = "";
-			LoadingText.text = "";
+			if(LoadingText != null) LoadingText.text = "";
 		}
 	}
 
 	void Update () {
-		ProgressBar.fillAmount = Mathf.Lerp(ProgressBar.fillAmount, progress, 0.1f);
+		if(ProgressBar != null) ProgressBar.fillAmount = Mathf.Lerp(ProgressBar.fillAmount, progress, 0.1f);
 
 		if(LoadingStep > LastLoadingStep)
 		{

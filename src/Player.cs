@@ -42,7 +42,7 @@ public class MemberComparer : IComparer<Member>
         }
 
         // Everything is equal, the player with a lower ID is the best one...
-        return m1.PlayerID < m2.PlayerID ? -1 : 1;
+        return m1.PlayerID.CompareTo(m2.PlayerID);
     }
 
     #endregion
@@ -140,6 +140,15 @@ public class Player : MonoBehaviour
         isLoaded = true;
         HeroPanel.Instance.UpdatePanel();
         LoadAchievements();
+    }
+
+    private void OnDestroy()
+    {
+        ServerController.OnScienceUpdate -= UpdateHeroParameters;
+        ServerController.OnClassUpdate -= UpdateHeroParameters;
+        ServerController.OnTeamChange -= UpdateHeroParameters;
+        ServerController.OnLanguageChange -= UpdateHeroNames;
+        OnlineBuffer.OnUserDataUpdate -= LoadStats;
     }
 
     public void UpdateHeroParameters()

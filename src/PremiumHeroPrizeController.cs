@@ -102,27 +102,27 @@ public class PremiumHeroPrizeController : MonoBehaviour
         int prizeIndex = curHeroIndex((int)hero.Gender, (int)hero.BasicType - 1);
         int rounds = 2;
         openCloseWindow(true);
-        float startSpeed = moveSpeed;
+        // the spin's own speed: the idle scroll's moveSpeed stays as it is when a close stops the spin
+        float speed = moveSpeed;
         float targetSpeed = moveSpeed + 500f;
 
         while (rounds != 0)
         {
-            if (movingToPos(endPoint, moveSpeed, prizeIndex))
+            if (movingToPos(endPoint, speed, prizeIndex))
             {
                 rounds--;
             }
-            moveSpeed = Mathf.MoveTowards(moveSpeed, targetSpeed, 400 * Time.deltaTime);
+            speed = Mathf.MoveTowards(speed, targetSpeed, 400 * Time.deltaTime);
 
             yield return null;
         }
 
         while (heroes[prizeIndex].localPosition.x > 0)
         {
-            movingToPos(endPoint, moveSpeed, 0);
-            moveSpeed = Mathf.MoveTowards(moveSpeed, 30, fadeSpeed * Time.deltaTime);
+            movingToPos(endPoint, speed, 0);
+            speed = Mathf.MoveTowards(speed, 30, fadeSpeed * Time.deltaTime);
             yield return null;
         }
-        moveSpeed = startSpeed;
 
         curIndex = prizeIndex;
         updateCards(indexToType(prizeIndex));

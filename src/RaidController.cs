@@ -23,6 +23,12 @@ public class RaidController : MonoBehaviour
         ServerController.OnClanRaidUpdate += updateListsClan;
     }
 
+    void OnDestroy()
+    {
+        ServerController.OnPersonalRaidUpdate -= updateListsPersonal;
+        ServerController.OnClanRaidUpdate -= updateListsClan;
+    }
+
     private void OnEnable()
     {
         ServerController.Instance.GetRaidPersonalList();

@@ -108,6 +108,12 @@ public class ServerController : MonoBehaviour
 			if (reply.Error != null)
 			{
 				Debug.Log("Server error (" + reply.Method + "): " + reply.Error);
+				// a login step refused: the login fails, and the connection window offers to start it again
+				if (State != LoginState.Loaded)
+				{
+					State = LoginState.Failed;
+					Interface.Instance.ShowConnectionWindow();
+				}
 				continue;
 			}
 			if (reply.Data["server_time"] != null)

@@ -104,6 +104,8 @@ public class TaxMapTests
 			Assert.True(Host.RunUntil(() => Player.Instance.Gold == gold - 400, 20));
 			Assert.Equal(100, (int)(float)MainController.TaxesPerHourBest);
 			Assert.Equal(2, user.Buildings.Count);
+			// the price of a building type the tables lack: none
+			Assert.Null(BalanceController.Instance.GetBuildingPrice(9));
 		}
 	}
 
