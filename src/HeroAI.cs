@@ -213,8 +213,10 @@ public class HeroAI : MonoBehaviour {
                 for(int i = 0; i < this.CurrentHero.ClothBonuses[clothesId[y]].Count; i++) {
                     if(clothesId[y] == 4) {
                         if(CurrentHero.ClothBonuses[clothesId[y]][i].InPersent == false) {
-                            HealthValueAdd = CurrentHero.ClothBonuses[clothesId[y]][i].BonusValue;
-                            this.InvokeRepeating("AddHealthBonus", 1f, 1f);
+                            HealthValueAdd += CurrentHero.ClothBonuses[clothesId[y]][i].BonusValue;
+                            if(!IsInvoking("AddHealthBonus")) {
+                                this.InvokeRepeating("AddHealthBonus", 1f, 1f);
+                            }
                         }
                     }
                 }
@@ -237,6 +239,7 @@ public class HeroAI : MonoBehaviour {
     public void AddHealthBonus() {
         if(Health > 0) {
             this.HP += HealthValueAdd;
+            this.HP = Mathf.Clamp(this.HP, 0, StartHealth);
         }
     }
 
@@ -370,7 +373,7 @@ public class HeroAI : MonoBehaviour {
 
 
         if (w != null) {
-            if(Health>=0) {
+            if(Health>=0 && !IsInvoking("MortalHit")) {
 
 
                 float CritCoef = FightController.Instance.GetCritChance((int)w.HeroID, ID);
@@ -444,14 +447,15 @@ public class HeroAI : MonoBehaviour {
                 int idmg = (int)damage;
 
                 if(Health - idmg <= 0) {
+                    float left = Health;
                     if(!mh) {
                         Invoke("MortalHit", (float)MortalHitDelay);
                     }else{
                         Health = 0f;
                         MortalHit();
                     }
-                    FightController.Instance.LogDamage((int)w.HeroID,Health,0,0,0);
-                    this.DamageTaken = this.DamageTaken + Health;
+                    FightController.Instance.LogDamage((int)w.HeroID,left,0,0,0);
+                    this.DamageTaken = this.DamageTaken + left;
                 } else {
                     Health -= idmg;
                     FightController.Instance.LogDamage((int)w.HeroID,idmg,0,0,0);
@@ -462,10 +466,6 @@ public class HeroAI : MonoBehaviour {
                 if(crit)
                 {
                     BattleInterface.Instance.ShowDamageLabel(this,MsgType.Crit,"crit "+idmg);
-                }
-
-                if(AttackerAI.CurrentHero.Vampirism > 0 && AttackerAI.CurrentHero.Health > 0) { 
-                    AttackerAI.PlusHealthBonus(AttackerAI.CurrentHero.Vampirism, true, w.Damage);
                 }
 
             }

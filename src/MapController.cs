@@ -565,7 +565,7 @@ public class MapController : MonoBehaviour
         }
         catch (Exception ex)
         {
-            LogController.Log("Exception in event creation", LogController.LogType.Info);
+            LogController.Log("Exception in event creation: " + ex, LogController.LogType.Error);
         }
     }
 
@@ -583,7 +583,7 @@ public class MapController : MonoBehaviour
                     Vector2 nearHex = getNearHex(citypos.X, citypos.Y, j, i);
                     if (nearHex.x != citypos.X)
                     {
-                        if ((nearHex.x < Width) && (nearHex.y < Height))
+                        if ((nearHex.x >= 0) && (nearHex.y >= 0) && (nearHex.x < Width) && (nearHex.y < Height))
                         {
                             HexInfo thisHex = Storage.Instance.GetMapHex((int) nearHex.x, (int) nearHex.y);
                             if (HexesForEvent.Contains(thisHex.HexType))
@@ -738,11 +738,11 @@ public class MapController : MonoBehaviour
 
         if ((MapPos.x -MapWidth) >= MinX)
         {
-            ScrollTransform.localPosition = new Vector3(MinX + MapWidth, MapPos.y);
+            ScrollTransform.localPosition = new Vector3(MinX + MapWidth, ScrollTransform.localPosition.y);
         }
         if ((MapPos.x + MapWidth) <= MaxX)
         {
-            ScrollTransform.localPosition = new Vector3(MaxX - MapWidth, MapPos.y);
+            ScrollTransform.localPosition = new Vector3(MaxX - MapWidth, ScrollTransform.localPosition.y);
         }
        
     }

@@ -34,7 +34,7 @@ public class MapScale : MonoBehaviour {
 		dif.x = ScrollObject.transform.localPosition.x;
 		dif.y = ScrollObject.transform.localPosition.y;
 
-		dif *= Scale2.x;
+		dif *= Scale2.x / MapObject.transform.localScale.x;
 		Vector3 NewPosition = MapController.Instance.NormalizePosition(dif);
 		
 		MapObject.transform.scaleTo(ScaleTime,Scale2);
@@ -51,7 +51,7 @@ public class MapScale : MonoBehaviour {
 		dif.x = ScrollObject.transform.localPosition.x;
 		dif.y = ScrollObject.transform.localPosition.y;
 
-		dif *= Scale1.x;
+		dif *= Scale1.x / MapObject.transform.localScale.x;
 		Vector3 NewPosition = MapController.Instance.NormalizePosition(dif);
 		
 		MapObject.transform.scaleTo(ScaleTime,Scale1);
@@ -70,9 +70,9 @@ public class MapScale : MonoBehaviour {
 			dif.x = point.x - Interface.Instance.UIWidth / 2 ;
 			dif.y = point.y - Interface.Instance.UIHeight / 2; 
 
-			dif /= Scale2.x;
+			dif /= MapObject.transform.localScale.x;
 
-			Vector3 posTemp = new Vector3(ScrollObject.transform.localPosition.x / Scale2.x - dif.x,ScrollObject.transform.localPosition.y / Scale2.y - dif.y);
+			Vector3 posTemp = new Vector3(ScrollObject.transform.localPosition.x / MapObject.transform.localScale.x - dif.x,ScrollObject.transform.localPosition.y / MapObject.transform.localScale.y - dif.y);
 
 			Vector3 NewPosition = MapController.Instance.NormalizePosition(posTemp);
 			ScrollObject.transform.localPositionTo(ScaleTime,NewPosition);

@@ -21,8 +21,8 @@ public class ReportCard : MonoBehaviour
 
 		StatSum = Mathf.RoundToInt(info.Damage + info.DamageTaken + info.MyMiss);
 
-		float myDamagePortion = info.Damage * 100 / StatSum / 100;
-		float heroDamagePortion = info.DamageTaken * 100 / StatSum / 100;
+		float myDamagePortion = StatSum > 0 ? info.Damage * 100 / StatSum / 100 : 0;
+		float heroDamagePortion = StatSum > 0 ? info.DamageTaken * 100 / StatSum / 100 : 0;
 
 		EnemyDamageBar.SetProgress(myDamagePortion);
 		MyDamageBar.SetProgress(myDamagePortion + heroDamagePortion);

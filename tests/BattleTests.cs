@@ -199,6 +199,13 @@ public class BattleTests
 			Assert.Equal(dealt + 10f, (float)sword.DamageDeal);
 			Assert.Equal(hits + 1f, (float)FightController.Instance.getCounter(1).Amount);
 
+			// a vampire heals once per hit, its share of the damage
+			sword.CurrentHero.Vampirism = 0.5f;
+			sword.Health -= 100f;
+			hp = sword.Health;
+			Strike(sword, enemy, 10f);
+			Assert.Equal(hp + 5f, sword.Health);
+
 			// a dodged blow takes nothing and counts as missed
 			hp = enemy.Health;
 			float missed = enemy.MyMiss, missDealt = sword.MissDamageDeal;
@@ -228,6 +235,31 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ClothRegenerationAddsEveryBonusUpToTheMaximum()
+	{
+		TestGame.Fresh();
+		using (TestGame game = new TestGame())
+		{
+			NewUser(game.Server, "regen");
+			Assert.True(game.Login("regen"));
+			// two worn items of flat health regeneration (item stat 4) on a hero of the team
+			Hero hero = Player.Instance.BattleHeroes[0];
+			InventoryItems.Instance.SetClothBonuses(4, hero, 50f, false, true);
+			InventoryItems.Instance.SetClothBonuses(4, hero, 30f, false, true);
+			MainController.Instance.LoadDebugBattle(1, 10);
+			Assert.True(BattleStarted(), "no battle");
+			FightController.Instance.PauseHeroes(true);
+			HeroAI unit = FightController.Instance.FriendsPool.First(h => h.CurrentHero == hero);
+			unit.Health -= 100f;
+			float hp = unit.Health;
+			Assert.True(Host.RunUntil(() => unit.Health != hp, 2), "no regeneration");
+			Assert.Equal(hp + 80f, unit.Health);
+			Host.RunUntil(() => false, 2);
+			Assert.Equal(unit.MaximumHP, unit.Health);
+		}
+	}
+
+	[Fact]
 	public void DeathsEndTheBattleWonOrLost()
 	{
 		TestGame.Fresh();
@@ -240,10 +272,14 @@ public class BattleTests
 			MainController.Instance.LoadDebugBattle(2, 10);
 			Assert.True(BattleStarted(), "no battle");
 			List<HeroAI> enemies = FightController.Instance.EnemyPool.ToList();
+			List<float> health = enemies.Select(e => e.Health).ToList();
 			foreach (HeroAI enemy in enemies)
 			{
 				Strike(FightController.Instance.FriendsPool[0], enemy, 10000f);
 			}
+			// a blow in the half second before the death takes nothing more
+			Strike(FightController.Instance.FriendsPool[0], enemies[0], 10000f);
+			Assert.Equal(health, enemies.Select(e => (float)e.DamageTaken));
 			Assert.True(Host.RunUntil(() => (bool)MainController.BattleFinished, 10), "the battle did not end");
 			Assert.Equal(1, (int)MainController.BattleResult);
 			Assert.Equal(2, (int)MainController.LastBattleKills);
@@ -257,10 +293,14 @@ public class BattleTests
 			MainController.Instance.LoadDebugBattle(2, 10);
 			Assert.True(BattleStarted(), "no second battle");
 			List<HeroAI> friends = FightController.Instance.FriendsPool.ToList();
+			// by mortal hits: each takes the health it had
+			FightController.Instance.EnemyPool[0].CurrentHero.MortalHitChance = 1f;
+			health = friends.Select(f => f.Health).ToList();
 			foreach (HeroAI friend in friends)
 			{
 				Strike(FightController.Instance.EnemyPool[0], friend, 10000f);
 			}
+			Assert.Equal(health, friends.Select(f => (float)f.DamageTaken));
 			Assert.True(Host.RunUntil(() => (bool)MainController.BattleFinished, 10), "the second battle did not end");
 			Assert.Equal(0, (int)MainController.BattleResult);
 			Assert.Equal(friends.Count, (int)MainController.KillsMyHeroes);
