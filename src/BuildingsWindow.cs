@@ -20,6 +20,11 @@ public class BuildingsWindow : MonoBehaviour
 		ServerController.OnBuildingUpdate += UpdateWindow;
 	}
 
+	void OnDestroy()
+	{
+		ServerController.OnBuildingUpdate -= UpdateWindow;
+	}
+
 	void OnEnable()
 	{
 		UpdateWindow();

@@ -44,9 +44,9 @@ public class ChestCard : MonoBehaviour
                 break;
             }
         }
-        if (j == 2)
+        for (; j < 3; j++)
         {
-            itemsFromChest[2].gameObject.SetActive(false);
+            itemsFromChest[j].gameObject.SetActive(false);
         }
     }
     public void buyItemsPack()

@@ -33,6 +33,11 @@ public class ChestShop : MonoBehaviour {
         OnlineBuffer.OnItemsBought += chestOpened;
     }
 
+    void OnDestroy()
+    {
+        OnlineBuffer.OnItemsBought -= chestOpened;
+    }
+
     void OnEnable()
     {
         if(lastChest != null) StartCoroutine(scrollChest());
@@ -71,7 +76,7 @@ public class ChestShop : MonoBehaviour {
         {
             while (chestsTransforms[curIndex].localPosition.x > 0)
             {
-                movingToPos(0, moveSpeed);
+                movingToPos(endPoint, moveSpeed);
                 yield return null;
             }
 
@@ -87,7 +92,7 @@ public class ChestShop : MonoBehaviour {
             chestsTransforms[i].localPosition = new Vector3(Mathf.MoveTowards(chestsTransforms[i].localPosition.x, endPos, speed * Time.deltaTime), 0, 0);
             if (chestsTransforms[i].localPosition.x <= endPoint)
             {
-                chestsTransforms[i].localPosition = new Vector3(calculateNewX(chestsTransforms[i].rect.width), -53);
+                chestsTransforms[i].localPosition = new Vector3(calculateNewX(chestsTransforms[i].rect.width), 0);
                 lastChest = chestsTransforms[i];
 
                 RandomItemShow(i, GetRandomItem());

@@ -184,6 +184,11 @@ public class ClanEditor : MonoBehaviour {
 				result = false;
 			}
 		}
+		else
+		{
+			ShowWarning(1);
+			result = false;
+		}
 		
 		error = 0;
 		

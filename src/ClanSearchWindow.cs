@@ -65,7 +65,7 @@ public class ClanSearchWindow : MemberList {
 			int selected_country = key_list.IndexOf(codes[MainController.CurrentLanguage-1]) + 1;
 			string selected_country_name = TextController.Instance.GetCountryName(selected_country);
 			CurrentCountry = TextController.Instance.getText(selected_country_name);
-			SelectCountry(selected_country, selected_country_name);
+			SelectCountry(selected_country, CurrentCountry);
 			Search();
 		}
 	}

@@ -31,6 +31,10 @@ public class ClanWarList : MemberList {
 		UpdateAll();
 		ClanWarController.OnDataUpdate += UpdateAll;
 	}
+	void OnDestroy () {
+		ClanWarController.OnDataUpdate -= UpdateAll;
+		OnlineBuffer.OnClanMembersUpdate -= ClanUpdate;
+	}
 	void OnEnable () {
 		if(Instance == null) Instance = this;
 		UpdateAll();

@@ -56,6 +56,9 @@ public class ClanWindow : MemberList {
 		UpdateWindow();
 		ClanController.OnMembersUpdate += OnServerUpdate;
 	}
+	void OnDestroy() {
+		ClanController.OnMembersUpdate -= OnServerUpdate;
+	}
 	void FixedUpdate() {
 		if(Time.realtimeSinceStartup - LastUpdateTime > 20f) {
 			LastUpdateTime = Time.realtimeSinceStartup;
@@ -227,8 +230,8 @@ public class ClanWindow : MemberList {
 			LeaveButton.SetActive(false);
 			CreateButton.SetActive(false);
 
-			ThisClanLevel.text = currentClan.Level.ToString();
-			if(ClanController.Instance.ClanID <= 0) {
+			if(currentClan!=null) ThisClanLevel.text = currentClan.Level.ToString();
+			if(ClanController.Instance.ClanID <= 0 && currentClan!=null) {
 				JoinType jointype = currentClan.GetJoinType();
 				if(jointype == JoinType.Open) {
 					JoinButton.SetActive(true);

@@ -28,6 +28,7 @@ public class HintMessage : MonoBehaviour
         gameObject.SetActive(true);
         cg.alpha = 1f;
         TextController.Instance.SetText(message, TextController.Instance.getText(messLabel));
+        StopAllCoroutines();
         StartCoroutine(FadingWindow());
     }
 

@@ -89,7 +89,7 @@ public class Interface : MonoBehaviour
 
 	public void ShowMoreGoldForRush()
 	{
-		this.GetMessageWindow(0);
+		this.ShowMessageWindow(this.GetMessageWindow(0));
 	}
 
 	public void ShowMessageWindow(int code, string message, string title = "")
@@ -1351,7 +1351,10 @@ public class Interface : MonoBehaviour
 		Go.to(window.GetComponent<CanvasGroup>(), 0.3f, config3);
 		window.SetActive(true);
 		int instanceID = window.GetInstanceID();
-		this.WindowList.Add(instanceID);
+		if (!this.WindowList.Contains(instanceID))
+		{
+			this.WindowList.Add(instanceID);
+		}
 		if (!this.WindowDictionary.ContainsKey(instanceID))
 		{
 			this.WindowDictionary.Add(instanceID, window);

@@ -83,8 +83,8 @@ public class Inventory : MonoBehaviour
         AttackPowerLabel.text = TempHero.AttackPower.ToString();
         LevelLabel.text = TempHero.Level.ToString();
        
-        NameLabel.text = TextController.Instance.getRarityText(TempHero.RarityID);
-        RareLabel.text = TempHero.FullName;
+        NameLabel.text = TempHero.FullName;
+        RareLabel.text = TextController.Instance.getRarityText(TempHero.RarityID);
         CurrentHeroProfile.UpdateProfile(BasicClassID, SubClassID, Type, Gold, true);
     }
 

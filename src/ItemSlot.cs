@@ -56,6 +56,8 @@ public class ItemSlot : MonoBehaviour
         else
         {
             itemId = -1;
+            ico.sprite = null;
+            Count.transform.parent.gameObject.SetActive(false);
         }
     }
 

@@ -32,6 +32,11 @@ public class LeagueList : MemberList {
 		LeagueController.OnLeagueUpdate += OnServerUpdate;
 	}
 
+	void OnDestroy()
+	{
+		LeagueController.OnLeagueUpdate -= OnServerUpdate;
+	}
+
 
 	void OnServerUpdate()
 	{

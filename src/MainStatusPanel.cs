@@ -59,6 +59,14 @@ public class MainStatusPanel : MonoBehaviour
       
         ShowTaskGlow(false);
     }
+
+    void OnDestroy()
+    {
+        ServerController.OnLanguageChange -= UpdatePanel;
+        ServerController.OnTaskUpdate -= UpdateTaskPanel;
+        MainController.OnLevelUP -= CheckTaskButton;
+        Interface.OnMainStateOpen -= ShowTaskAnimation;
+    }
     
 
     public void ShowTaskAnimation()
@@ -124,7 +132,7 @@ public class MainStatusPanel : MonoBehaviour
             }
             catch(System.Exception ex)
             {
-                Debug.Log("Exception on task icon update");
+                Debug.Log("Exception on task icon update: " + ex);
             }
         }
     }

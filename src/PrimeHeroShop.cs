@@ -23,6 +23,11 @@ public class PrimeHeroShop : MonoBehaviour
         OnlineBuffer.OnPremiumHeroGetInfo += getInfo;
     }
 
+    void OnDestroy()
+    {
+        OnlineBuffer.OnPremiumHeroGetInfo -= getInfo;
+    }
+
     private void getInfo(Hero hero)
     {
         heroPrize.startPrizeScroll(hero);

@@ -82,7 +82,7 @@ public class RatingWindow : MemberList
 			{
 				SlideArea.StopMovement();
 
-				SlideObject.transform.position = bottomMax.transform.localPosition;
+				SlideObject.transform.position = bottomMax.transform.position;
 			}
 		}
 		else if (dir.y < 0f)

@@ -276,6 +276,7 @@ public class ClanTests
 			Assert.True(Wait(() => window.gameObject.activeSelf && ClanController.Instance.ViewMode == ClanViewType.Preview));
 			Assert.Equal(("SNAKES", theirs), (window.ClanName.text, ClanController.Instance.PreviewClan.ClanID));
 			Assert.Equal(foe.Id, ClanController.Instance.getMember(0).PlayerID);
+			Released(list, () => ClanWarController.OnDataUpdate);
 		}
 	}
 

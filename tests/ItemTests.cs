@@ -242,6 +242,8 @@ public class ItemTests
 			Interface.Instance.OpenChestShop();
 			// the carousel runs (a hang here was the slip of ChestShop.scrollChest)
 			Engine.RunFrames(100);
+			// the carousel keeps its chests apart: each passes the end and comes again after the last
+			Assert.Equal(3, UnityEngine.Object.FindObjectOfType<ChestShop>().chestsTransforms.Select(c => c.localPosition.x).Distinct().Count());
 			ChestCard[] cards = UnityEngine.Object.FindObjectsOfType<ChestCard>().OrderBy(c => c.id).ToArray();
 			Assert.Equal(chests.Select(c => ((int)c["cost"]).ToString()), cards.Select(c => c.price.text));
 			Assert.Equal(((int)chests[1]["drop"][0]["item_level"]).ToString(), cards[1].itemsFromChest[0].ItemLevels[0].text);

@@ -199,6 +199,13 @@ public class RaidRushTests
 			Assert.True(Wait(() => RushController.Instance.historyText.text.StartsWith("Player1 → Player2")));
 			User other = game.Server.UsersByDevice["attacker"];
 			Assert.Null(Ask(game.Server, other, "rush_search")["enemy"]);
+
+			// too little gold for the search: the rush gold message shows
+			NewPlayer(game, "poor").Data["gold"] = 10;
+			Assert.True(game.Login("poor"));
+			Interface.Instance.OpenRushSelecterWindow();
+			RushController.Instance.Search();
+			Assert.True(Interface.Instance.GetMessageWindow(0).gameObject.activeSelf);
 		}
 	}
 

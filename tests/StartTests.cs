@@ -43,6 +43,7 @@ public class StartTests
 			// the status panel and the team bar show them
 			Assert.Equal(user.Data["gold"].ToString(), MainStatusPanel.Instance.GoldLabel.text);
 			Assert.Equal(Player.Instance.BattleHeroes.Select(h => h.ID), HeroPanel.Instance.CardList.Where(c => c.CurrentHero != null && c.CurrentHero.isChoosen).Select(c => c.CurrentHero.ID));
+			TestGame.Released(MainStatusPanel.Instance, () => ServerController.OnLanguageChange, () => ServerController.OnTaskUpdate, () => MainController.OnLevelUP, () => Interface.OnMainStateOpen);
 		}
 	}
 

@@ -104,6 +104,7 @@ public class TaxMapTests
 			Assert.True(Host.RunUntil(() => Player.Instance.Gold == gold - 400, 20));
 			Assert.Equal(100, (int)(float)MainController.TaxesPerHourBest);
 			Assert.Equal(2, user.Buildings.Count);
+			Released(window, () => ServerController.OnBuildingUpdate);
 		}
 	}
 

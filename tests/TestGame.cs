@@ -104,6 +104,17 @@ public sealed class TestGame : IDisposable
 		return server.Dispatch(method, args);
 	}
 
+	// The component's object destroyed (as a scene reload does): after the frame no static event (each read anew) calls it
+	public static void Released(Component part, params Func<Delegate>[] events)
+	{
+		UnityEngine.Object.Destroy(part.gameObject);
+		Engine.Step();
+		foreach (Func<Delegate> e in events)
+		{
+			Assert.DoesNotContain(e()?.GetInvocationList() ?? new Delegate[0], d => ReferenceEquals(d.Target, part));
+		}
+	}
+
 	public static bool Wait(Func<bool> condition, double seconds = 20)
 	{
 		return Host.RunUntil(condition, seconds);
