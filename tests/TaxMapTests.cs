@@ -106,6 +106,7 @@ public class TaxMapTests
 			Assert.Equal(2, user.Buildings.Count);
 			// the price of a building type the tables lack: none
 			Assert.Null(BalanceController.Instance.GetBuildingPrice(9));
+			Released(window, () => ServerController.OnBuildingUpdate);
 		}
 	}
 
