@@ -39,7 +39,7 @@ public class PremiumHeroPrizeController : MonoBehaviour
             heroes[i].localPosition = new Vector3(Mathf.MoveTowards(heroes[i].localPosition.x, endPos, speed * Time.deltaTime), 0, 0);
             if (heroes[i].localPosition.x <= endPoint)
             {
-                heroes[i].localPosition = new Vector3(calculateNewX(heroes[i].rect.width), -53);
+                heroes[i].localPosition = new Vector3(calculateNewX(heroes[i].rect.width), 0);
                 lastHero = heroes[i];
                 if (choosenIndex == i)
                 {
