@@ -162,6 +162,8 @@ public class RatingWindow : MemberList
 			card.total.text 	= (string)message ["team_stats"];
 			card.userID			= message["id"].AsInt;
 			
+			// rows the server did not fill stay hidden
+			newMessage.SetActive(i < messages.Count);
 			lastPos = newMessage.transform;
 			users.Add(card);
 		}
@@ -190,6 +192,7 @@ public class RatingWindow : MemberList
 			card.total.text 	= (string)message ["team_stats"];
 
 			card.userID			= message["id"].AsInt;
+			card.gameObject.SetActive(i < messages.Count);
 		}
 
 	}

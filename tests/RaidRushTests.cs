@@ -233,7 +233,8 @@ public class RaidRushTests
 			RatingWindow window = RatingWindow.Instance;
 			System.Func<RatingCard[]> cards = () => window.SlideObject.GetComponentsInChildren<RatingCard>();
 			System.Func<string[]> names = () => cards().Take(3).Select(r => r.name.text).ToArray();
-			Assert.True(Wait(() => cards().Length == 100));
+			// a row for each of the three players, none for the rest of the hundred
+			Assert.True(Wait(() => cards().Length == 3));
 			Assert.Equal(new[] { "Player1", "Player3", "Player2" }, names());
 			Assert.Equal("240", cards()[0].total.text);
 			Assert.Equal("Top team power", window.titleWindow.text);
