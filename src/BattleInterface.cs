@@ -884,10 +884,10 @@ public class BattleInterface : MonoBehaviour
     public void UpdateUI()
     {
 
-        float hp1 = FightController.FriendHP / (float)FightController.FriendHPInitial;
+        float hp1 = FightController.FriendHP / FightController.FriendHPInitial;
         HPBar1.SetProgress(hp1);
 
-        float hp2 = FightController.EnemyHP / (float)FightController.EnemyHPInitial;
+        float hp2 = FightController.EnemyHP / FightController.EnemyHPInitial;
         HPBar2.SetProgress(hp2);
         if (FightController.FriendHP < 0f)
         {

@@ -849,7 +849,7 @@ public class FightController : MonoBehaviour
                             FriendHPInitial += hero_ai.Health;
                         }
 
-                        hero_ai.LineID = (int)bppos.Line;
+                        hero_ai.LineID = bppos.Line;
 				}
 
 				gold = OnlineBuffer.Instance.CurrentUserData.gold;
@@ -1024,7 +1024,7 @@ public class FightController : MonoBehaviour
                         {
                             EnemyHPInitial += hero_ai.Health;
                         }
-                        hero_ai.LineID = (int)bppos.Line;
+                        hero_ai.LineID = bppos.Line;
                     }
                     catch (Exception)
                     {

@@ -264,7 +264,7 @@ public class HeroAI : MonoBehaviour {
         if(InPercent) {
             this.HP -= DamageValue * Percent;
             this.FatDamage += DamageValue * Percent;
-            FightController.Instance.LogDamage((int)w.HeroID, 0, 0,(DamageValue*Percent) , 0);
+            FightController.Instance.LogDamage(w.HeroID, 0, 0,(DamageValue*Percent) , 0);
         } else {
 
         }
@@ -376,8 +376,8 @@ public class HeroAI : MonoBehaviour {
             if(Health>=0 && !IsInvoking("MortalHit")) {
 
 
-                float CritCoef = FightController.Instance.GetCritChance((int)w.HeroID, ID);
-                float EvadeCoef = FightController.Instance.GetDodgeChance((int)w.HeroID, ID);
+                float CritCoef = FightController.Instance.GetCritChance(w.HeroID, ID);
+                float EvadeCoef = FightController.Instance.GetDodgeChance(w.HeroID, ID);
 
                 float rnd = UnityEngine.Random.Range(0,1f);
                 float rnd1 = UnityEngine.Random.Range(0,1f);
@@ -388,9 +388,9 @@ public class HeroAI : MonoBehaviour {
                     miss = true;
 
                     BattleInterface.Instance.ShowDamageLabel(this, MsgType.Miss,"miss");
-                    MissDamage = MissDamage + (float)w.Damage;
-                    FightController.Instance.LogDamage((int)w.HeroID,0,(float)w.Damage,0,0);
-                    MyMiss = MyMiss + (float)w.Damage;
+                    MissDamage = MissDamage + w.Damage;
+                    FightController.Instance.LogDamage(w.HeroID,0,w.Damage,0,0);
+                    MyMiss = MyMiss + w.Damage;
                     if(w.Type == Weapon.WeaponType.Arrow) {
                         w.gameObject.SetActive(false);
                     }
@@ -454,11 +454,11 @@ public class HeroAI : MonoBehaviour {
                         Health = 0f;
                         MortalHit();
                     }
-                    FightController.Instance.LogDamage((int)w.HeroID,left,0,0,0);
+                    FightController.Instance.LogDamage(w.HeroID,left,0,0,0);
                     this.DamageTaken = this.DamageTaken + left;
                 } else {
                     Health -= idmg;
-                    FightController.Instance.LogDamage((int)w.HeroID,idmg,0,0,0);
+                    FightController.Instance.LogDamage(w.HeroID,idmg,0,0,0);
                     DamageTaken = DamageTaken + idmg;
                 }
                 UpdateHPLevel();
@@ -522,7 +522,7 @@ public class HeroAI : MonoBehaviour {
                         for(int i = 0; i < this.CurrentHero.ClothBonuses[clothesId[y]].Count; i++) {
                             if(clothesId[y] == 6 || clothesId[y] == 10) {
                                 if(CurrentHero.ClothBonuses[clothesId[y]][i].InPersent == true) {
-                                    attacker.ReturnDamage(w, (float)w.Damage, this.CurrentHero.ClothBonuses[clothesId[y]][i].BonusValue, true);
+                                    attacker.ReturnDamage(w, w.Damage, this.CurrentHero.ClothBonuses[clothesId[y]][i].BonusValue, true);
                                 } else {
                                     attacker.MinusHealthBonus(CurrentHero.ClothBonuses[clothesId[y]][i].BonusValue, false);
                                 }
@@ -699,7 +699,7 @@ public class HeroAI : MonoBehaviour {
            HeroRun();
         } else if(CurrentState == HeroState.Stun && StunRange != 0f && jump_lerp<=1f) {
 
-            float t = (float)jump_lerp * (float)Mathf.PI;
+            float t = (float)jump_lerp * Mathf.PI;
             float newV = (Mathf.Sin ( t ) * (float)jump_height);
 
             tempPosition = transform.localPosition;
