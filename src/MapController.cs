@@ -517,11 +517,11 @@ public class MapController : MonoBehaviour
             GameObject evOb = null;
             if (thisEvent.GetEventType() == TypeOfEvent.Exchange)
             {
-                evOb = Storage.Instance.GetEventObject(2);
+                evOb = Storage.Instance.GetEventObject((int)TypeOfEvent.Exchange);
             }
             else if (thisEvent.GetEventType() == TypeOfEvent.Siege)
             {
-                evOb = Storage.Instance.GetEventObject(3);
+                evOb = Storage.Instance.GetEventObject((int)TypeOfEvent.Siege);
                 ServerController.Instance.GetSiegeEnemy(thisEvent.EventDataID);
             }
             else if (thisEvent.GetEventType() == TypeOfEvent.Hire)
