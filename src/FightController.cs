@@ -691,23 +691,23 @@ public class FightController : MonoBehaviour
 			for (int i = 0; i < HeavyUnits.Count; i++)
 			{
 				Hero currentHero = HeavyUnits[i];
-				int temma = 0;
+				int index = 0;
 
 				if (currentClearPositions.Count > 3)
 				{
-					temma = UnityEngine.Random.Range(0, 4);
+					index = UnityEngine.Random.Range(0, 4);
 				}
 				else
 				{
-					temma = UnityEngine.Random.Range(0, currentClearPositions.Count);
+					index = UnityEngine.Random.Range(0, currentClearPositions.Count);
 				}
 
-				int Dif = currentClearPositions[temma];
+				int position = currentClearPositions[index];
 
-				if (!currentHeroPositions.ContainsKey(Dif))
+				if (!currentHeroPositions.ContainsKey(position))
 				{
-					currentHeroPositions.Add(Dif, currentHero.ID);
-					currentClearPositions.Remove(Dif);
+					currentHeroPositions.Add(position, currentHero.ID);
+					currentClearPositions.Remove(position);
 				}
 				else
 				{
@@ -760,9 +760,9 @@ public class FightController : MonoBehaviour
 
 					if (possibleChoises.Count > 0)
 					{
-						int tempa = possibleChoises[UnityEngine.Random.Range(0, possibleChoises.Count)];
-						currentHeroPositions.Add(tempa, currentHero.ID);
-						currentClearPositions.Remove(tempa);
+						int position = possibleChoises[UnityEngine.Random.Range(0, possibleChoises.Count)];
+						currentHeroPositions.Add(position, currentHero.ID);
+						currentClearPositions.Remove(position);
 						LightUnitPlaced = true;
 					}
 				}
@@ -771,15 +771,15 @@ public class FightController : MonoBehaviour
 				{
 					if (currentClearPositions.Count > 0)
 					{
-						int tempa = UnityEngine.Random.Range(0, currentClearPositions.Count);
+						int index = UnityEngine.Random.Range(0, currentClearPositions.Count);
 
-						if (tempa >= 0 && tempa < currentClearPositions.Count)
+						if (index >= 0 && index < currentClearPositions.Count)
 						{
-							int Dif = currentClearPositions[tempa];
+							int position = currentClearPositions[index];
 
-							currentHeroPositions.Add(Dif, currentHero.ID);
+							currentHeroPositions.Add(position, currentHero.ID);
 							LightUnitPlaced = true;
-							currentClearPositions.Remove(Dif);
+							currentClearPositions.Remove(position);
 						}
 					}
 				}
@@ -1097,14 +1097,14 @@ public class FightController : MonoBehaviour
 			{
 				for (int i = 0; i < Count; i++)
 				{
-					int temma = UnityEngine.Random.Range(0, positions.Count);
-					int Dif = positions[temma];
+					int index = UnityEngine.Random.Range(0, positions.Count);
+					int poolIndex = positions[index];
 
-					HeroAI hai = EnemyPool[Dif];
+					HeroAI hai = EnemyPool[poolIndex];
 
 					ret.Add(hai);
 
-					positions.Remove(Dif);
+					positions.Remove(poolIndex);
 				}
 
 				return ret;
@@ -1117,7 +1117,7 @@ public class FightController : MonoBehaviour
 	{
 		List<int> positions = new List<int>();
 		float minHealth = -1;
-		HeroAI prozher = null;
+		HeroAI weakest = null;
 
 		for (int i = 0; i < FriendsPool.Count; i++)
 		{
@@ -1132,7 +1132,7 @@ public class FightController : MonoBehaviour
 				if (hp < minHealth || minHealth < 0)
 				{
 					minHealth = hp;
-					prozher = hai;
+					weakest = hai;
 				}
 			}
 		}
@@ -1156,9 +1156,9 @@ public class FightController : MonoBehaviour
             else
                 if (Count > 0)
                 {
-                    if (prozher != null)
+                    if (weakest != null)
                     {
-                        ret.Add(prozher);
+                        ret.Add(weakest);
                     }
 
                     return ret;
@@ -1947,7 +1947,7 @@ public class FightController : MonoBehaviour
 			RandomPositions = RightRanges;
 
 		int Slot = UnityEngine.Random.Range(0, RandomPositions.Count);
-		int Dif = RandomPositions[Slot];
+		int step = RandomPositions[Slot];
 
 		RandomPositions.RemoveAt(Slot);
 
@@ -1955,11 +1955,11 @@ public class FightController : MonoBehaviour
 
 		if (team == 0)
 		{
-			xx = LeftPositions[0].transform.position.x + Dif * UnitDistances;
+			xx = LeftPositions[0].transform.position.x + step * UnitDistances;
 		}
 		else
 		{
-			xx = RightPositions[0].transform.position.x - Dif * UnitDistances;
+			xx = RightPositions[0].transform.position.x - step * UnitDistances;
 		}
 
 		float yy = LinePos[line];
