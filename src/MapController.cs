@@ -451,8 +451,8 @@ public class MapController : MonoBehaviour
 
     public bool IsIslandFinished()
     {
-        int island=WorldController.Instance.GetLastIslandID();
-        City city=WorldController.Instance.GetCity(island);
+        int lastCityId=WorldController.Instance.GetLastIslandID();
+        City city=WorldController.Instance.GetCity(lastCityId);
         if (city.Owned == true)
         {
 	        return true;
@@ -1011,11 +1011,11 @@ public class MapController : MonoBehaviour
         HeroPanel.Instance.HideAddTeamHint();
         if (AllowPress)
         {
-            GameObject GameObject = GetSelectedObject();
+            GameObject selected = GetSelectedObject();
 
-            if (GameObject != null)
+            if (selected != null)
             {
-                GameObject.GetComponent<MapObject>().OnPress();
+                selected.GetComponent<MapObject>().OnPress();
             }
         }
     }
