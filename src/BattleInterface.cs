@@ -679,10 +679,10 @@ public class BattleInterface : MonoBehaviour
                 var mems = new List<Hero>();
                 mems.AddRange(member.Value.GetAllUnits());
                 mems.Sort(Hero.StarsComparer);
-                var maxHP = mems[mems.Count - 1].GetPowerHero();
+                var maxPower = mems[mems.Count - 1].GetPowerHero();
                 for (int i = mems.Count - 1; i >= 0; i--)
                 {
-                    var temppower = mems[i].GetPowerHero() / maxHP;
+                    var temppower = mems[i].GetPowerHero() / maxPower;
                     HeroesStarCount.Add(mems[i], temppower * 100f);
                 }
             }
@@ -690,10 +690,10 @@ public class BattleInterface : MonoBehaviour
         else
         {
             TempTeam.Sort(Hero.StarsComparer);
-            var maxHP = TempTeam[TempTeam.Count - 1].GetPowerHero();
+            var maxPower = TempTeam[TempTeam.Count - 1].GetPowerHero();
             for (int i = TempTeam.Count - 1; i >= 0; i--)
             {
-                var temppower = TempTeam[i].GetPowerHero() / maxHP;
+                var temppower = TempTeam[i].GetPowerHero() / maxPower;
                 if (Enemy)
                 {
                     EnemyStarCount.Add(TempTeam[i], temppower * 100f);

@@ -142,10 +142,10 @@ public class CityResultWindow  : MonoBehaviour {
             int tower_damage = 0;
             for(int i = 0 ; i < 6 ; i ++)
             {
-                BattleStatistic anal = BattleController.Instance.GetAnalytic(i, 1);
-                if(anal != null)
+                BattleStatistic stat = BattleController.Instance.GetAnalytic(i, 1);
+                if(stat != null)
                 {
-                    tower_damage += (int)anal.Damage;
+                    tower_damage += (int)stat.Damage;
                 }
             }
             GameServiceController._instance.manager.UpdateAchievement(AchievmentType.DESTROYER, tower_damage);

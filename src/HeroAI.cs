@@ -146,7 +146,7 @@ public class HeroAI : MonoBehaviour {
 
         PhysicalWeapon = this.GetComponentInChildren<AttachedWeapon>();
 
-        Hero hp = GetHeroProfile();
+        Hero profile = GetHeroProfile();
 
         if(PhysicalWeapon != null) {
             PhysicalWeapon.SetOwner((int)TeamID, ID);
@@ -156,7 +156,7 @@ public class HeroAI : MonoBehaviour {
         if(TypeOfAttack == AttackType.Range) {
             WeaponObject = BattleStorage.Instance.GetWeapon("Arrow");
         }else if(TypeOfAttack == AttackType.Magic) {
-            int ClassType = hp.BasicClass;
+            int ClassType = profile.BasicClass;
             if(ClassType == 5) {
                 WeaponObject = BattleStorage.Instance.GetWeapon("MagicBall");
             } else if(ClassType == 6) {
@@ -170,20 +170,20 @@ public class HeroAI : MonoBehaviour {
 
         FightController.Instance.OnFightStarted += StartBattle;
 
-        AdditionalShield = (int)hp.AbsoluteShieldBonus;
-        if(hp.SpeedBonus > 0) {
-            Speed *= 1 + hp.SpeedBonus;
+        AdditionalShield = (int)profile.AbsoluteShieldBonus;
+        if(profile.SpeedBonus > 0) {
+            Speed *= 1 + profile.SpeedBonus;
         }
         if(TypeOfAttack == AttackType.Range) {
             // hp atk speed
-            float atkspeed = 1 + hp.AtkSpeedBonus;
+            float atkspeed = 1 + profile.AtkSpeedBonus;
             ShootTime = ArcherShootTime/atkspeed;
         }else if(TypeOfAttack == AttackType.Meele){
             ShootTime = MeeleShootTime;
         }else if(TypeOfAttack == AttackType.LongSword) {
             ShootTime = SpearShootTime;
         }else if(TypeOfAttack == AttackType.Magic) {
-            float atkspeed = 1 + hp.AtkSpeedBonus;
+            float atkspeed = 1 + profile.AtkSpeedBonus;
             ShootTime = WizardShootTime / atkspeed;
         }
 

@@ -38,9 +38,9 @@ public class ReportWindow : MonoBehaviour
 		BattleStatistic firstHero = BattleController.Instance.GetAnalytic(0,0);
 		for (int i = 0; i < BattleController.Instance.MyAnalytics.Count; i++) {
 
-			BattleStatistic vector = BattleController.Instance.GetAnalytic(i,0);
+			BattleStatistic stat = BattleController.Instance.GetAnalytic(i,0);
 
-			if(vector == null)
+			if(stat == null)
 			{
 				continue;
 			}
@@ -48,23 +48,23 @@ public class ReportWindow : MonoBehaviour
 			GameObject myCard = GameObject.Instantiate(CardPrefab, PlayerCardPos.position, CardPrefab.transform.rotation) as GameObject;
 			myCard.transform.SetParent(PlayerCardPos);
 			myCard.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
-			myCard.GetComponent<ReportCard>().SetInfo(vector, firstHero);
+			myCard.GetComponent<ReportCard>().SetInfo(stat, firstHero);
 			MyHeroesList.Add(myCard.GetComponent<ReportCard>());
 		}
 
 		BattleStatistic firstEnemy = BattleController.Instance.GetAnalytic(0,1);
 		for (int i = 0; i < BattleController.Instance.EnemyAnalytics.Count; i++) {
 
-			BattleStatistic vector = BattleController.Instance.GetAnalytic(i,1);
+			BattleStatistic stat = BattleController.Instance.GetAnalytic(i,1);
 
-			if(vector == null)
+			if(stat == null)
 			{
 				continue;
 			}
 			GameObject enemyCard = GameObject.Instantiate(CardPrefab, EnemyCardPos.position, CardPrefab.transform.rotation) as GameObject;
 			enemyCard.transform.SetParent(EnemyCardPos);
 			enemyCard.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
-			enemyCard.GetComponent<ReportCard>().SetInfo(vector, firstEnemy);
+			enemyCard.GetComponent<ReportCard>().SetInfo(stat, firstEnemy);
 			EnemyHeroesList.Add(enemyCard.GetComponent<ReportCard>());
 		}	
 	}
