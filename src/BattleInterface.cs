@@ -584,8 +584,7 @@ public class BattleInterface : MonoBehaviour
         float hyp = Mathf.Abs(from.y - GroundPosition.y);
         Vector2 result_target = (user_target - from);
         result_target.Normalize();
-        Vector2 newTarg = from + result_target * hyp;
-        return newTarg;
+        return from + result_target * hyp;
     }
 
     private Vector2 GetSpellSource(Vector2 input)

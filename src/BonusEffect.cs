@@ -56,8 +56,7 @@ public class BonusEffect
         if (index >= 0 && index < EffectIDList.Count)
         {
             int id = EffectIDList[index];
-            StatNode item = EffectList[id];
-            return item;
+            return EffectList[id];
         }
         return EmptyNode;
     }

@@ -352,8 +352,6 @@ public class FightController : MonoBehaviour
 
 	public float CalculateCritChance(HeroAI atacker, HeroAI defender)
 	{
-		float ret = 0;
-
 		Hero heroAtacker = atacker.GetHeroProfile();
 		Hero heroDefender = defender.GetHeroProfile();
 
@@ -375,15 +373,11 @@ public class FightController : MonoBehaviour
 			preCrit = 0;
 		}
 
-		ret = preCrit;
-
-		return ret;
+		return preCrit;
 	}
 
 	public float CalculateDodgeChance(HeroAI atacker, HeroAI defender)
 	{
-		float ret = 0;
-
 		Hero heroAtacker = atacker.GetHeroProfile();
 		Hero heroDefender = defender.GetHeroProfile();
 
@@ -405,9 +399,7 @@ public class FightController : MonoBehaviour
 			preDodge = 0;
 		}
 
-		ret = preDodge;
-
-		return ret;
+		return preDodge;
 	}
 
 	public float GetLinePos(int line)
@@ -1773,8 +1765,7 @@ public class FightController : MonoBehaviour
 
 			if (Slot >= 1 && Slot <= LeftPositions.Count)
 			{
-				BattlePosition bp = LeftPositions[Slot - 1];
-				return bp;
+				return LeftPositions[Slot - 1];
 			}
 		}
 		else
@@ -1784,8 +1775,7 @@ public class FightController : MonoBehaviour
 
 				if (Slot >= 1 && Slot <= RightPositions.Count)
 				{
-					BattlePosition bp = RightPositions[Slot - 1];
-					return bp;
+					return RightPositions[Slot - 1];
 				}
 			}
 

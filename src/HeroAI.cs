@@ -189,8 +189,7 @@ public class HeroAI : MonoBehaviour {
 
         UpdateLine();
 
-        GameObject HPLine1 = BattleInterface.Instance.ShowHPLine(this);
-        HPLine = HPLine1.GetComponent<FillBar>();
+        HPLine = BattleInterface.Instance.ShowHPLine(this).GetComponent<FillBar>();
         HPLine.SetOpacity(0f);
         if(TeamID == 0) {
             HPLine.SetColor(Color.green);

@@ -43,8 +43,7 @@ public class SkillBranch
     public int ProgressOfSkill(int id)
     {
         int index = this.UpgradeList.IndexOf(id);
-        int temp = index / 2 + 1;
-        return temp;
+        return index / 2 + 1;
     }
 
     public SkillUpgrade GetSkill(int ID)
