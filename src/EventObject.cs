@@ -45,8 +45,8 @@ public class EventObject : MapObject {
 		}
 		else
 		{
-			SpriteRenderer meshRender = gameObject.GetComponent<SpriteRenderer>();
-			meshRender.sortingLayerID = id;
+			SpriteRenderer spriteRender = gameObject.GetComponent<SpriteRenderer>();
+			spriteRender.sortingLayerID = id;
 		}
 	}
 
@@ -59,8 +59,8 @@ public class EventObject : MapObject {
 		}
 		else
 		{
-			SpriteRenderer meshRender = gameObject.GetComponent<SpriteRenderer>();
-			meshRender.sortingOrder = id;
+			SpriteRenderer spriteRender = gameObject.GetComponent<SpriteRenderer>();
+			spriteRender.sortingOrder = id;
 		}
 	}
 
