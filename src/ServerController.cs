@@ -535,7 +535,7 @@ public class ServerController : MonoBehaviour
 
 	#endregion
 
-	#region --- Requests of later jobs ---
+	#region --- Requests ---
 
 	public void Ping()
 	{
