@@ -81,7 +81,7 @@ public class OnlineBuffer : MonoBehaviour
 
 	public int LastTaxTime
 	{
-		get { return (int)CurrentUserData.last_tax_timestamp; }
+		get { return CurrentUserData.last_tax_timestamp; }
 	}
 
 	public static void SetCityUnderSiege(City city)
@@ -242,12 +242,12 @@ public class OnlineBuffer : MonoBehaviour
 
 		public RaidErrorStatus isCanBePlayedPersonal()
 		{
-			return Check((int)Player.Instance.MyData.personalRaidPoints, OnlineBuffer.Instance.RaidsPersonalMembers.Count, BalanceController.RaidMemberMaximum);
+			return Check(Player.Instance.MyData.personalRaidPoints, OnlineBuffer.Instance.RaidsPersonalMembers.Count, BalanceController.RaidMemberMaximum);
 		}
 
 		public RaidErrorStatus isCanBePlayedClan()
 		{
-			return Check((int)Player.Instance.MyData.clanRaidPoints, OnlineBuffer.Instance.RaidsClanMembers.Count, BalanceController.ClanRaidMembersMinimum);
+			return Check(Player.Instance.MyData.clanRaidPoints, OnlineBuffer.Instance.RaidsClanMembers.Count, BalanceController.ClanRaidMembersMinimum);
 		}
 
 		private RaidErrorStatus Check(int points, int members, int needMembers)

@@ -85,7 +85,7 @@ public class Player : MonoBehaviour
 
     public int GetRegisterTime()
     {
-        return (int) MyData.register_timestamp;
+        return MyData.register_timestamp;
     }
 
     public void OpenMemberProfile(int playerID)
@@ -108,7 +108,7 @@ public class Player : MonoBehaviour
     {
         if (MyData != null)
         {
-            return (int) MyData.RushShieldTime;
+            return MyData.RushShieldTime;
         }
 
         return OnlineBuffer.ServerTime;
@@ -118,7 +118,7 @@ public class Player : MonoBehaviour
     {
         if (MyData != null)
         {
-            return (int) MyData.RushCooldown + 5;
+            return MyData.RushCooldown + 5;
         }
 
         return OnlineBuffer.ServerTime;
@@ -126,7 +126,7 @@ public class Player : MonoBehaviour
 
     public int RushServerCooldown
     {
-        get { return (int) MyData.RushCooldown; }
+        get { return MyData.RushCooldown; }
     }
 
     private void Start()
@@ -194,7 +194,7 @@ public class Player : MonoBehaviour
 
     public int GetCurrentIsland()
     {
-        return (int) MyData.island_id;
+        return MyData.island_id;
     }
 
     public void LoadStats(int status)
@@ -206,7 +206,7 @@ public class Player : MonoBehaviour
         MaxTrainPoints = MyData.maxTrainingPoints;
         Crystals = MyData.gems;
         QuestPoints = MyData.quest_points;
-        MapController.IslandID = (int) MyData.island_id;
+        MapController.IslandID = MyData.island_id;
         if ( DebugLevel == 0 )
         {
             Level = MyData.level;
@@ -219,7 +219,7 @@ public class Player : MonoBehaviour
         Exp = MyData.exp;
         Glory = MyData.trophies;
         SetFaction(MyData.faction_id);
-        LeagueController.CurrentLeague = (int) MyData.league_id;
+        LeagueController.CurrentLeague = MyData.league_id;
         MaxQuestPoints = BalanceController.Instance.GetMaxQuestPoints();
         LoadHeroes();
 
@@ -248,39 +248,39 @@ public class Player : MonoBehaviour
 
     public int TeamPower
     {
-        get { return (int) MyData.TeamPower; }
+        get { return MyData.TeamPower; }
     }
 
     public int TeamLevel
     {
-        get { return (int) MyData.TeamLevel; }
+        get { return MyData.TeamLevel; }
     }
 
     public int RushStatistic
     {
-        get { return (int) MyData.RushStatistic; }
+        get { return MyData.RushStatistic; }
     }
 
     public int SiegesWon
     {
-        get { return (int) MyData.SiegesWon; }
+        get { return MyData.SiegesWon; }
     }
 
     public int HeroesConsumed
     {
-        get { return (int) MyData.HeroesConsumed; }
+        get { return MyData.HeroesConsumed; }
     }
 
     public int GetRushWeek
     {
-        get { return (int) MyData.RushWeek; }
+        get { return MyData.RushWeek; }
     }
 
     public int TeamSlots
     {
         get
         {
-            return (int) MyData.TeamSlots;
+            return MyData.TeamSlots;
         }
     }
 
@@ -301,12 +301,12 @@ public class Player : MonoBehaviour
 
     public int GetLastLoginTime()
     {
-        return (int) MyData.last_login_timestamp;
+        return MyData.last_login_timestamp;
     }
 
     public int GetLastClanTaxTime()
     {
-        return (int) MyData.last_clan_tax_timestamp;
+        return MyData.last_clan_tax_timestamp;
     }
 
     public Achievement getAchievement(int index)
@@ -393,7 +393,7 @@ public class Player : MonoBehaviour
         if (hero != null)
         {
             int index = AllHeroes.IndexOf(hero);
-            Hero h = (Hero) AllHeroes[index];
+            Hero h = AllHeroes[index];
             h.UpdateHero(newHero);
             SortHeroes();
         }

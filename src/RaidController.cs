@@ -68,9 +68,9 @@ public class RaidController : MonoBehaviour
 
         if (!isClanRaid)
         {
-            if (!OnlineBuffer.Instance.RaidsPersonalMembers.ContainsKey((int) Player.Instance.MyData.id))
+            if (!OnlineBuffer.Instance.RaidsPersonalMembers.ContainsKey(Player.Instance.MyData.id))
             {
-                OnlineBuffer.Instance.RaidsPersonalMembers.Add((int) Player.Instance.MyData.id, tmp);
+                OnlineBuffer.Instance.RaidsPersonalMembers.Add(Player.Instance.MyData.id, tmp);
 
             }
 
@@ -78,9 +78,9 @@ public class RaidController : MonoBehaviour
         }
         else
         {
-            if (!OnlineBuffer.Instance.RaidsClanMembers.ContainsKey((int) Player.Instance.MyData.id))
+            if (!OnlineBuffer.Instance.RaidsClanMembers.ContainsKey(Player.Instance.MyData.id))
             {
-                OnlineBuffer.Instance.RaidsClanMembers.Add((int) Player.Instance.MyData.id, tmp);
+                OnlineBuffer.Instance.RaidsClanMembers.Add(Player.Instance.MyData.id, tmp);
             }
 
             raidUsers = OnlineBuffer.Instance.RaidsClanMembers;
@@ -93,7 +93,7 @@ public class RaidController : MonoBehaviour
             Hero[] tmpList = pairs.ElementAt(i).Value.GetAllUnits();
             for (int j = 0; j < tmpList.Length; j++)
             {
-                tmpList[j].RaidWave = (ObscuredInt) i;
+                tmpList[j].RaidWave = i;
             }
 
             if (!t.ContainsKey(pairs.ElementAt(i).Key))
