@@ -342,9 +342,7 @@ public class Player : MonoBehaviour
 
     private void LoadHeroes()
     {
-        UserData ud = OnlineBuffer.Instance.CurrentUserData;
-        int i = 0;
-        foreach (Hero h in ud.HeroesList)
+        foreach (Hero h in OnlineBuffer.Instance.CurrentUserData.HeroesList)
         {
             if (getHero(h.ID) != null)
             {
@@ -354,8 +352,6 @@ public class Player : MonoBehaviour
             {
                 AddHero(h);
             }
-
-            i++;
         }
     }
 
@@ -523,16 +519,15 @@ public class Player : MonoBehaviour
         get
         {
             int points = PrivData.QuestPoints;
-            int calced = points;
-            int Time = OnlineBuffer.ServerTime - (int) QuestPointTime;
+            int elapsed = OnlineBuffer.ServerTime - (int) QuestPointTime;
             int gen = 0;
             try
             {
-                gen = Time / BalanceController.QuestPointCooldown;
+                gen = elapsed / BalanceController.QuestPointCooldown;
             }
             catch (DivideByZeroException)
             {
-                gen = Time / (int) ServerController.Instance.staticParser.GetConstant("QUEST_POINTS_GENERATION_PERIOD");
+                gen = elapsed / (int) ServerController.Instance.staticParser.GetConstant("QUEST_POINTS_GENERATION_PERIOD");
             }
 
             if (points >= MaxQuestPoints)
@@ -540,8 +535,7 @@ public class Player : MonoBehaviour
                 gen = 0;
             }
 
-            calced = gen > 0 ? Math.Min(points + gen, (int)MaxQuestPoints) : points;
-            return calced;
+            return gen > 0 ? Math.Min(points + gen, (int)MaxQuestPoints) : points;
         }
         set
         {
