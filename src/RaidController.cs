@@ -57,20 +57,20 @@ public class RaidController : MonoBehaviour
 
     public void StartFight(bool isClanRaid)
     {
-        PersonalRaidUser tmp = new PersonalRaidUser();
-        tmp.SetAllUnits(Player.Instance.BattleHeroes);
-        RushUser tmpUser = new RushUser();
-        tmpUser.ClanName = ClanController.Instance.ClanName;
-        tmpUser.UserName = Player.Instance.Name;
-        tmp.setUser(tmpUser);
+        PersonalRaidUser self = new PersonalRaidUser();
+        self.SetAllUnits(Player.Instance.BattleHeroes);
+        RushUser user = new RushUser();
+        user.ClanName = ClanController.Instance.ClanName;
+        user.UserName = Player.Instance.Name;
+        self.setUser(user);
         Dictionary<int, PersonalRaidUser> raidUsers;
-        Dictionary<int, PersonalRaidUser> t = new Dictionary<int, PersonalRaidUser>();
+        Dictionary<int, PersonalRaidUser> ordered = new Dictionary<int, PersonalRaidUser>();
 
         if (!isClanRaid)
         {
             if (!OnlineBuffer.Instance.RaidsPersonalMembers.ContainsKey(Player.Instance.MyData.id))
             {
-                OnlineBuffer.Instance.RaidsPersonalMembers.Add(Player.Instance.MyData.id, tmp);
+                OnlineBuffer.Instance.RaidsPersonalMembers.Add(Player.Instance.MyData.id, self);
 
             }
 
@@ -80,7 +80,7 @@ public class RaidController : MonoBehaviour
         {
             if (!OnlineBuffer.Instance.RaidsClanMembers.ContainsKey(Player.Instance.MyData.id))
             {
-                OnlineBuffer.Instance.RaidsClanMembers.Add(Player.Instance.MyData.id, tmp);
+                OnlineBuffer.Instance.RaidsClanMembers.Add(Player.Instance.MyData.id, self);
             }
 
             raidUsers = OnlineBuffer.Instance.RaidsClanMembers;
@@ -90,25 +90,25 @@ public class RaidController : MonoBehaviour
         pairs.Sort((x, y) => { return x.Value.User.Level.CompareTo(y.Value.User.Level); });
         for (int i = 0; i < pairs.Count; i++)
         {
-            Hero[] tmpList = pairs.ElementAt(i).Value.GetAllUnits();
-            for (int j = 0; j < tmpList.Length; j++)
+            Hero[] units = pairs.ElementAt(i).Value.GetAllUnits();
+            for (int j = 0; j < units.Length; j++)
             {
-                tmpList[j].RaidWave = i;
+                units[j].RaidWave = i;
             }
 
-            if (!t.ContainsKey(pairs.ElementAt(i).Key))
-                t.Add(pairs.ElementAt(i).Key, pairs.ElementAt(i).Value);
+            if (!ordered.ContainsKey(pairs.ElementAt(i).Key))
+                ordered.Add(pairs.ElementAt(i).Key, pairs.ElementAt(i).Value);
         }
 
         if (isClanRaid)
         {
-            OnlineBuffer.Instance.RaidsClanMembers = t;
+            OnlineBuffer.Instance.RaidsClanMembers = ordered;
             MainController.CurrentBattle = BattleType.ClanRaid;
             ServerController.Instance.RaidClanFight();
         }
         else
         {
-            OnlineBuffer.Instance.RaidsPersonalMembers = t;
+            OnlineBuffer.Instance.RaidsPersonalMembers = ordered;
             MainController.CurrentBattle = BattleType.PersonalRaid;
             ServerController.Instance.RaidPersonalFight();
         }
