@@ -18,12 +18,12 @@ public class QuestGroup
     #endregion
 
     #region Constructors
-    public QuestGroup(int id, int reqID, int maxRep, string n, string d)
+    public QuestGroup(int id, int reqID, int maxRep, string name, string description)
     {
         ID = id;
         requiredGroupID = reqID;
-        Name = n;
-        Description = d;
+        Name = name;
+        Description = description;
         MaxReputation = maxRep;
     }
 
@@ -111,22 +111,22 @@ public class QuestGroup
 
     public bool IsUnlocked()
     {
-        bool b = false;
+        bool unlocked = false;
 
         if ((int)requiredGroupID > 0)
         {
-            QuestGroup g = BalanceController.Instance.GetQuestGroup(requiredGroupID);
-            if (g != null && g.isComplete())
+            QuestGroup required = BalanceController.Instance.GetQuestGroup(requiredGroupID);
+            if (required != null && required.isComplete())
             {
-                b = true;
+                unlocked = true;
             }
         }
         else
         {
-            b = true;
+            unlocked = true;
         }
 
-        return b;
+        return unlocked;
     }
 
     public bool isComplete()
