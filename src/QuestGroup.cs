@@ -76,7 +76,7 @@ public class QuestGroup
     public int GetQuestCount()
     {
         this.ActiveQuest = new List<int>();
-        if (!(ObscuredBool)Active) return 0;
+        if (!Active) return 0;
         AvaliableCount = 0;
         foreach (Quest q in QuestList)
         {
