@@ -28,26 +28,26 @@ public class PoolManager<T> where T : MonoBehaviour
 
     private void resizePool(int newSize)
     {
-        T[] poolTmp = new T[newSize];
+        T[] resized = new T[newSize];
         if (pool != null)
         {
             for (int i = 0; i < pool.Length; i++)
             {
                 if (pool[i] != null)
                 {
-                    poolTmp[i] = pool[i];
+                    resized[i] = pool[i];
                 }
             }
         }
-        pool = poolTmp;
+        pool = resized;
 
         for (int i = curPoolSize; i < newSize; i++)
         {
-            GameObject aux = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
-            aux.transform.SetParent(container);
-            aux.transform.localScale = Vector3.one;
-            aux.SetActive(false);
-            pool[i] = aux.GetComponent<T>();
+            GameObject instance = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+            instance.transform.SetParent(container);
+            instance.transform.localScale = Vector3.one;
+            instance.SetActive(false);
+            pool[i] = instance.GetComponent<T>();
         }
         curPoolSize = newSize;
     }
