@@ -388,9 +388,7 @@ public class Player : MonoBehaviour
 
         if (hero != null)
         {
-            int index = AllHeroes.IndexOf(hero);
-            Hero h = AllHeroes[index];
-            h.UpdateHero(newHero);
+            hero.UpdateHero(newHero);
             SortHeroes();
         }
     }
