@@ -50,8 +50,8 @@ public class QuestGroup
     public Quest GetPrev(int key)
     {
         int ind = ActiveQuest.IndexOf(key);
-        int nextind = ((ind >= 0) ? (ind - 1) : -1);
-        return (nextind >= 0) ? this.getQuest(ActiveQuest[nextind]) : this.getQuest(ActiveQuest[ActiveQuest.Count - 1]);
+        int prevind = ((ind >= 0) ? (ind - 1) : -1);
+        return (prevind >= 0) ? this.getQuest(ActiveQuest[prevind]) : this.getQuest(ActiveQuest[ActiveQuest.Count - 1]);
     }
 
     public Quest getQuest(int id)
