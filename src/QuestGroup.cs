@@ -36,8 +36,7 @@ public class QuestGroup
     #region Functions
     public Quest GetFirst()
     {
-        int key = ActiveQuest[0];
-        return this.getQuest(key);
+        return this.getQuest(ActiveQuest[0]);
     }
 
     public Quest GetNext(int key)
