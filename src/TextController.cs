@@ -14,7 +14,7 @@ public class TextController : MonoBehaviour
 	}
 
 	// MainController.CurrentLanguage of the right-to-left language
-	public const int ArabicLanguage = 14;
+	public const int ArabicLanguage = (int)LangNumbers.Arabic;
 
 	public static TextController Instance;
 
