@@ -18,12 +18,12 @@ public class QuestGroup
     #endregion
 
     #region Constructors
-    public QuestGroup(int id, int reqID, int maxRep, string n, string d)
+    public QuestGroup(int id, int reqID, int maxRep, string name, string description)
     {
         ID = id;
         requiredGroupID = reqID;
-        Name = n;
-        Description = d;
+        Name = name;
+        Description = description;
         MaxReputation = maxRep;
     }
 
@@ -36,8 +36,7 @@ public class QuestGroup
     #region Functions
     public Quest GetFirst()
     {
-        int key = ActiveQuest[0];
-        return this.getQuest(key);
+        return this.getQuest(ActiveQuest[0]);
     }
 
     public Quest GetNext(int key)
@@ -50,8 +49,8 @@ public class QuestGroup
     public Quest GetPrev(int key)
     {
         int ind = ActiveQuest.IndexOf(key);
-        int nextind = ((ind >= 0) ? (ind - 1) : -1);
-        return (nextind >= 0) ? this.getQuest(ActiveQuest[nextind]) : this.getQuest(ActiveQuest[ActiveQuest.Count - 1]);
+        int prevind = ((ind >= 0) ? (ind - 1) : -1);
+        return (prevind >= 0) ? this.getQuest(ActiveQuest[prevind]) : this.getQuest(ActiveQuest[ActiveQuest.Count - 1]);
     }
 
     public Quest getQuest(int id)
@@ -76,7 +75,7 @@ public class QuestGroup
     public int GetQuestCount()
     {
         this.ActiveQuest = new List<int>();
-        if (!(ObscuredBool)Active) return 0;
+        if (!Active) return 0;
         AvaliableCount = 0;
         foreach (Quest q in QuestList)
         {
@@ -111,22 +110,22 @@ public class QuestGroup
 
     public bool IsUnlocked()
     {
-        bool b = false;
+        bool unlocked = false;
 
         if ((int)requiredGroupID > 0)
         {
-            QuestGroup g = BalanceController.Instance.GetQuestGroup(requiredGroupID);
-            if (g != null && g.isComplete())
+            QuestGroup required = BalanceController.Instance.GetQuestGroup(requiredGroupID);
+            if (required != null && required.isComplete())
             {
-                b = true;
+                unlocked = true;
             }
         }
         else
         {
-            b = true;
+            unlocked = true;
         }
 
-        return b;
+        return unlocked;
     }
 
     public bool isComplete()
