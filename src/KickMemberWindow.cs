@@ -19,7 +19,7 @@ public class KickMemberWindow : MonoBehaviour {
 		level.text = member.PublicData.Level.ToString();
 		glory.text = member.PublicData.Glory.ToString();
 		heroes.text = member.PublicData.Expirience.ToString();
-		clanIcon.sprite = Storage.Instance.getProfile((int)member.PublicData.FactionID);
+		clanIcon.sprite = Storage.Instance.getProfile(member.PublicData.FactionID);
 		
         HeroName.text = member.PublicData.UserName;
         level.text = string.Empty + member.PublicData.Level;

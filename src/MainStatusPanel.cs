@@ -190,7 +190,7 @@ public class MainStatusPanel : MonoBehaviour
             float d = Player.Instance.Exp - start;
             if (level_stat.TotalExp > 0)
             {
-                fractio = (float)d / delta;
+                fractio = d / delta;
             }
             ExpBar.SetProgress(fractio);
         }

@@ -37,7 +37,7 @@ public class MemberCard : ListMember {
 
 			if(CurrentMember.Name.Length > 0)
 			{
-				NameLabel.text = CurrentMember.Name.ToString().ToUpper();
+				NameLabel.text = CurrentMember.Name.ToUpper();
 			}
 
 			WinLabel.text = CurrentMember.Wins.ToString();

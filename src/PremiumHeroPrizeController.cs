@@ -99,7 +99,7 @@ public class PremiumHeroPrizeController : MonoBehaviour
 
     IEnumerator prizeScroll(Hero hero)
     {
-        int prizeIndex = curHeroIndex((int)hero.Gender, (int)hero.BasicType - 1);
+        int prizeIndex = curHeroIndex((int)hero.Gender, hero.BasicType - 1);
         int rounds = 2;
         openCloseWindow(true);
         // the spin's own speed: the idle scroll's moveSpeed stays as it is when a close stops the spin

@@ -48,9 +48,9 @@ public class RaidCard : MonoBehaviour {
         startRaidButton.gameObject.SetActive(false);
         raidTimerButton.SetActive(false);
 
-        int myRaidPoints = (int) (isClan
+        int myRaidPoints = isClan
             ? Player.Instance.MyData.clanRaidPoints
-            : Player.Instance.MyData.personalRaidPoints);
+            : Player.Instance.MyData.personalRaidPoints;
         int usersCount = isClan ? OnlineBuffer.Instance.RaidsClanMembers.Count : OnlineBuffer.Instance.RaidsPersonalMembers.Count;
         int curRaidID = isClan
             ? OnlineBuffer.Instance.CurrentClanRaid.RaidID

@@ -14,7 +14,7 @@ public class RaidMemberCard : MonoBehaviour
     {        
 
             isClanUsers = isClanUser;
-            userID = (int) user.User.UserID;
+            userID = user.User.UserID;
             playerName.text = user.User.UserName;
             playerLevel.text = user.User.Level.ToString();
             Hero mainHero = user.getUnit(user.GetAllUnits().Length - 1);

@@ -88,7 +88,7 @@ public class RaidPanelController : MonoBehaviour {
         var ordered = raidFields.raidUsers.OrderByDescending(pair => pair.Value.getUnit(0).GetPowerHero());
         foreach(KeyValuePair<int,PersonalRaidUser> raidUser in ordered)
         {
-            if ((int)raidUser.Value.User.UserID != 0)
+            if (raidUser.Value.User.UserID != 0)
             {
                 if (heroPowerMax < raidUser.Value.getUnit(0).GetPowerHero())
                     heroPowerMax = raidUser.Value.getUnit(0).GetPowerHero();
@@ -96,7 +96,7 @@ public class RaidPanelController : MonoBehaviour {
         }
         foreach (KeyValuePair<int, PersonalRaidUser> raidUser in ordered)
         {
-            if ((int) raidUser.Value.User.UserID != 0)
+            if (raidUser.Value.User.UserID != 0)
             {
                 raidMemberCardsPool.getFromPool(count)
                     .setCard(raidUser.Value, isClanPanel, SetStars(raidUser.Value.getUnit(0).GetPowerHero(),heroPowerMax));

@@ -20,7 +20,7 @@ public class RushSelectWndow : MonoBehaviour
 
 	public void SetData()
 	{
-		int price = (int)OnlineBuffer.Instance.RushStatic.condition_gold_search;
+		int price = OnlineBuffer.Instance.RushStatic.condition_gold_search;
 		GoldLabel.text = Player.Instance.Gold.ToString();
 		PriceLabel.text = price.ToString();
 		NeedGoldLabel.SetActive((int)Player.Instance.Gold < price);
