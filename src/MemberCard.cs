@@ -23,11 +23,11 @@ public class MemberCard : ListMember {
 		{
 			if(CurrentMember.PlayerID == Player.Instance.PlayerID)
 			{
-				SetType(2);
+				SetType((int)ListMemberTypes.listYou);
 			}
 			else
 			{
-				SetType(0);
+				SetType((int)ListMemberTypes.listEnemy);
 			}
 
 
