@@ -19,7 +19,7 @@ public class ClanWarMember : ListMember {
 			base.SetType(i);
 		} else if(i == (int)ListMemberTypes.listYou) {
 			BackImage.sprite = GreenSprite;
-			number = (int)ListMemberTypes.listYou;
+			currentType = (int)ListMemberTypes.listYou;
 		}
 	}
 	public override void MakeSelected() {

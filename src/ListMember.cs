@@ -15,7 +15,7 @@ public class ListMember : MonoBehaviour
 	public Sprite SelectedSprite;
 
 	// the current type, so that MakeReset restores it
-	protected int number;
+	protected int currentType;
 
 	public virtual void UpdateInfo()
 	{
@@ -23,7 +23,7 @@ public class ListMember : MonoBehaviour
 
 	public virtual void SetType(int i)
 	{
-		number = i;
+		currentType = i;
 		if (i == (int)ListMemberTypes.listFriend)
 			BackImage.sprite = FriendSprite;
 		else if (i == (int)ListMemberTypes.listYou)
@@ -39,7 +39,7 @@ public class ListMember : MonoBehaviour
 
 	public virtual void MakeReset()
 	{
-		SetType(number);
+		SetType(currentType);
 	}
 
 	// the card was pressed
