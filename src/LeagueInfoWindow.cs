@@ -85,8 +85,8 @@ public class LeagueInfoWindow : MemberList {
 		string league_name = TextController.Instance.getText(LeagueController.Instance.CurrentLeagueInfo.Description);
 		LeagueLabel.text = league_name.ToUpper();
 
-		string temp = LeagueController.Instance.GetLeagueText();
-		StatusText.text = TextController.MakeEnter(temp);
+		string league_text = LeagueController.Instance.GetLeagueText();
+		StatusText.text = TextController.MakeEnter(league_text);
 
 		//Update Timer
 		int LeagueTimer = LeagueController.Instance.GetLeagueTimer();

@@ -21,9 +21,9 @@ public class LeagueMark : MonoBehaviour {
 			LeagueIcon.sprite = icon;
 			LeagueIcon.SetNativeSize();
 		}
-		string temp = TextController.Instance.getText(league.Name);
-		temp = TextController.MakeEnter(temp);
-		TextController.Instance.SetText(LeagueName, temp.ToUpper(), TextController.TextParams.NONE);
+		string league_name = TextController.Instance.getText(league.Name);
+		league_name = TextController.MakeEnter(league_name);
+		TextController.Instance.SetText(LeagueName, league_name.ToUpper(), TextController.TextParams.NONE);
 
 		int min_rating = (int)league.min_rating;
 		if (min_rating <0)

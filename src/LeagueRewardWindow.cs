@@ -37,9 +37,9 @@ public class LeagueRewardWindow : MonoBehaviour {
 
 		int rank = LeagueController.Instance.GetPlayerPlace(ServerController.UserID);
 
-		int temp_rank = rank;
+		int place = rank;
 
-		RankNumber.text = temp_rank.ToString();
+		RankNumber.text = place.ToString();
 
 		if (rank > 4)
 			rank = 4;
@@ -69,9 +69,9 @@ public class LeagueRewardWindow : MonoBehaviour {
 
 		//Set Button for Promotion or Demotion
 		int next_league = LeagueController.Instance.getNextLeague((int)league.ID);
-		LeagueStat l2 = BalanceController.Instance.GetLeague(next_league);
+		LeagueStat next_league_stat = BalanceController.Instance.GetLeague(next_league);
 
-		string nextLeagueName = TextController.Instance.getText(l2.Description);
+		string nextLeagueName = TextController.Instance.getText(next_league_stat.Description);
 		NextLeagueLabel.text = nextLeagueName.ToUpper();
 
 		if (next_league > (int)league.ID)
@@ -90,7 +90,7 @@ public class LeagueRewardWindow : MonoBehaviour {
 		//Update Text Field
 		if (rank > 0)
 		{
-			string rank_text = TextController.Instance.getRankText(temp_rank);
+			string rank_text = TextController.Instance.getRankText(place);
 			RankText.text = rank_text.ToUpper();
 
 		}
@@ -117,7 +117,7 @@ public class LeagueRewardWindow : MonoBehaviour {
 			NextImage.SetNativeSize();
 		}
 
-		ServerController.Instance.SendLog(2, "Show League Reward:" + temp_rank, false);
+		ServerController.Instance.SendLog(2, "Show League Reward:" + place, false);
     }
 
 	public void Ok()

@@ -54,12 +54,12 @@ public class MemberCard : ListMember {
 				FightStatus.SetActive(false);
 			}
 
-			int temp_rank = Index + 1;
+			int rank = Index + 1;
 
 			//Update Rank Symbol
-			if (temp_rank >= 1 && temp_rank <= 3)
+			if (rank >= 1 && rank <= 3)
 			{
-				Sprite mark = LeagueController.Instance.getRankIcon(temp_rank);
+				Sprite mark = LeagueController.Instance.getRankIcon(rank);
 
 				if (mark != null)
 				{
