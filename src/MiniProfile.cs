@@ -41,21 +41,21 @@ public class MiniProfile : MonoBehaviour
 			{
 				if(pairItems.Value.heroID == HeroID)
 				{
-					ItemSlotData Data2 = new ItemSlotData
+					ItemSlotData slotData = new ItemSlotData
 					{
 						ItemID = pair.Value.itemID,
 						ServerID = pairItems.Key,
 						Slot = pair.Value.ItemCell
 					};
-					ItemsHeroList.Add(Data2,pairItems.Value);
+					ItemsHeroList.Add(slotData,pairItems.Value);
 				}
 			}
 		}
 
 		Image[] Slots = UIDRAGGER.Instance.Slots;
-		foreach (var item in Slots)
+		foreach (var slot in Slots)
 		{
-			item.GetComponentInParent<ClothContainer>().ClearCloth();
+			slot.GetComponentInParent<ClothContainer>().ClearCloth();
 		}
 		foreach (KeyValuePair<ItemSlotData, Item.ItemOnHero> pair in ItemsHeroList)
 		{

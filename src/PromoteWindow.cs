@@ -10,7 +10,7 @@ public class PromoteWindow : MonoBehaviour {
 	public Image clanIcon;
     public static PromoteWindow Instance;
 
-    ClanMember tempMember;
+    ClanMember currentMember;
 
     void Awake() {
         Instance = this;
@@ -21,11 +21,11 @@ public class PromoteWindow : MonoBehaviour {
         level.text = string.Empty + member.PublicData.Level;
         glory.text = string.Empty + member.PublicData.Glory;
         heroes.text = string.Empty + member.PublicData.TeamPower;
-        tempMember = member;
+        currentMember = member;
     }
 
     public void setMajor() {
-        ServerController.Instance.PromoteClanMember(tempMember.DynamicID);
+        ServerController.Instance.PromoteClanMember(currentMember.DynamicID);
         Interface.Instance.ClosePromoteWindow();
     }
 }

@@ -55,13 +55,13 @@ public class RaidPanelController : MonoBehaviour {
                 raidCards[i].setCardClan(BalanceController.Instance.GetRaidByPlayerLevel(i + 1), i + 1);
             }
 
-            OnlineBuffer.RaidModel tmpRM =
+            OnlineBuffer.RaidModel currentRaid =
                 isClanPanel ? OnlineBuffer.Instance.CurrentClanRaid : OnlineBuffer.Instance.CurrentPersonalRaid;
             
-            bool isCurrentActive = tmpRM.RaidID != 0;
+            bool isCurrentActive = currentRaid.RaidID != 0;
             
             
-            raidCards[i].setRaidStatus(isCurrentActive, isClanPanel,isCurrentActive ? BalanceController.Instance.RaidsBalance[tmpRM.RaidID].Difficulty == i + 1 : false);
+            raidCards[i].setRaidStatus(isCurrentActive, isClanPanel,isCurrentActive ? BalanceController.Instance.RaidsBalance[currentRaid.RaidID].Difficulty == i + 1 : false);
         }
     }
 
