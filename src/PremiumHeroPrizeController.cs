@@ -27,9 +27,7 @@ public class PremiumHeroPrizeController : MonoBehaviour
 
     private float calculateNewX(float heroWidth)
     {
-        float newX = 0f;
-        newX = lastHero.localPosition.x + (lastHero.rect.width / 2) + (heroWidth / 2) + HERO_SPACING;
-        return newX;
+        return lastHero.localPosition.x + (lastHero.rect.width / 2) + (heroWidth / 2) + HERO_SPACING;
     }
 
     private bool movingToPos(float endPos, float speed, int choosenIndex = 0)

@@ -10,13 +10,11 @@ public class PrimeHeroCard : MonoBehaviour {
 
     void Start()
     {
-        int i = index;
-        HeroShopStat h = BalanceController.Instance.GetPremiumHire(i);
-        if (h == null) return;
+        HeroShopStat heroStat = BalanceController.Instance.GetPremiumHire(index);
+        if (heroStat == null) return;
 
-        string RarityText = TextController.Instance.getRarityText(4);
-        rarity.text = RarityText;
-        price.text = h.PriceCrystals.ToString();
+        rarity.text = TextController.Instance.getRarityText(4);
+        price.text = heroStat.PriceCrystals.ToString();
     }
 	
 	public void GoldRecruit(){
