@@ -13,7 +13,7 @@ public class RatingWindow : MemberList
 	public GameObject additionalPanel;
 	private Vector3 intPos;
 	private Vector2 pointDir;
-	private bool Instantiates = false;
+	private bool listCreated = false;
 	private bool RushInit = false;
 	public but sortButtons;
 	public Image whiteEffect;
@@ -59,7 +59,7 @@ public class RatingWindow : MemberList
 
 	public void getUsers(SimpleJSON.JSONNode message)
 	{
-		if (!Instantiates) {
+		if (!listCreated) {
 			CreateRatingList (message);
 		} else {
 			UpdateRatingList(message);
@@ -142,11 +142,11 @@ public class RatingWindow : MemberList
 		for(int i = 0; i<100;i++)
 		{
 			SimpleJSON.JSONNode message = messages[i];
-			GameObject newMessage = Instantiate(CardPrefab, lastPos.position -height, Quaternion.identity) as GameObject;
-			newMessage.transform.SetParent(SlideObject.transform);
-			newMessage.transform.localScale = Vector3.one;
+			GameObject newCard = Instantiate(CardPrefab, lastPos.position -height, Quaternion.identity) as GameObject;
+			newCard.transform.SetParent(SlideObject.transform);
+			newCard.transform.localScale = Vector3.one;
 			
-			RatingCard card = newMessage.GetComponent<RatingCard>();
+			RatingCard card = newCard.GetComponent<RatingCard>();
 			card.rank.text 		= (i+1).ToString();
 
 			if (message ["clan_country"] != null) {
@@ -163,12 +163,12 @@ public class RatingWindow : MemberList
 			card.userID			= message["id"].AsInt;
 			
 			// rows the server did not fill stay hidden
-			newMessage.SetActive(i < messages.Count);
-			lastPos = newMessage.transform;
+			newCard.SetActive(i < messages.Count);
+			lastPos = newCard.transform;
 			users.Add(card);
 		}
 		renameButton (1);
-		Instantiates = true;
+		listCreated = true;
 	}
 
 	public void UpdateRatingList (SimpleJSON.JSONNode messages)
@@ -213,11 +213,11 @@ public class RatingWindow : MemberList
 		}
 	}
 
-	public void renameButton(int num){
+	public void renameButton(int sortType){
 		sortButtons.button1.onClick.RemoveAllListeners ();
 		sortButtons.button2.onClick.RemoveAllListeners ();
 
-		switch (num) {
+		switch (sortType) {
 		case 0:  //Top Hero
 			sortButtons.text1.text = TextController.Instance.getText("Label_TotalPower");
 			sortButtons.button1.onClick.AddListener(() => {renameButton(1); sorted("user_leaderboard_teamstats");});
