@@ -94,7 +94,7 @@ public class LeagueList : MemberList {
 			LeagueTitle.text = league_name.ToUpper();
 
 			//Update Join Status 
-			if (LeagueController.TournamentState == 2)
+			if (LeagueController.TournamentState == (int)Enums.TournamentState.started)
 			{
 				if (LeagueController.BattlesLeft > 0)
 					FindButton.SetActive(true);
@@ -142,7 +142,7 @@ public class LeagueList : MemberList {
 		if (Player.Instance.getTeamCount() > 0)
 		{
 
-			if (LeagueController.TournamentState == 2)
+			if (LeagueController.TournamentState == (int)Enums.TournamentState.started)
 			{
 				ServerController.Instance.SearchLeagueFight();
 			}

@@ -201,7 +201,7 @@ public class MainStatusPanel : MonoBehaviour
 
         if (LeagueController.Instance.isJoined())
         {
-            if (LeagueController.TournamentState == 1 || LeagueController.TournamentState == 2)
+            if (LeagueController.TournamentState == (int)Enums.TournamentState.auth || LeagueController.TournamentState == (int)Enums.TournamentState.started)
             {             
                 GreenButton.SetActive(false);
                 OrangeButton.SetActive(true);
@@ -212,7 +212,7 @@ public class MainStatusPanel : MonoBehaviour
                 OrangeButton.SetActive(false);
             }
 
-            if (LeagueController.TournamentState == 2 && LeagueController.BattlesLeft > 0)
+            if (LeagueController.TournamentState == (int)Enums.TournamentState.started && LeagueController.BattlesLeft > 0)
             {
                 TimerLabel.text = "" + LeagueController.BattlesLeft;
                 TimerLabel.gameObject.SetActive(true);
