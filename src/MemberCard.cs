@@ -23,11 +23,11 @@ public class MemberCard : ListMember {
 		{
 			if(CurrentMember.PlayerID == Player.Instance.PlayerID)
 			{
-				SetType(2);
+				SetType((int)ListMemberTypes.listYou);
 			}
 			else
 			{
-				SetType(0);
+				SetType((int)ListMemberTypes.listEnemy);
 			}
 
 
@@ -37,7 +37,7 @@ public class MemberCard : ListMember {
 
 			if(CurrentMember.Name.Length > 0)
 			{
-				NameLabel.text = CurrentMember.Name.ToString().ToUpper();
+				NameLabel.text = CurrentMember.Name.ToUpper();
 			}
 
 			WinLabel.text = CurrentMember.Wins.ToString();
@@ -54,12 +54,12 @@ public class MemberCard : ListMember {
 				FightStatus.SetActive(false);
 			}
 
-			int temp_rank = Index + 1;
+			int rank = Index + 1;
 
 			//Update Rank Symbol
-			if (temp_rank >= 1 && temp_rank <= 3)
+			if (rank >= 1 && rank <= 3)
 			{
-				Sprite mark = LeagueController.Instance.getRankIcon(temp_rank);
+				Sprite mark = LeagueController.Instance.getRankIcon(rank);
 
 				if (mark != null)
 				{

@@ -27,9 +27,7 @@ public class PremiumHeroPrizeController : MonoBehaviour
 
     private float calculateNewX(float heroWidth)
     {
-        float newX = 0f;
-        newX = lastHero.localPosition.x + (lastHero.rect.width / 2) + (heroWidth / 2) + HERO_SPACING;
-        return newX;
+        return lastHero.localPosition.x + (lastHero.rect.width / 2) + (heroWidth / 2) + HERO_SPACING;
     }
 
     private bool movingToPos(float endPos, float speed, int choosenIndex = 0)
@@ -99,7 +97,7 @@ public class PremiumHeroPrizeController : MonoBehaviour
 
     IEnumerator prizeScroll(Hero hero)
     {
-        int prizeIndex = curHeroIndex((int)hero.Gender, (int)hero.BasicType - 1);
+        int prizeIndex = curHeroIndex((int)hero.Gender, hero.BasicType - 1);
         int rounds = 2;
         openCloseWindow(true);
         // the spin's own speed: the idle scroll's moveSpeed stays as it is when a close stops the spin

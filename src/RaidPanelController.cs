@@ -55,13 +55,13 @@ public class RaidPanelController : MonoBehaviour {
                 raidCards[i].setCardClan(BalanceController.Instance.GetRaidByPlayerLevel(i + 1), i + 1);
             }
 
-            OnlineBuffer.RaidModel tmpRM =
+            OnlineBuffer.RaidModel currentRaid =
                 isClanPanel ? OnlineBuffer.Instance.CurrentClanRaid : OnlineBuffer.Instance.CurrentPersonalRaid;
             
-            bool isCurrentActive = tmpRM.RaidID != 0;
+            bool isCurrentActive = currentRaid.RaidID != 0;
             
             
-            raidCards[i].setRaidStatus(isCurrentActive, isClanPanel,isCurrentActive ? BalanceController.Instance.RaidsBalance[tmpRM.RaidID].Difficulty == i + 1 : false);
+            raidCards[i].setRaidStatus(isCurrentActive, isClanPanel,isCurrentActive ? BalanceController.Instance.RaidsBalance[currentRaid.RaidID].Difficulty == i + 1 : false);
         }
     }
 
@@ -88,7 +88,7 @@ public class RaidPanelController : MonoBehaviour {
         var ordered = raidFields.raidUsers.OrderByDescending(pair => pair.Value.getUnit(0).GetPowerHero());
         foreach(KeyValuePair<int,PersonalRaidUser> raidUser in ordered)
         {
-            if ((int)raidUser.Value.User.UserID != 0)
+            if (raidUser.Value.User.UserID != 0)
             {
                 if (heroPowerMax < raidUser.Value.getUnit(0).GetPowerHero())
                     heroPowerMax = raidUser.Value.getUnit(0).GetPowerHero();
@@ -96,7 +96,7 @@ public class RaidPanelController : MonoBehaviour {
         }
         foreach (KeyValuePair<int, PersonalRaidUser> raidUser in ordered)
         {
-            if ((int) raidUser.Value.User.UserID != 0)
+            if (raidUser.Value.User.UserID != 0)
             {
                 raidMemberCardsPool.getFromPool(count)
                     .setCard(raidUser.Value, isClanPanel, SetStars(raidUser.Value.getUnit(0).GetPowerHero(),heroPowerMax));
