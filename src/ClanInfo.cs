@@ -24,8 +24,7 @@ public class ClanInfo {
 	}
 
 	public JoinType GetJoinType() {
-		JoinType type = (JoinType)this.JoinType;
-		return type;
+		return (JoinType)this.JoinType;
 	}
 
 	public void Clear() {

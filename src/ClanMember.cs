@@ -26,8 +26,8 @@ public class ClanMemberComparer : IComparer<ClanMember>
 	
 	public int Compare(ClanMember m2, ClanMember m1) {
 		//it is needet to sort descending
-		if ((int)m1.PublicData.Level > (int)m2.PublicData.Level) return 1;
-		if ((int)m1.PublicData.Level < (int)m2.PublicData.Level) return -1;
+		if (m1.PublicData.Level > m2.PublicData.Level) return 1;
+		if (m1.PublicData.Level < m2.PublicData.Level) return -1;
 		
 		return 0;
 	}	
