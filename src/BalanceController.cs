@@ -232,7 +232,7 @@ public class BalanceController : MonoBehaviour
 		MainController.QuestAvaliable = questREady;
 
 		//check league
-		if (LeagueController.TournamentState == 2) {
+		if (LeagueController.TournamentState == (int)Enums.TournamentState.started) {
 			MainController.LeagueAvaliable = true;
 		} else {
 			MainController.LeagueAvaliable = false;
