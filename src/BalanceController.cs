@@ -220,9 +220,9 @@ public class BalanceController : MonoBehaviour
 	{
 		//check quests
 		bool questREady = false;
-		foreach (var qq in QuestGroupList) {
-			if (qq.Value.Active == true) {
-				int activeCount = qq.Value.GetQuestCount ();
+		foreach (var pair in QuestGroupList) {
+			if (pair.Value.Active == true) {
+				int activeCount = pair.Value.GetQuestCount ();
 				if (activeCount > 0) {
 					questREady = true;
 					break;
@@ -686,16 +686,16 @@ public class BalanceController : MonoBehaviour
 	public void AddLevelBonus (LevelBonus bonus)
 	{
 		if (bonus != null) {
-			string com = string.Empty + bonus.BasicClassID + "_" + bonus.Level;
-			LevelBonuses.Add (com, bonus);
+			string key = string.Empty + bonus.BasicClassID + "_" + bonus.Level;
+			LevelBonuses.Add (key, bonus);
 		}
 	}
 
 	public void AddRarityBonus (RareBonus bonus)
 	{
 		if (bonus != null) {
-			string com = bonus.RariryID.ToString ();
-			RarityBonuses.Add (com, bonus);
+			string key = bonus.RariryID.ToString ();
+			RarityBonuses.Add (key, bonus);
 		}
 	}
 
@@ -832,9 +832,9 @@ public class BalanceController : MonoBehaviour
 
 	public RareBonus GetRarityBonus (int rareID)
 	{
-		string com = rareID.ToString ();
-		if (RarityBonuses.ContainsKey (com)) {
-			return RarityBonuses [com];
+		string key = rareID.ToString ();
+		if (RarityBonuses.ContainsKey (key)) {
+			return RarityBonuses [key];
 		}
 		return null;
 	}
@@ -1039,10 +1039,10 @@ public class BalanceController : MonoBehaviour
 
 	public TaskInfo IsHaveCompleteTask ()
 	{
-		foreach (TaskInfo i in SortedTasks) {
-			if (i.IsRewarded == false) {
-				if ((float)i.ProgressProcent >= 1f) {
-					return i;
+		foreach (TaskInfo task in SortedTasks) {
+			if (task.IsRewarded == false) {
+				if ((float)task.ProgressProcent >= 1f) {
+					return task;
 				}
 			}
 		}
@@ -1170,10 +1170,10 @@ public class BalanceController : MonoBehaviour
 	{
 		for (int i = 0; i < group.Count; i++) {
 			JSONNode node = group [i];
-			int gr = node ["group_id"].AsInt;
-			int u = node ["unit_id"].AsInt;
-			if (!UnitGroups.ContainsKey (u))
-				UnitGroups.Add (u, gr);
+			int groupID = node ["group_id"].AsInt;
+			int unitID = node ["unit_id"].AsInt;
+			if (!UnitGroups.ContainsKey (unitID))
+				UnitGroups.Add (unitID, groupID);
 		}
 	}
 
