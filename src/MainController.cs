@@ -202,23 +202,20 @@ public class MainController : MonoBehaviour
     {
         Dictionary<int, Item> ClothAtEnemyUnit = OnlineBuffer.Instance.ClothAtEnemyUnit;
 
-        Hero Unit = null;
-
         foreach (KeyValuePair<int, Item> pair in ClothAtEnemyUnit)
         {
             foreach (Hero enemy in OnlineBuffer.Instance.EnemyTeam)
             {
-                foreach (KeyValuePair<int, Item.ItemOnHero> pair1 in pair.Value.itemsOnHero)
+                foreach (KeyValuePair<int, Item.ItemOnHero> onHero in pair.Value.itemsOnHero)
                 {
-                    if (enemy.ID == pair1.Value.heroID)
+                    if (enemy.ID == onHero.Value.heroID)
                     {
-                        Unit = enemy;
                         bool isITemEnchanted = false;
 
                         if (pair.Value.ItemStatID > 7)
                             isITemEnchanted = true;
 
-                        InventoryItems.Instance.SetClothBonuses(pair.Value.ItemStatID, Unit, pair.Value.ItemStatValue, isITemEnchanted, true, pair.Value);
+                        InventoryItems.Instance.SetClothBonuses(pair.Value.ItemStatID, enemy, pair.Value.ItemStatValue, isITemEnchanted, true, pair.Value);
                     }
                 }
             }
@@ -387,19 +384,19 @@ public class MainController : MonoBehaviour
 
     public void SetLeagueReward()
     {
-        LeagueStat gotleague = BalanceController.Instance.GetLeague(LeagueController.CurrentLeague);
-        Reward temp = new Reward();
+        LeagueStat league = BalanceController.Instance.GetLeague(LeagueController.CurrentLeague);
+        Reward reward = new Reward();
         if (BattleResult == 1)
         {
-            temp.Gold = gotleague.FightWin.Gold;
-            temp.Crystals = gotleague.FightWin.Crystal;
-            temp.Glory = Player.Instance.Glory - Player.BeforeBattleGlory;
+            reward.Gold = league.FightWin.Gold;
+            reward.Crystals = league.FightWin.Crystal;
+            reward.Glory = Player.Instance.Glory - Player.BeforeBattleGlory;
         } else {
-            temp.Gold = gotleague.FightLoose.Gold;
-            temp.Crystals = gotleague.FightLoose.Crystal;
-            temp.Glory = Player.Instance.Glory - Player.BeforeBattleGlory;
+            reward.Gold = league.FightLoose.Gold;
+            reward.Crystals = league.FightLoose.Crystal;
+            reward.Glory = Player.Instance.Glory - Player.BeforeBattleGlory;
         }
-        SetBattleReward(temp);
+        SetBattleReward(reward);
     }
 
     /// <summary>
@@ -483,8 +480,8 @@ public class MainController : MonoBehaviour
         var CONCRETE = BalanceController.Instance.GetGeneralBranch(2);
         if (CONCRETE.Progress > 0)
         {
-            var bar = CONCRETE.GetUpgradeByIndex(CONCRETE.Progress - 1);
-            float AddPercent = bar.RewardValue;
+            var upgrade = CONCRETE.GetUpgradeByIndex(CONCRETE.Progress - 1);
+            float AddPercent = upgrade.RewardValue;
             //умножение с учетом бонуса за изучение
             TaxesPerHour = (ObscuredFloat)(TaxesPerHour * (1.0f + AddPercent));
         }
