@@ -50,7 +50,7 @@ public class LocalPushController {
         setTimeEnergy();
         setTimeFreeTrain();
         setTimeGold();
-        setTurnir();
+        setTournament();
         setClan();
         setTournamentCanStart();
     }
@@ -93,7 +93,7 @@ public class LocalPushController {
         }
     }
 
-    void setTurnir() {
+    void setTournament() {
         if (LeagueController.TournamentState == (int)Enums.TournamentState.auth && LeagueController.BattlesLeft == 0) {
             AndroidNotifications.scheduleNotification(BuildNotification((int)CustomNotificationTypes.tournament, Interface.GetTimeSpan(LeagueController.Instance.GetLeagueTimer())).build());
         }
@@ -153,10 +153,10 @@ public class LocalPushController {
     }
 
     NotificationBuilder BuildNotification(int groupID, TimeSpan ts) {
-        var notifGroup = this.notifGroup[groupID];
-        NotificationBuilder recipeNotificationBuilder = new NotificationBuilder(notifGroup.IdCount, "Hero Rush",  TextController.Instance.getText(notifLabel+groupID));
-        return recipeNotificationBuilder.setDelay(ts)
-                .setSmallIcon (notifGroup.IcoName).setLargeIcon ("ic_launcher").setDefaults (-1).setAutoCancel (true).setAlertOnlyOnce(true);
+        var group = notifGroup[groupID];
+        NotificationBuilder builder = new NotificationBuilder(group.IdCount, "Hero Rush",  TextController.Instance.getText(notifLabel+groupID));
+        return builder.setDelay(ts)
+                .setSmallIcon (group.IcoName).setLargeIcon ("ic_launcher").setDefaults (-1).setAutoCancel (true).setAlertOnlyOnce(true);
     }
     public void Clear() {
         AndroidNotifications.cancelAll();
