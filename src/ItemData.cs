@@ -85,16 +85,16 @@ public class ItemOnHero {
 
     public bool isCanCreate()
     {
-        int i = (componentID != -1) ? OnlineBuffer.Instance.itemsDB[componentID].itemCount : 0;
-        return i >= 4;
+        int count = (componentID != -1) ? OnlineBuffer.Instance.itemsDB[componentID].itemCount : 0;
+        return count >= 4;
     }
 
     public int countOfItemsToCraft()
     {
-        int i = (componentID != -1) ? OnlineBuffer.Instance.itemsDB[componentID].itemCount : 0;
-        if (i > 4)
-            i = 4;
-        return i;
+        int count = (componentID != -1) ? OnlineBuffer.Instance.itemsDB[componentID].itemCount : 0;
+        if (count > 4)
+            count = 4;
+        return count;
     }
 
     public bool isExist()
