@@ -472,7 +472,7 @@ public class MainController : MonoBehaviour
         var SecondsToPeriodeEnd = RequiredSeconds - SecondsFromLastCharge;
         if (SecondsToPeriodeEnd < 0)
             SecondsToPeriodeEnd = 0;
-        SecondsToNextPeriod = (ObscuredFloat)SecondsToPeriodeEnd;
+        SecondsToNextPeriod = SecondsToPeriodeEnd;
 
         TaxesPerHour = Storage.Instance.GetTotalIncome();
 
@@ -483,18 +483,18 @@ public class MainController : MonoBehaviour
             var upgrade = CONCRETE.GetUpgradeByIndex(CONCRETE.Progress - 1);
             float AddPercent = upgrade.RewardValue;
             //умножение с учетом бонуса за изучение
-            TaxesPerHour = (ObscuredFloat)(TaxesPerHour * (1.0f + AddPercent));
+            TaxesPerHour = TaxesPerHour * (1.0f + AddPercent);
         }
 
         TaxesPerHourBest = TaxesPerHour;
 
         //Собираемые налоги умножаются на множитель периода
-        TaxesPerHour = (ObscuredFloat)(TaxesPerHour * TaxesMult);
+        TaxesPerHour = TaxesPerHour * TaxesMult;
 
         if (PeriodsPassed < 0)
             PeriodsPassed = 0;
         //Исходя из числа периодов и таксов в час рассчитываем значение счетчика
-        CurrentTaxesAmount = (ObscuredFloat)(int)(PeriodsPassed * TaxesPerHour);
+        CurrentTaxesAmount = (int)(PeriodsPassed * TaxesPerHour);
 
         if (CurrentTaxesAmount < 0)
             CurrentTaxesAmount = 0;
@@ -508,7 +508,7 @@ public class MainController : MonoBehaviour
         if (RightSeconds < 0)
             RightSeconds = 0;
 
-        TaxesProgress = (ObscuredFloat)RightSeconds / RequiredSeconds;
+        TaxesProgress = RightSeconds / RequiredSeconds;
 
         if (CurrentTaxesAmount < 1)
             TaxesProgress = 0;
