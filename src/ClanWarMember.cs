@@ -27,7 +27,6 @@ public class ClanWarMember : ListMember {
 		ClanWarList.Instance.ShowProfileButton(CurrentMember, transform.position);
 	}
 	public override void UpdateInfo () {
-		int count = ClanWarController.Instance.GetMemberCount();
 		CurrentMember = ClanWarController.Instance.getMember(Index);
 		if (CurrentMember != null) {
 
@@ -41,7 +40,7 @@ public class ClanWarMember : ListMember {
 			}
 
 			RankLabel.text = (Index + 1).ToString();
-			NameLabel.text = CurrentMember.Name.ToString().ToUpper();
+			NameLabel.text = CurrentMember.Name.ToUpper();
 			WinLabel.text = string.Empty + CurrentMember.ClanWarWins;
 			LooseLabel.text = string.Empty + CurrentMember.ClanWarLooses;
 			RatingLabel.text = string.Empty + CurrentMember.Rating;
