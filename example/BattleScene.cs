@@ -1,6 +1,6 @@
 // The "battle" scene, loaded additively by MainController.ToBattleScene: its objects as the scene file holds them
 // (FightController with its camera, unit parent and 16 slots; BattleInterface with the prefabs it instantiates;
-// BattleStorage with projectiles, sounds and spells). One method per part; the battle's jobs add what they need.
+// BattleStorage with projectiles, sounds and spells). One method per part.
 // The unit prefabs themselves are in the main scene's Storage (MainScene.Units).
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,7 @@
 // them work, and what the engine's scene loading can't give on its own (components that the code finds only
 // with GetComponent, prefabs with their parts, array elements that the code indexes).
 // Everything else (unset references, closed windows, blank sprites) the engine's BuildScene fills in.
-// One method per area; a job that needs more of the scene adds it in its area.
+// One method per area.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -95,7 +95,7 @@ namespace Example
 			sound.WorldMusic = Part(sound.gameObject, "WorldMusic", typeof(AudioSource));
 		}
 
-		// Storage: the icons that the jobs index (id - 1), the map's city prefabs by city type.
+		// Storage: the icons that the code indexes (id - 1), the map's city prefabs by city type.
 		static void StorageContent()
 		{
 			Storage storage = Find<Storage>();
@@ -322,7 +322,7 @@ namespace Example
 			Interface ui = Find<Interface>();
 			// shown by Interface.Awake until the login ends
 			ui.OnlineLoadingScreen = Window("OnlineLoadingScreen");
-			// the windows and the component that the code (or its job) uses on each
+			// the windows and the component that the code uses on each
 			ui.RestartWindow = Window("RestartWindow");
 			ui.HeroWindow = Window("HeroWindow", typeof(HeroWindow));
 			ui.ClassWindow = Window("ClassWindow");

@@ -1,4 +1,4 @@
-// Jobs 6 and 7: the city battles (capture, riot, siege) and the battle itself with its report, from the start's
+// The city battles (capture, riot, siege) and the battle itself with its report, from the start's
 // scenes against the stand-in server; then the battle's rules (hit, dodge, crit, death, end, reserves) and the
 // server's rules for the ends of the battles.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Jobs 17 and 18: clans and clan wars, two or three players against one stand-in server (each logs in on its device
+// Clans and clan wars, two or three players against one stand-in server (each logs in on its device
 // in turn), through the clan windows as the user presses them; then the rules of the clan actions.
 using System.Linq;
 using System.Text.Json.Nodes;

@@ -1,4 +1,4 @@
-// The rules of the game's data classes that the jobs rest on: a hero's stats and worn bonuses, the scroll list's
+// The rules of the game's data classes: a hero's stats and worn bonuses, the scroll list's
 // placing and recycling of cards, IndexedDictionary's order.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Jobs 8-10: heroes and team, training, hiring; from the start's scene against the stand-in server in the test process.
+// Heroes and team, training, hiring; from the start's scene against the stand-in server in the test process.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;

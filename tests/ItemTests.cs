@@ -1,4 +1,4 @@
-// Jobs 11-13: the inventory and worn items, crafting, chests; from the start's scene against the stand-in server.
+// The inventory and worn items, crafting, chests; from the start's scene against the stand-in server.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 16: the league tournament, two players against one stand-in server (each logs in on its device in turn), through
+// The league tournament, two players against one stand-in server (each logs in on its device in turn), through
 // the league windows as the user presses them; then the rules: the phases, the fights left, the places' rewards and
 // the next league by glory.
 using System.Linq;

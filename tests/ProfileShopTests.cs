@@ -1,4 +1,4 @@
-// Jobs 22, 24, 25 and 27: profiles and flag, the real-money shops and the special offer, settings and
+// Profiles and flag, the real-money shops and the special offer, settings and
 // notifications, accounts and services; from the start's scene against the stand-in server.
 using System;
 using System.Linq;

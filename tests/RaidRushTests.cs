@@ -1,4 +1,4 @@
-// Jobs 19 to 21: the raids (personal and clan), the rush and the leaderboard, several players against one stand-in
+// The raids (personal and clan), the rush and the leaderboard, several players against one stand-in
 // server (the others made and acting through the server's requests, the tested one logged in on its device); then
 // the rules of the raid points, registering and the rush search, and the raid timers.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 14, 15 and 23: science, quests and the level-up window, from the start's scene against the stand-in
+// Science, quests and the level-up window, from the start's scene against the stand-in
 // server; then the rules they rest on.
 using System.Linq;
 using System.Text.Json.Nodes;

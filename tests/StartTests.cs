@@ -1,4 +1,4 @@
-// Job 1: start and login, from the start's own scene against the stand-in server in the test process.
+// Start and login, from the start's own scene against the stand-in server in the test process.
 using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;

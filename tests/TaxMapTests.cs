@@ -1,4 +1,4 @@
-// Jobs 2-5: taxes, the island map, buildings and map events, from the start's scene against the stand-in server;
+// Taxes, the island map, buildings and map events, from the start's scene against the stand-in server;
 // then the server's rules that they rest on.
 using System.Linq;
 using System.Text.Json.Nodes;

@@ -1,4 +1,4 @@
-// Job 26: the tutorial of a new player, its steps recorded by the server, and the short feature tutorials.
+// The tutorial of a new player, its steps recorded by the server, and the short feature tutorials.
 using System.Linq;
 using System.Text.Json.Nodes;
 using Example;

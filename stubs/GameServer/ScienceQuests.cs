@@ -1,5 +1,5 @@
 // Stand-in game server: the player's science, the quests of the factions, quest points and their purchase,
-// and the tasks (jobs 14, 15 and 23). The user's part of it goes with every user reply ("science_quests").
+// and the tasks. The user's part of it goes with every user reply ("science_quests").
 using System;
 using System.Collections.Generic;
 using System.Linq;
