@@ -20,7 +20,7 @@ public class ClanTests
 		return user;
 	}
 
-	static int CreateClan(TestGame game, User leader, string name, int joinType = 1, int minGlory = 0, int country = 2)
+	static int CreateClan(TestGame game, User leader, string name, int joinType = Clans.Open, int minGlory = 0, int country = 2)
 	{
 		Ask(game.Server, leader, "clan_create", new JsonObject { ["name"] = name, ["description"] = "desc", ["join_type"] = joinType, ["min_glory"] = minGlory, ["country"] = country });
 		return Clans.ClanOf(Clans.Of(game.Server), leader.Id).Id;
@@ -325,11 +325,11 @@ public class ClanTests
 			// joining: closed, too little glory, full, or open
 			Assert.False(cc.CanJoinThisClan(new ClanInfo { ClanID = 9, Level = 1, JoinType = (int)JoinType.Closed }, out key));
 			Assert.Equal("msg.clan.4", key);
-			Assert.False(cc.CanJoinThisClan(new ClanInfo { ClanID = 9, Level = 1, JoinType = 1, MinGlory = 11 }, out key));
+			Assert.False(cc.CanJoinThisClan(new ClanInfo { ClanID = 9, Level = 1, JoinType = (int)JoinType.Open, MinGlory = 11 }, out key));
 			Assert.Equal("msg.clan.2", key);
-			Assert.False(cc.CanJoinThisClan(new ClanInfo { ClanID = 9, Level = 1, JoinType = 2, MembersCount = 10 }, out key));
+			Assert.False(cc.CanJoinThisClan(new ClanInfo { ClanID = 9, Level = 1, JoinType = (int)JoinType.Invitations, MembersCount = 10 }, out key));
 			Assert.Equal("msg.clan.3", key);
-			Assert.True(cc.CanJoinThisClan(new ClanInfo { ClanID = 9, Level = 2, JoinType = 2, MembersCount = 10, MinGlory = 10 }, out key));
+			Assert.True(cc.CanJoinThisClan(new ClanInfo { ClanID = 9, Level = 2, JoinType = (int)JoinType.Invitations, MembersCount = 10, MinGlory = 10 }, out key));
 			Assert.Equal("By request", cc.GetTypeText(JoinType.Invitations));
 		}
 	}
@@ -341,16 +341,16 @@ public class ClanTests
 		using (TestGame game = new TestGame())
 		{
 			User a = NewUser(game, "a", 1000, 100), b = NewUser(game, "b", 1000, 20), poor = NewUser(game, "poor", 10, 0);
-			int open = CreateClan(game, a, "Open ones", 1, 0, 2);
-			int closed = CreateClan(game, b, "Closed ones", 3, 0, 5);
+			int open = CreateClan(game, a, "Open ones", Clans.Open, 0, 2);
+			int closed = CreateClan(game, b, "Closed ones", Clans.Closed, 0, 5);
 			JsonObject Error(User u, string method, JsonObject args = null) => Ask(game.Server, u, method, args);
 
-			Assert.NotNull(Error(poor, "clan_create", new JsonObject { ["name"] = "Poor", ["join_type"] = 1 })["error"]);
+			Assert.NotNull(Error(poor, "clan_create", new JsonObject { ["name"] = "Poor", ["join_type"] = Clans.Open })["error"]);
 			Assert.Equal(10, (int)poor.Data["gold"]);
-			Assert.NotNull(Error(a, "clan_create", new JsonObject { ["name"] = "Again", ["join_type"] = 1 })["error"]);
+			Assert.NotNull(Error(a, "clan_create", new JsonObject { ["name"] = "Again", ["join_type"] = Clans.Open })["error"]);
 			Assert.NotNull(Error(poor, "clan_join", new JsonObject { ["clan_id"] = closed })["error"]);
 			Assert.NotNull(Error(poor, "clan_request", new JsonObject { ["clan_id"] = closed })["error"]);
-			Assert.NotNull(Error(b, "clan_edit", new JsonObject { ["name"] = "x", ["join_type"] = 1 })["error"]);
+			Assert.NotNull(Error(b, "clan_edit", new JsonObject { ["name"] = "x", ["join_type"] = Clans.Open })["error"]);
 			Ask(game.Server, poor, "clan_join", new JsonObject { ["clan_id"] = open });
 			Clans.ClanMember member = Clans.Of(game.Server).ById[open].Members[1];
 			Assert.NotNull(Error(poor, "clan_kick", new JsonObject { ["dynamic_id"] = Clans.Of(game.Server).ById[open].Members[0].DynamicId })["error"]);
@@ -371,7 +371,7 @@ public class ClanTests
 			Assert.Equal(new[] { "Closed ones" }, Found("glory_max", 50));
 			Assert.Equal(new[] { "Open ones" }, Found("members_min", 2));
 			Assert.Equal(new[] { "Closed ones" }, Found("members_max", 1));
-			Assert.Equal(new[] { "Closed ones" }, Found("join_type", 3));
+			Assert.Equal(new[] { "Closed ones" }, Found("join_type", Clans.Closed));
 			Assert.Equal(new[] { "Open ones" }, Found("country", 2));
 			Assert.Equal(new[] { "Closed ones" }, Found("name", "closed"));
 			Assert.Empty(Found("level_min", 2));

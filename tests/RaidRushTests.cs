@@ -113,7 +113,7 @@ public class RaidRushTests
 		using (TestGame game = new TestGame())
 		{
 			User me = NewPlayer(game, "clanraider", 30);
-			Ask(game.Server, me, "clan_create", new JsonObject { ["name"] = "Raiders", ["join_type"] = 1, ["country"] = 2 });
+			Ask(game.Server, me, "clan_create", new JsonObject { ["name"] = "Raiders", ["join_type"] = Clans.Open, ["country"] = 2 });
 			Assert.True(game.Login("clanraider"));
 			Interface.Instance.OpenRaidsWindow();
 			RaidPanelController panel = RaidController.Instance.clanRaid;
@@ -227,7 +227,7 @@ public class RaidRushTests
 				h["level"] = 4;
 			}
 			Game.UpdateTeam(c);
-			Ask(game.Server, b, "clan_create", new JsonObject { ["name"] = "Flags", ["join_type"] = 1, ["country"] = 3 });
+			Ask(game.Server, b, "clan_create", new JsonObject { ["name"] = "Flags", ["join_type"] = Clans.Open, ["country"] = 3 });
 			Assert.True(game.Login("a"));
 			Interface.Instance.OpenRatingWindow();
 			RatingWindow window = RatingWindow.Instance;
