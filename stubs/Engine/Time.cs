@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static double scaled, unscaled;
-
 		static double elapsed;
 
 		// FixedUpdate runs once per frame, so both steps are the frame's.
