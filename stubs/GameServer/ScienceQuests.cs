@@ -231,7 +231,7 @@ namespace GameServer
 		{
 			long now = s.Now();
 			int stored = Game.I(user.Data, "quest_points");
-			long since = (long)Game.I(user.Data, "last_quest_points_timestamp");
+			long since = Game.I(user.Data, "last_quest_points_timestamp");
 			int period = (int)Game.Constant(s, "QUEST_POINTS_GENERATION_PERIOD");
 			int max = MaxQuestPoints(s, Game.I(user.Data, "level"));
 			long gen = Math.Max(0, (now - since) / period);
