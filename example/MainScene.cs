@@ -178,7 +178,7 @@ namespace Example
 			// a leaderboard row is a ListMember too: the list's press selects it, its profile opens from the selection
 			GameObject row = PrefabWithParts<RatingCard>("RatingCard");
 			row.AddComponent<ListMember>();
-			ClanList(ui.RatingWindow.GetComponent<RatingWindow>(), row);
+			ScrollList(ui.RatingWindow.GetComponent<RatingWindow>(), row);
 		}
 
 		static RaidPanelController RaidPanel(GameObject window, string name, bool clan)
@@ -302,7 +302,7 @@ namespace Example
 			Button go = Button(island.gameObject, "Go");
 			go.gameObject.AddComponent<RaycastButton>();
 			go.onClick.AddListener(island.Go);
-			ClanList(Active(Part(ui.TaxesWindow, "IslandList", typeof(IslandList))).GetComponent<IslandList>(), island.gameObject);
+			ScrollList(Active(Part(ui.TaxesWindow, "IslandList", typeof(IslandList))).GetComponent<IslandList>(), island.gameObject);
 			Storage storage = Find<Storage>();
 			storage.EventPrefabs = new GameObject[2];
 			foreach (TypeOfEvent type in new[] { TypeOfEvent.Exchange, TypeOfEvent.Siege })
@@ -461,8 +461,8 @@ namespace Example
 		static void League()
 		{
 			Interface ui = Find<Interface>();
-			ClanList(ui.LeagueListWindow.GetComponent<LeagueList>(), PrefabWithParts<MemberCard>("MemberCard"));
-			ClanList(ui.LeagueInfoWindow.GetComponent<LeagueInfoWindow>(), PrefabWithParts<LeagueRewardInfo>("LeagueRewardInfo"));
+			ScrollList(ui.LeagueListWindow.GetComponent<LeagueList>(), PrefabWithParts<MemberCard>("MemberCard"));
+			ScrollList(ui.LeagueInfoWindow.GetComponent<LeagueInfoWindow>(), PrefabWithParts<LeagueRewardInfo>("LeagueRewardInfo"));
 			LeagueRewardWindow reward = ui.LeagueRewardWindow.GetComponent<LeagueRewardWindow>();
 			reward.ButtonGrade = Part(reward.gameObject, "ButtonGrade", typeof(Image), typeof(ButtonState)).GetComponent<Image>();
 			reward.ButtonGrade.GetComponent<ButtonState>().normalSprite = new Sprite { name = "LeagueUp" };
@@ -481,7 +481,7 @@ namespace Example
 		{
 			Interface ui = Find<Interface>();
 			ClanSearchWindow search = ui.ClanSearchWindow.GetComponent<ClanSearchWindow>();
-			ClanList(search, PrefabWithParts<ClanSearchCard>("ClanSearchCard"));
+			ScrollList(search, PrefabWithParts<ClanSearchCard>("ClanSearchCard"));
 			search.ManageButtons = Part(search.gameObject, "ManageButtons", typeof(ClanManageButtons));
 			search.TypesList = Part(search.gameObject, "TypesList", typeof(TextList)).GetComponent<TextList>();
 			search.TypesList.Content = search.TypesList.transform;
@@ -490,10 +490,10 @@ namespace Example
 			search.TypesList.RowPrefab.AddComponent<Button>();
 			Part(search.TypesList.RowPrefab, "Text", typeof(Text)).SetActive(true);
 			ClanStatistics stats = ui.ClanStatsWindow.GetComponent<ClanStatistics>();
-			ClanList(stats, PrefabWithParts<ClanStatisticsCard>("ClanStatisticsCard"));
+			ScrollList(stats, PrefabWithParts<ClanStatisticsCard>("ClanStatisticsCard"));
 			stats.ManageButtons = Part(stats.gameObject, "ManageButtons", typeof(ClanManageButtons));
 			ClanWindow clan = ui.ClanWindow.GetComponent<ClanWindow>();
-			ClanList(clan, PrefabWithParts<ClanMemberCard>("ClanMemberCard"));
+			ScrollList(clan, PrefabWithParts<ClanMemberCard>("ClanMemberCard"));
 			clan.AdminButtons = Part(clan.gameObject, "AdminButtons", typeof(ClanAdminButtons));
 			ClanEditor editor = ui.ClanEditWindow.GetComponent<ClanEditor>();
 			editor.JoinTypeField = Part(editor.gameObject, "JoinTypeField", typeof(SelectField)).GetComponent<SelectField>();
@@ -501,7 +501,7 @@ namespace Example
 			editor.JoinTypeField.gameObject.SetActive(true);
 			editor.CountryField.gameObject.SetActive(true);
 			ClanWarList war = ui.ClanWarListWindow.GetComponent<ClanWarList>();
-			ClanList(war, PrefabWithParts<ClanWarMember>("ClanWarMember"));
+			ScrollList(war, PrefabWithParts<ClanWarMember>("ClanWarMember"));
 			war.BattleButton = Part(war.gameObject, "BattleButton", typeof(Image));
 			war.BattleButton.SetActive(true);
 			// the icons of places 1-3 that the war list's cards show (LeagueController.getRankIcon)
@@ -535,7 +535,7 @@ namespace Example
 
 			ResourceWindow shop = ui.ResorceShopWindow.GetComponent<ResourceWindow>();
 			shop.PackagePanel = Part(shop.gameObject, "PackagePanel", typeof(PackageShop));
-			ClanList(shop.PackagePanel.GetComponent<PackageShop>(), ShopCard<PackageCard>("PackageCard").gameObject);
+			ScrollList(shop.PackagePanel.GetComponent<PackageShop>(), ShopCard<PackageCard>("PackageCard").gameObject);
 			shop.GoldPanel = ResourceList(shop, "GoldPanel", 1);
 			shop.CrystalPanel = ResourceList(shop, "CrystalPanel", 2);
 			Root<Stock>();
@@ -606,7 +606,7 @@ namespace Example
 				card.gameObject.SetActive(true);
 			}
 			Parts(row);
-			ClanList(panel.GetComponent<ResourceShop>(), row.gameObject);
+			ScrollList(panel.GetComponent<ResourceShop>(), row.gameObject);
 			return panel;
 		}
 
@@ -635,7 +635,7 @@ namespace Example
 		}
 
 		// a list's card prefab, its scroll view and the scrolled content that holds the cards
-		static void ClanList(MemberList list, GameObject card)
+		static void ScrollList(MemberList list, GameObject card)
 		{
 			list.CardPrefab = card;
 			list.SlideArea = Part(list.gameObject, "ScrollArea", typeof(ScrollRect)).GetComponent<ScrollRect>();
@@ -665,7 +665,7 @@ namespace Example
 			science.BattleLevelLimit = 5;
 			GameObject fraction = PrefabWithParts<FractionCard>("FractionCard");
 			fraction.AddComponent<Image>();
-			ClanList(ui.QuestWindow.GetComponent<QuestWindow>(), fraction);
+			ScrollList(ui.QuestWindow.GetComponent<QuestWindow>(), fraction);
 			ui.StartQuestWindow.AddComponent<StartQuestWindow>();
 			LevelWindow level = ui.LevelUpPrefab.GetComponent<LevelWindow>();
 			level.RewardPanel = Active(Part(level.gameObject, "RewardPanel"));
