@@ -287,8 +287,6 @@ namespace Example
 			scale.ScrollObject = map.ScrollObject;
 		}
 
-		// Interface: the overlay shown during the login, the windows (each with the CanvasGroup that
-		// EnableWindow fades in, and the component that the code gets from it).
 		// The taxes and buildings windows with their own labels; the taxes window's island list with its card prefab
 		// (a card's "Go" button goes to its island); the map events: a prefab per type (an exchange
 		// and a siege, each with its Spine animation) and the hex types they may stand on.
@@ -317,6 +315,8 @@ namespace Example
 			Find<MapController>().HexesForEvent = new List<int> { 1 };
 		}
 
+		// Interface: the overlay shown during the login, the windows (each with the CanvasGroup that
+		// EnableWindow fades in, and the component that the code gets from it).
 		static void InterfaceObjects()
 		{
 			Interface ui = Find<Interface>();
