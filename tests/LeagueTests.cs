@@ -56,7 +56,7 @@ public class LeagueTests
 			Assert.True(list.gameObject.activeSelf);
 			Assert.True(Wait(() => list.SlideObject.GetComponentsInChildren<MemberCard>().Length == 2));
 			Assert.Equal(new[] { "PLAYER" + a.Id, "PLAYER" + b.Id }, list.SlideObject.GetComponentsInChildren<MemberCard>().OrderBy(c => c.Index).Select(c => c.NameLabel.text));
-			Assert.Equal((1, "BRONZE LEAGUE", false), (LeagueController.TournamentState, list.LeagueTitle.text, list.FindButton.activeSelf));
+			Assert.Equal(((int)Enums.TournamentState.auth, "BRONZE LEAGUE", false), (LeagueController.TournamentState, list.LeagueTitle.text, list.FindButton.activeSelf));
 			Assert.InRange(LeagueController.Instance.GetLeagueTimer(), Entries - 10, Entries);
 
 			// the fights begin: the first player finds the other, the PVPLeague battle, the server records it
@@ -66,7 +66,7 @@ public class LeagueTests
 			Interface.Instance.PressLeague();
 			list = Interface.Instance.LeagueListWindow.GetComponent<LeagueList>();
 			Assert.True(Wait(() => list.FindButton.activeSelf));
-			Assert.Equal((2, 1), (LeagueController.TournamentState, LeagueController.BattlesLeft));
+			Assert.Equal(((int)Enums.TournamentState.started, 1), (LeagueController.TournamentState, LeagueController.BattlesLeft));
 			Assert.InRange(LeagueController.Instance.GetLeagueTimer(), Fights - 10, Fights);
 			list.Find();
 			Assert.True(Wait(() => FightController.Instance != null), "no battle");
@@ -138,14 +138,14 @@ public class LeagueTests
 			Assert.Equal(League.Auth, (int)Ask(game.Server, c, "tournament")["tournament"]["state"]);
 			Assert.True(game.Login("phase-a"));
 			Assert.True(LeagueController.Instance.isJoined());
-			Assert.Equal((2, start + Entries, 2), (LeagueController.TournamentState, (long)LeagueController.LeagueTime, LeagueController.Instance.GetMemberCount()));
+			Assert.Equal(((int)Enums.TournamentState.started, start + Entries, 2), (LeagueController.TournamentState, (long)LeagueController.LeagueTime, LeagueController.Instance.GetMemberCount()));
 			Assert.Equal("Fights go on", LeagueController.Instance.GetLeagueText());
 			Assert.True(MainController.LeagueAvaliable);
 
 			// the fights are over: the reward waits; the list does not open, the reward window does
 			game.Server.TimeShift += Fights;
 			Assert.True(game.Login("phase-a"));
-			Assert.Equal((3, false, false), (LeagueController.TournamentState, LeagueController.RewardCollected, LeagueController.Instance.Finished));
+			Assert.Equal(((int)Enums.TournamentState.question, false, false), (LeagueController.TournamentState, LeagueController.RewardCollected, LeagueController.Instance.Finished));
 			Assert.Equal(("The tournament is over", 0), (LeagueController.Instance.GetLeagueText(), LeagueController.Instance.GetLeagueTimer()));
 			Interface.Instance.PressLeague();
 			Assert.True(Interface.Instance.LeagueRewardWindow.activeSelf);
