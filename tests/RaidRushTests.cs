@@ -1,4 +1,4 @@
-// Jobs 19 to 21: the raids (personal and clan), the rush and the leaderboard, several players against one stand-in
+// The raids (personal and clan), the rush and the leaderboard, several players against one stand-in
 // server (the others made and acting through the server's requests, the tested one logged in on its device); then
 // the rules of the raid points, registering and the rush search, and the raid timers.
 using System.Linq;
@@ -113,7 +113,7 @@ public class RaidRushTests
 		using (TestGame game = new TestGame())
 		{
 			User me = NewPlayer(game, "clanraider", 30);
-			Ask(game.Server, me, "clan_create", new JsonObject { ["name"] = "Raiders", ["join_type"] = 1, ["country"] = 2 });
+			Ask(game.Server, me, "clan_create", new JsonObject { ["name"] = "Raiders", ["join_type"] = Clans.Open, ["country"] = 2 });
 			Assert.True(game.Login("clanraider"));
 			Interface.Instance.OpenRaidsWindow();
 			RaidPanelController panel = RaidController.Instance.clanRaid;
@@ -227,7 +227,7 @@ public class RaidRushTests
 				h["level"] = 4;
 			}
 			Game.UpdateTeam(c);
-			Ask(game.Server, b, "clan_create", new JsonObject { ["name"] = "Flags", ["join_type"] = 1, ["country"] = 3 });
+			Ask(game.Server, b, "clan_create", new JsonObject { ["name"] = "Flags", ["join_type"] = Clans.Open, ["country"] = 3 });
 			Assert.True(game.Login("a"));
 			Interface.Instance.OpenRatingWindow();
 			RatingWindow window = RatingWindow.Instance;
