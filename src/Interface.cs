@@ -114,7 +114,7 @@ public class Interface : MonoBehaviour
 		messageWindow.SetText(message, string.Empty);
 		messageWindow.gameObject.SetActive(true);
 		messageWindow.gameObject.GetComponent<CanvasGroup>().alpha = 1f;
-		Go.to(messageWindow.gameObject.GetComponent<CanvasGroup>(), 2f, new GoTweenConfig().floatProp("alpha", 0f, false)).setOnCompleteHandler(delegate(AbstractGoTween AbstractGoTween)
+		Go.to(messageWindow.gameObject.GetComponent<CanvasGroup>(), 2f, new GoTweenConfig().floatProp("alpha", 0f, false)).setOnCompleteHandler(delegate(AbstractGoTween tween)
 		{
 			messageWindow.gameObject.SetActive(false);
 		});
@@ -271,43 +271,41 @@ public class Interface : MonoBehaviour
 
 	public void ApplyTraining()
 	{
-		bool flag = false;
-		string text = "0";
+		bool added = false;
+		string messageKey = "0";
 		if (this.SelectedHero != null)
 		{
 			if (this.selectedTraining > 0)
 			{
-				flag = TrainingController.Instance.AddTraining(this.SelectedHero.ID, this.selectedTraining, out text);
+				added = TrainingController.Instance.AddTraining(this.SelectedHero.ID, this.selectedTraining, out messageKey);
 			}
 			else
 			{
-				string text2 = TextController.Instance.getText("Select_Training");
-				this.ShowMessageWindow(1, text2, string.Empty);
+				this.ShowMessageWindow(1, TextController.Instance.getText("Select_Training"), string.Empty);
 				return;
 			}
 		}
-		if (!flag)
+		if (!added)
 		{
 			TrainingStats trainingStats = BalanceController.Instance.GetTrainingStats(this.selectedTraining);
-			if (text == "msg.needgold")
+			if (messageKey == "msg.needgold")
 			{
 				int count = (int)trainingStats.GoldPrice - (int)Player.Instance.Gold;
 				this.ShowNeedResource(count, ResourceType.Gold);
 			}
-			else if (text == "msg.needcrystals")
+			else if (messageKey == "msg.needcrystals")
 			{
-				int count2 = (int)trainingStats.CrystalPrice - (int)Player.Instance.Crystals;
-				this.ShowNeedResource(count2, ResourceType.Crystals);
+				int count = (int)trainingStats.CrystalPrice - (int)Player.Instance.Crystals;
+				this.ShowNeedResource(count, ResourceType.Crystals);
 			}
-			else if (text == "msg.need_tp")
+			else if (messageKey == "msg.need_tp")
 			{
-				int count3 = (int)trainingStats.TrainingPoints - (int)Player.Instance.TrainingPoints;
-				this.ShowNeedResource(count3, ResourceType.TrainingPoints);
+				int count = (int)trainingStats.TrainingPoints - (int)Player.Instance.TrainingPoints;
+				this.ShowNeedResource(count, ResourceType.TrainingPoints);
 			}
 			else
 			{
-				string text3 = TextController.Instance.getText(text);
-				this.ShowMessageWindow(1, text3, string.Empty);
+				this.ShowMessageWindow(1, TextController.Instance.getText(messageKey), string.Empty);
 			}
 		}
 	}
@@ -410,15 +408,15 @@ public class Interface : MonoBehaviour
 	{
 		if (state == 0)
 		{
-			ButtonState component = this.HireButton.GetComponent<ButtonState>();
-			this.HireButton.image.sprite = component.normalSprite;
+			ButtonState buttonState = this.HireButton.GetComponent<ButtonState>();
+			this.HireButton.image.sprite = buttonState.normalSprite;
 			MainController.Instance.HireReady = false;
 		}
 		if (state == 1)
 		{
 			MainController.Instance.HireReady = true;
-			ButtonState component2 = this.HireButton.GetComponent<ButtonState>();
-			this.HireButton.image.sprite = component2.selectedSprite;
+			ButtonState buttonState = this.HireButton.GetComponent<ButtonState>();
+			this.HireButton.image.sprite = buttonState.selectedSprite;
 		}
 	}
 
@@ -635,9 +633,9 @@ public class Interface : MonoBehaviour
 		else
 		{
 			this.SetStatusMode(1);
-			VictoryWindow component = this.ResultWindow.GetComponent<VictoryWindow>();
-			component.SetWindowType(type, true);
-			component.SetReward(reward);
+			VictoryWindow victoryWindow = this.ResultWindow.GetComponent<VictoryWindow>();
+			victoryWindow.SetWindowType(type, true);
+			victoryWindow.SetReward(reward);
 			this.EnableWindow(this.ResultWindow);
 		}
 	}
@@ -651,9 +649,9 @@ public class Interface : MonoBehaviour
 		else
 		{
 			this.SetStatusMode(1);
-			VictoryWindow component = this.ResultWindow.GetComponent<VictoryWindow>();
-			component.SetWindowType(type, false);
-			component.SetReward(reward);
+			VictoryWindow victoryWindow = this.ResultWindow.GetComponent<VictoryWindow>();
+			victoryWindow.SetWindowType(type, false);
+			victoryWindow.SetReward(reward);
 			this.EnableWindow(this.ResultWindow);
 		}
 	}
@@ -942,11 +940,11 @@ public class Interface : MonoBehaviour
 	public static TimeSpan GetTimeSpan(int total_seconds)
 	{
 		total_seconds = ((total_seconds < 0) ? 0 : total_seconds);
-		int num = total_seconds / 60;
-		int num2 = num / 60;
-		int num3 = num - num2 * 60;
-		int num4 = total_seconds - num * 60;
-		return new TimeSpan(num2, num3, num4);
+		int totalMinutes = total_seconds / 60;
+		int hours = totalMinutes / 60;
+		int minutes = totalMinutes - hours * 60;
+		int seconds = total_seconds - totalMinutes * 60;
+		return new TimeSpan(hours, minutes, seconds);
 	}
 
 	public void OpenResourceShop()
@@ -1341,14 +1339,14 @@ public class Interface : MonoBehaviour
 			window.transform.localScale = localScale;
 		}
 		window.GetComponent<CanvasGroup>().alpha = 0f;
-		GoTweenConfig config = new GoTweenConfig().scale(new Vector3(localScale.x * 1.1f, localScale.y * 1.1f, 1f), false);
-		GoTweenConfig config2 = new GoTweenConfig().scale(new Vector3(localScale.x, localScale.y, 1f), false);
-		GoTweenConfig config3 = new GoTweenConfig().floatProp("alpha", 1f, false).setEaseType(GoEaseType.Linear);
+		GoTweenConfig growConfig = new GoTweenConfig().scale(new Vector3(localScale.x * 1.1f, localScale.y * 1.1f, 1f), false);
+		GoTweenConfig shrinkConfig = new GoTweenConfig().scale(new Vector3(localScale.x, localScale.y, 1f), false);
+		GoTweenConfig fadeConfig = new GoTweenConfig().floatProp("alpha", 1f, false).setEaseType(GoEaseType.Linear);
 		GoTweenChain goTweenChain = new GoTweenChain();
 		goTweenChain.autoRemoveOnComplete = true;
-		goTweenChain.append(Go.to(window.transform, 0.15f, config)).append(Go.to(window.transform, 0.15f, config2));
+		goTweenChain.append(Go.to(window.transform, 0.15f, growConfig)).append(Go.to(window.transform, 0.15f, shrinkConfig));
 		goTweenChain.play();
-		Go.to(window.GetComponent<CanvasGroup>(), 0.3f, config3);
+		Go.to(window.GetComponent<CanvasGroup>(), 0.3f, fadeConfig);
 		window.SetActive(true);
 		int instanceID = window.GetInstanceID();
 		if (!this.WindowList.Contains(instanceID))
