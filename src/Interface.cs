@@ -214,8 +214,7 @@ public class Interface : MonoBehaviour
 	{
 		TutorialEngine.Instance.RectMask.gameObject.SetActive(false);
 		this.SetStatusMode(1);
-		int price = (int)OnlineBuffer.Instance.RushStatic.condition_gold_search;
-		RushController.Instance.SetPrice(price.ToString());
+		RushController.Instance.SetPrice(OnlineBuffer.Instance.RushStatic.condition_gold_search.ToString());
 		this.EnableWindow(this.RushSelecterWindow);
 		RushSelectWndow.Instance.SetData();
 	}
