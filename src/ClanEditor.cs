@@ -125,14 +125,14 @@ public class ClanEditor : MonoBehaviour {
 			{
 				Interface.Instance.DebugOutToConsole(DebugLevel.Errors, "Not correct clan info");
 				
-				Interface.Instance.ShowMessageWindow(1, TextController.Instance.getText("msg.clan.10"), string.Empty);
+				Interface.Instance.ShowMessageWindow(MessageType.Info, TextController.Instance.getText("msg.clan.10"), string.Empty);
 			}
 		}
 		else
 		{
 			Interface.Instance.DebugOutToConsole(DebugLevel.Errors, "You have no right to edit clan");
 
-			Interface.Instance.ShowMessageWindow(1, TextController.Instance.getText("msg.clan.9"), string.Empty);
+			Interface.Instance.ShowMessageWindow(MessageType.Info, TextController.Instance.getText("msg.clan.9"), string.Empty);
 		}
 	}
 
@@ -157,12 +157,12 @@ public class ClanEditor : MonoBehaviour {
 		if(code == 1)
 		{
 			string message = TextController.Instance.getText("msg.edit.1");
-			Interface.Instance.ShowMessageWindow(1, message, string.Empty);
+			Interface.Instance.ShowMessageWindow(MessageType.Info, message, string.Empty);
 		}
 		else if(code == 2)
 		{
 			string message = TextController.Instance.getText("msg.edit.2");
-			Interface.Instance.ShowMessageWindow(1, message, string.Empty);
+			Interface.Instance.ShowMessageWindow(MessageType.Info, message, string.Empty);
 		}
 	}
 

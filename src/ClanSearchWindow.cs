@@ -438,7 +438,7 @@ public class ClanSearchWindow : MemberList {
 			{
 				Debug.Log("Can't join this clan. Issue code: "+issue);
 
-				Interface.Instance.ShowMessageWindow(1, TextController.Instance.getText(issue), string.Empty);
+				Interface.Instance.ShowMessageWindow(MessageType.Info, TextController.Instance.getText(issue), string.Empty);
 				
 				HideButtons();
 			}
@@ -466,7 +466,7 @@ public class ClanSearchWindow : MemberList {
                 {
                     Debug.Log("Can't join this clan. Issue code: " + issue);
 
-                    Interface.Instance.ShowMessageWindow(1, TextController.Instance.getText(issue), string.Empty);
+                    Interface.Instance.ShowMessageWindow(MessageType.Info, TextController.Instance.getText(issue), string.Empty);
 
                     HideButtons();
                 }

@@ -79,12 +79,12 @@ public class Interface : MonoBehaviour
 
 	public void ShowNotHeroesMessage()
 	{
-		this.ShowMessageWindow(1, "msg.team.4", string.Empty);
+		this.ShowMessageWindow(MessageType.Info, "msg.team.4", string.Empty);
 	}
 
 	public void ShowRushNotVictimFound()
 	{
-		this.ShowMessageWindow(1, TextController.Instance.getText("Rush_NoVictimsFound"), string.Empty);
+		this.ShowMessageWindow(MessageType.Info, TextController.Instance.getText("Rush_NoVictimsFound"), string.Empty);
 	}
 
 	public void ShowMoreGoldForRush()
@@ -110,7 +110,7 @@ public class Interface : MonoBehaviour
 
 	public void ShowMessageWithHide(string message)
 	{
-		WarningWindow messageWindow = this.GetMessageWindow(1);
+		WarningWindow messageWindow = this.GetMessageWindow(MessageType.Info);
 		messageWindow.SetText(message, string.Empty);
 		messageWindow.gameObject.SetActive(true);
 		messageWindow.gameObject.GetComponent<CanvasGroup>().alpha = 1f;
@@ -280,7 +280,7 @@ public class Interface : MonoBehaviour
 			}
 			else
 			{
-				this.ShowMessageWindow(1, TextController.Instance.getText("Select_Training"), string.Empty);
+				this.ShowMessageWindow(MessageType.Info, TextController.Instance.getText("Select_Training"), string.Empty);
 				return;
 			}
 		}
@@ -304,7 +304,7 @@ public class Interface : MonoBehaviour
 			}
 			else
 			{
-				this.ShowMessageWindow(1, TextController.Instance.getText(messageKey), string.Empty);
+				this.ShowMessageWindow(MessageType.Info, TextController.Instance.getText(messageKey), string.Empty);
 			}
 		}
 	}
