@@ -59,7 +59,7 @@ public class ChestRewardController : MonoBehaviour
 		animPanel.SetActive (false);
 		rewardPanel.SetActive(true);
 		for (int i = 0; i < rewardItems.Length; i++) {
-			GameObject rewardGO = (GameObject)GameObject.Instantiate(itemPrefab, Vector3.zero, Quaternion.identity);
+			GameObject rewardGO = GameObject.Instantiate(itemPrefab, Vector3.zero, Quaternion.identity);
 			rewardGO.GetComponent<ChestRewardItem>().setReward(rewardItems[i].ico, rewardItems[i].Name + "\n" + rewardItems[i].DescriptionOld);
 
 			rewardGO.transform.SetParent(content);

@@ -177,7 +177,7 @@ public class HeroPanel : MonoBehaviour {
         {
             if (i + 1 > CardList.Count)
             {
-                GameObject go = Instantiate(CardPrefab, HeroPanelRect.position, Quaternion.identity) as GameObject;
+                GameObject go = Instantiate(CardPrefab, HeroPanelRect.position, Quaternion.identity);
                 go.transform.SetParent(HeroPanelRect);
                 go.transform.localScale = Vector3.one;
                 CardList.Add(go.GetComponent<HeroCard>());
