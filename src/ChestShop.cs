@@ -101,11 +101,9 @@ public class ChestShop : MonoBehaviour {
         return false;
     }
 
-    private float calculateNewX(float heroWidth)
+    private float calculateNewX(float chestWidth)
     {
-        float newX = 0f;
-        newX = lastChest.localPosition.x + (lastChest.rect.width / 2) + (heroWidth / 2);
-        return newX;
+        return lastChest.localPosition.x + (lastChest.rect.width / 2) + (chestWidth / 2);
     }
 
     public void chestOpened(Item[] items)
