@@ -154,19 +154,19 @@ public class HeroCard : MonoBehaviour  {
 			
 			TeamSlot slot = BalanceController.Instance.GetSlot(slotcount);
 
-			int st = 0;
+			int slotType = 0;
 			if (Index + 1 <= Player.Instance.TeamSlots) {
 				//Empty hero
-				st = 1;
+				slotType = 1;
            
 			} else if (Index + 1 == slotcount) {
 				//Buy slot
-				st = 2;
+				slotType = 2;
 			}
 
-			SlotType = st;
+			SlotType = slotType;
 
-			if (st == 1) {
+			if (slotType == 1) {
 
 				string s = TextController.Instance.getText (Enums.LabelType.Label_AddHero.ToString ());
 				string newS = TextController.MakeEnter (s);
@@ -177,7 +177,7 @@ public class HeroCard : MonoBehaviour  {
 
 				EmptyGrass.material = null;
 				EmptyFlag.material = null;
-			} else if (st == 2) {
+			} else if (slotType == 2) {
 				if (slot != null) {
 
 					//хватает уровень персонажа для покупки
@@ -207,7 +207,7 @@ public class HeroCard : MonoBehaviour  {
 					}
 				}
 
-			} else if (st == 0) {
+			} else if (slotType == 0) {
 				NeedLevelLabel.gameObject.SetActive (false);
 				UpLabel.gameObject.SetActive (false);
 				EmptyGrassLabel.gameObject.SetActive (false);

@@ -192,19 +192,19 @@ public class HeroPanel : MonoBehaviour {
 
     public void UpdatePanel()
     {
-        int index = 0, hero = 0;
+        int index = 0, heroIndex = 0;
         if (Interface.InterfaceMode == 0 && Player.Instance != null)
         {
             for (index = 0; index < CardList.Count; index++)
             {
-                TempHero = Player.Instance.getHeroAtIndex(hero);
+                TempHero = Player.Instance.getHeroAtIndex(heroIndex);
                 if (TempHero != null)
                 {
                     if (TempHero.isChoosen == true)
                     {
                         CardList[index].SetHero(TempHero);
                         CardList[index].SetState(1);
-                        hero++;
+                        heroIndex++;
                     }
                     else
                     {
@@ -212,7 +212,7 @@ public class HeroPanel : MonoBehaviour {
                         {
                             CardList[index].SetHero(TempHero);
                             CardList[index].SetState(2);
-                            hero++;
+                            heroIndex++;
                         }
                         else
                             CardList[index].SetState(0);

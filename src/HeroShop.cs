@@ -49,15 +49,15 @@ public class HeroShop : MonoBehaviour {
 
     public void TitanRecruit(){
         Debug.Log("Titan Recruit");
-        HeroShopStat item1 = BalanceController.Instance.GetPremiumHire(2);
-        if (Player.Instance.Crystals >= item1.PriceCrystals)
+        HeroShopStat item2 = BalanceController.Instance.GetPremiumHire(2);
+        if (Player.Instance.Crystals >= item2.PriceCrystals)
         {
             ServerController.Instance.StartPremiumPurchase(2);
         }
         else
         {
             Debug.Log("Need more crystals");
-            Interface.Instance.ShowNeedResource(item1.PriceCrystals - Player.Instance.Crystals, ResourceType.Crystals);
+            Interface.Instance.ShowNeedResource(item2.PriceCrystals - Player.Instance.Crystals, ResourceType.Crystals);
         }
     }
 

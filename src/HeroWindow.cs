@@ -115,8 +115,8 @@ public class HeroWindow : MonoBehaviour {
             string subClName = TextController.Instance.getText(subClass.BasicName);
             BasicLabel.text = subClName.ToUpper();
 
-            string classtName = TextController.Instance.getText(subClass.ClassName);
-            ClassLabel.text = classtName.ToUpper();
+            string className = TextController.Instance.getText(subClass.ClassName);
+            ClassLabel.text = className.ToUpper();
 
             if (CurrentHero.IsNeedSubclass())
             {
