@@ -8,7 +8,7 @@ public class HintMessage : MonoBehaviour
     public TextMeshProUGUI message;
     public AnimationCurve ac;
     public float fadingTime;
-    CanvasGroup cg;
+    CanvasGroup canvasGroup;
 
     private void Update()
     {
@@ -20,13 +20,13 @@ public class HintMessage : MonoBehaviour
 
     public void ShowHint(string messLabel)
     {
-        if (cg == null)
+        if (canvasGroup == null)
         {
-            cg = GetComponent<CanvasGroup>();
+            canvasGroup = GetComponent<CanvasGroup>();
         }
 
         gameObject.SetActive(true);
-        cg.alpha = 1f;
+        canvasGroup.alpha = 1f;
         TextController.Instance.SetText(message, TextController.Instance.getText(messLabel));
         StopAllCoroutines();
         StartCoroutine(FadingWindow());
@@ -34,11 +34,11 @@ public class HintMessage : MonoBehaviour
 
     IEnumerator FadingWindow()
     {
-        float startTime = 0.0f;
-        while (cg.alpha != 0)
+        float curveTime = 0.0f;
+        while (canvasGroup.alpha != 0)
         {
-            startTime = Mathf.MoveTowards(startTime, 1f, fadingTime * Time.deltaTime);
-            cg.alpha = ac.Evaluate(startTime);
+            curveTime = Mathf.MoveTowards(curveTime, 1f, fadingTime * Time.deltaTime);
+            canvasGroup.alpha = ac.Evaluate(curveTime);
             yield return null;
         }
     }
