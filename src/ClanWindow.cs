@@ -120,8 +120,7 @@ public class ClanWindow : MemberList {
 	}
 	public ClanMember getSelectedMember() {
 		if(LastMember!=null) {
-			ClanMember member = ClanController.Instance.getMember(LastMember.Index);
-			return member;
+			return ClanController.Instance.getMember(LastMember.Index);
 		}
 		
 		return null;
