@@ -482,7 +482,7 @@ public class Interface : MonoBehaviour
 		{
 			ServerController.Instance.UpdateTournament();
 		}
-		if (LeagueController.TournamentState == 3 && !LeagueController.RewardCollected)
+		if (LeagueController.TournamentState == (int)Enums.TournamentState.question && !LeagueController.RewardCollected)
 		{
 			this.ShowLeagueReward();
 		}
