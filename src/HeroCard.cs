@@ -51,7 +51,7 @@ public class HeroCard : MonoBehaviour  {
 	public Material GreyMaterial;
 
     private GradientRunner GradientRunner;
-	private CanvasGroup MyRenderer;
+	private CanvasGroup MyCanvasGroup;
 	private bool showButtons = false;
 
 	private bool HasHero = false;
@@ -72,7 +72,7 @@ public class HeroCard : MonoBehaviour  {
 
 		GradientRunner = StatusFlag.GetComponent<GradientRunner>();
 
-		MyRenderer = gameObject.GetComponent<CanvasGroup>();
+		MyCanvasGroup = gameObject.GetComponent<CanvasGroup>();
 
     }
 
