@@ -177,7 +177,7 @@ public class HeroPanel : MonoBehaviour {
         {
             if (i + 1 > CardList.Count)
             {
-                GameObject go = Instantiate(CardPrefab, HeroPanelRect.position, Quaternion.identity) as GameObject;
+                GameObject go = Instantiate(CardPrefab, HeroPanelRect.position, Quaternion.identity);
                 go.transform.SetParent(HeroPanelRect);
                 go.transform.localScale = Vector3.one;
                 CardList.Add(go.GetComponent<HeroCard>());
@@ -192,19 +192,19 @@ public class HeroPanel : MonoBehaviour {
 
     public void UpdatePanel()
     {
-        int index = 0, hero = 0;
+        int index = 0, heroIndex = 0;
         if (Interface.InterfaceMode == 0 && Player.Instance != null)
         {
             for (index = 0; index < CardList.Count; index++)
             {
-                TempHero = Player.Instance.getHeroAtIndex(hero);
+                TempHero = Player.Instance.getHeroAtIndex(heroIndex);
                 if (TempHero != null)
                 {
                     if (TempHero.isChoosen == true)
                     {
                         CardList[index].SetHero(TempHero);
                         CardList[index].SetState(1);
-                        hero++;
+                        heroIndex++;
                     }
                     else
                     {
@@ -212,7 +212,7 @@ public class HeroPanel : MonoBehaviour {
                         {
                             CardList[index].SetHero(TempHero);
                             CardList[index].SetState(2);
-                            hero++;
+                            heroIndex++;
                         }
                         else
                             CardList[index].SetState(0);
