@@ -419,7 +419,7 @@ public class Player : MonoBehaviour
         }
         else
         {
-            Interface.Instance.ShowMessageWindow(1, TextController.Instance.getText("msg.team.1"), string.Empty);
+            Interface.Instance.ShowMessageWindow(MessageType.Info, TextController.Instance.getText("msg.team.1"), string.Empty);
         }
     }
 
