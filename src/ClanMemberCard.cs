@@ -43,7 +43,7 @@ public class ClanMemberCard : ListMember {
 			}
 
 			RankLabel.text = (Index+1).ToString();
-			NameLabel.text = CurrentMember.Name.ToString().ToUpper();
+			NameLabel.text = CurrentMember.Name.ToUpper();
 			LevelLabel.text = CurrentMember.PublicData.Level.ToString();
 			LastWins.text = CurrentMember.LastWins.ToString();
 			TotalWins.text = ""+CurrentMember.PublicData.TeamPower;
